@@ -1,0 +1,26 @@
+using UnityEngine;
+
+/// <summary>
+/// Platform name and encoded configuration strings for this build.
+/// </summary>
+public class EncryDataDefine
+{
+    public static string PlatformName = "Main";
+
+    /// <summary>
+    /// Kept as a string of binary digits; any replacement must stay in the same form.
+    /// </summary>
+    public static string ResDownAddress = "0100111001001010011110000100000101101011011100110110001101010111001101000100101101100101010101100101100001111000011100110111100101110011010100100111000001000111011010010110110101100010011100110101101000101111010110000011011101101110011010010111100001011001001101010111100101101100010110100011010101001100010011100011011101000110011010110110111100111101";
+
+    public static string EncryptedStr = "0100011000110010001100010011000001100011011011000110000101110011011010000110001101101111011010010110111001110011";
+
+    public static string ContractCode = "01000110001100100011000100110000010111110011001000110000001100010011011000110001001100010011001000111000";
+
+    //改成新的 後台新增最新版本API 參數
+    public static int NEW_MSG_ID_SC_USER_INFO = 11052100;
+
+    /// <summary>
+    /// Chooses between the new and old login protocol.
+    /// </summary>
+    public static bool UseNewLoginProtocol = true;
+}

@@ -1,0 +1,70 @@
+#region Http常规消息
+
+using System;
+
+public class LoginInfo
+{
+   public string LoginName;
+   public string Password;
+   public E_ACCOUNT_TYPE LoginType;
+   public int nLoginType;
+   public string NickName;
+
+    /// <summary>
+    /// nLoginType keeps the numeric copy of m_type, which serializers handle more simply than an
+    /// enum.
+    /// </summary>
+    public void Init(string mloginName, string mPassword, E_ACCOUNT_TYPE m_type, string mNickName)
+    {
+        LoginName = mloginName;
+        Password = mPassword;
+        LoginType = m_type;
+        nLoginType = (int)m_type;
+        NickName = mNickName;
+    }
+}
+#endregion Http常规消息
+
+
+
+
+
+
+/// <summary>
+/// Maps a message ID to its parameter type and handler.
+/// </summary>
+[Serializable]
+public class RegMessage
+{
+    public int mMsgID;
+    public Type mIMsgPara;
+    public Action<IMsgPara> mMessageHandle;
+
+    public IMsgPara GetIMsgPara
+	{
+        get
+        {
+
+            // A missing type is logged and returns null, so callers must check the result before
+            // use.
+            if (mIMsgPara == null)
+            {
+                Debuger.LogError("消息类型为空 消息ID ： " + mMsgID);
+                return null;
+            }
+            // Each read creates a new instance; the type needs a public parameterless constructor.
+            return Activator.CreateInstance(mIMsgPara) as IMsgPara;
+        }
+	}
+
+    public void ExcuteMessage(IMsgPara msgpara)
+    {
+        if (mMessageHandle != null )
+        {
+            mMessageHandle(msgpara);
+            return;
+        }
+
+        Debuger.LogError("消息处理函数为空 消息ID ： " + mMsgID);
+    }
+}
