@@ -83,7 +83,7 @@ public class ConfigInfoManager : Manager
         JsonData data = JsonMapper.ToObject(text);
         // Each present section appends to its list, so calling this twice creates duplicate
         // entries.
-        if (data.Contains("ipadress"))
+        if (data.ContainsKey("ipadress"))
         {
             string ip = data["ipadress"]["ip"].ToString();
             int port = int.Parse(data["ipadress"]["port"].ToString());
@@ -91,7 +91,7 @@ public class ConfigInfoManager : Manager
             ServerAddressInfo addressInfo = GMUtil.ServerAddressParse(ip, port, websocket);
             this.ConfigInfoManager.GameServerInfoList.Add(addressInfo);
         }
-        if (data.Contains("broadcastaddress"))
+        if (data.ContainsKey("broadcastaddress"))
         {
             string ip = data["broadcastaddress"]["ip"].ToString();
             int port = int.Parse(data["broadcastaddress"]["port"].ToString());
@@ -99,7 +99,7 @@ public class ConfigInfoManager : Manager
             ServerAddressInfo addressInfo = GMUtil.ServerAddressParse(ip, port, websocket);
             this.ConfigInfoManager.BroadcastServerInfoList.Add(addressInfo);
         }
-        if (data.Contains("service"))
+        if (data.ContainsKey("service"))
         {
             string url = data["service"]["url"].ToString();
             WebRequestList.Add(url);

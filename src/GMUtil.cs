@@ -404,4 +404,25 @@ public class GMUtil
         texture2d.Apply();
         return texture2d;
     }
+
+    //重新查找 Shader: materials of a loaded asset take the shader of the same name found here
+    public static void ResetShader(UnityEngine.Object obj)
+    {
+        GameObject go = obj as GameObject;
+        if (go == null)
+        {
+            return;
+        }
+        foreach (Renderer r in go.GetComponentsInChildren<Renderer>(true))
+        {
+            foreach (Material m in r.sharedMaterials)
+            {
+                Shader shader = (m != null && m.shader != null) ? Shader.Find(m.shader.name) : null;
+                if (shader != null)
+                {
+                    m.shader = shader;
+                }
+            }
+        }
+    }
 }

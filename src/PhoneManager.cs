@@ -7,17 +7,6 @@ using UnityEngine.Networking;
 using System.Text;
 
 /// <summary>
-/// js传入到unity的数据类型
-/// </summary>
-public class WebGLMsgData
-{
-    //请求类型
-    public string type;
-    //传入的数据
-    public string msg;
-}
-
-/// <summary>
 /// 设备平台相关功能
 /// </summary>
 public class PhoneManager : MonoBehaviour

@@ -6,15 +6,7 @@ using UnityEngine.UI;
 using System.Linq;
 using UnityEngine.EventSystems;
 using System.Net.Sockets;
-using Net;
-using Protocol;
-using CustomerNet = Net.CustomerNetWork.Net.TCPSocket;
-using CustomerNetEvent = Net.CustomerNetWork.Net.TCPSocketEvent;
-using Main;
 using UnityEngine.Events;
-using cscall_h5_game;
-using GameProtocol;
-using KCPNetWork;
 
 /// <summary>
 /// Owns the game and broadcast connections. Each is rotated across its configured address list, and
