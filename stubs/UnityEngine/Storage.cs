@@ -1,0 +1,165 @@
+// Stand-in for Unity's PlayerPrefs, Resources, TextAsset and Debug: plain C# that lets the project's scripts run.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Text;
+
+namespace UnityEngine
+{
+    /// <summary>Kept in Application.dataPath/PlayerPrefs.txt: loaded on first use, written by Save.</summary>
+    public static class PlayerPrefs
+    {
+        static readonly object s_Lock = new object();
+        static readonly Dictionary<string, string> s_Values = new Dictionary<string, string>();
+        internal static bool s_Loaded;
+
+        static string FilePath { get { return Path.Combine(Application.dataPath, "PlayerPrefs.txt"); } }
+
+        // One entry a line: kind (i or s), tab, key, tab, value; backslash, tab and newline escaped.
+        static void Load()
+        {
+            if (s_Loaded) return;
+            s_Loaded = true;
+            if (!File.Exists(FilePath)) return;
+            foreach (var line in File.ReadAllLines(FilePath, Encoding.UTF8))
+            {
+                var parts = line.Split('\t');
+                if (parts.Length != 3) continue;
+                s_Values[parts[0] + Unescape(parts[1])] = Unescape(parts[2]);
+            }
+        }
+
+        public static int GetInt(string key, int defaultValue = 0)
+        {
+            lock (s_Lock)
+            {
+                Load();
+                return s_Values.TryGetValue("i" + key, out var v) && int.TryParse(v, out int n) ? n : defaultValue;
+            }
+        }
+        public static string GetString(string key, string defaultValue = "")
+        {
+            lock (s_Lock)
+            {
+                Load();
+                return s_Values.TryGetValue("s" + key, out var v) ? v : defaultValue;
+            }
+        }
+        public static void SetInt(string key, int value) { lock (s_Lock) { Load(); s_Values["i" + key] = value.ToString(); } }
+        public static void SetString(string key, string value) { lock (s_Lock) { Load(); s_Values["s" + key] = value ?? ""; } }
+
+        public static void Save()
+        {
+            lock (s_Lock)
+            {
+                Load();
+                var sb = new StringBuilder();
+                foreach (var kv in s_Values)
+                    sb.Append(kv.Key[0]).Append('\t').Append(Escape(kv.Key.Substring(1))).Append('\t').Append(Escape(kv.Value)).Append('\n');
+                Directory.CreateDirectory(Application.dataPath);
+                File.WriteAllText(FilePath, sb.ToString(), new UTF8Encoding(false));
+            }
+        }
+
+        /// <summary>Empties the prefs in memory; the file is not read again (until the data folder changes).</summary>
+        internal static void Reset() { lock (s_Lock) { s_Values.Clear(); s_Loaded = true; } }
+
+        static string Escape(string s) { return s.Replace("\\", "\\\\").Replace("\t", "\\t").Replace("\n", "\\n").Replace("\r", "\\r"); }
+        static string Unescape(string s)
+        {
+            var sb = new StringBuilder();
+            for (int i = 0; i < s.Length; i++)
+            {
+                if (s[i] != '\\' || i + 1 == s.Length) { sb.Append(s[i]); continue; }
+                char c = s[++i];
+                sb.Append(c == 't' ? '\t' : c == 'n' ? '\n' : c == 'r' ? '\r' : c);
+            }
+            return sb.ToString();
+        }
+    }
+
+    public class TextAsset : Object
+    {
+        readonly byte[] m_Bytes;
+        public TextAsset() : this("") { }
+        public TextAsset(string text) { m_Bytes = new UTF8Encoding(false).GetBytes(text ?? ""); }
+        /// <summary>Stand-in only: an asset over raw bytes (files and bundle entries).</summary>
+        public TextAsset(string name, byte[] bytes) { this.name = name; m_Bytes = bytes ?? new byte[0]; }
+
+        public byte[] bytes { get { return (byte[])m_Bytes.Clone(); } }
+        /// <summary>The bytes decoded as UTF-8 (a byte order mark is dropped).</summary>
+        public string text { get { return new UTF8Encoding(false).GetString(m_Bytes).TrimStart('\uFEFF'); } }
+        public override string ToString() { return text; }
+    }
+
+    /// <summary>Loads from Application.dataPath/Resources; path is relative and without extension.</summary>
+    public static class Resources
+    {
+        static readonly string[] s_TextExtensions = { ".txt", ".bytes", ".json", ".xml", ".csv", ".html", ".htm", ".yaml", ".fnt" };
+        static readonly Dictionary<Type, Func<string, Object>> s_Loaders = new Dictionary<Type, Func<string, Object>>();
+
+        /// <summary>Stand-in only: other stand-ins (e.g. a sprite atlas) say how to make their type from a file.
+        /// The type's static constructor is run before each lookup, so it may register itself there.</summary>
+        public static void RegisterLoader(Type type, Func<string, Object> loadFromFile)
+        {
+            lock (s_Loaders) s_Loaders[type] = loadFromFile;
+        }
+
+        public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
+        public static Object Load(string path) { return Load(path, typeof(Object)); }
+
+        public static Object Load(string path, Type systemTypeInstance)
+        {
+            string basePath = Path.Combine(Application.dataPath, "Resources", path.Replace('\\', '/'));
+            string dir = Path.GetDirectoryName(basePath), file = Path.GetFileName(basePath);
+            if (!Directory.Exists(dir)) return null;
+            var candidates = new List<string>();
+            foreach (var f in Directory.GetFiles(dir, file + ".*"))
+                if (Path.GetFileNameWithoutExtension(f) == file && !f.EndsWith(".meta")) candidates.Add(f);
+            if (File.Exists(basePath)) candidates.Add(basePath);
+            if (candidates.Count == 0) return null;
+
+            if (systemTypeInstance == typeof(TextAsset) || systemTypeInstance == typeof(Object))
+            {
+                foreach (var ext in s_TextExtensions)
+                    foreach (var f in candidates)
+                        if (string.Equals(Path.GetExtension(f), ext, StringComparison.OrdinalIgnoreCase))
+                            return new TextAsset(file, File.ReadAllBytes(f));
+                if (systemTypeInstance == typeof(TextAsset)) return null;
+            }
+
+            System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(systemTypeInstance.TypeHandle);
+            Func<string, Object> loader = null;
+            lock (s_Loaders)
+                foreach (var kv in s_Loaders)
+                    if (systemTypeInstance.IsAssignableFrom(kv.Key)) { loader = kv.Value; break; }
+            if (loader == null) return null;
+            foreach (var f in candidates)
+            {
+                var o = loader(f);
+                if (o != null) { if (string.IsNullOrEmpty(o.name)) o.name = file; return o; }
+            }
+            return null;
+        }
+
+        /// <summary>Nothing is cached, so nothing is unloaded; the operation is done at once.</summary>
+        public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation(true); }
+    }
+
+    public static class Debug
+    {
+        static readonly object s_Lock = new object();
+        static void Write(string level, object message)
+        {
+            lock (s_Lock)
+            {
+                if (level == null) Console.Out.WriteLine(message);
+                else Console.Error.WriteLine(level + message);
+            }
+        }
+        public static void Log(object message) { Write(null, message); }
+        public static void LogWarning(object message) { Write("Warning: ", message); }
+        public static void LogError(object message) { Write("Error: ", message); }
+        public static void LogException(Exception exception) { Write("Exception: ", exception); }
+    }
+}

@@ -1,0 +1,164 @@
+// Stand-in for Unity's UnityEngine.Transform and RectTransform: plain C# that lets the project's scripts run.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public class Transform : Component, IEnumerable
+    {
+        internal Transform m_Parent;
+        internal readonly List<Transform> m_Children = new List<Transform>();
+        Vector3 m_LocalPosition = Vector3.zero;
+        Quaternion m_LocalRotation = Quaternion.identity;
+        Vector3 m_LocalScale = Vector3.one;
+
+        internal Transform() { }
+
+        public Transform parent { get { return m_Parent; } set { SetParent(value, true); } }
+        public int childCount { get { return m_Children.Count; } }
+        public Transform GetChild(int index) { return m_Children[index]; }
+        public IEnumerator GetEnumerator() { return m_Children.ToArray().GetEnumerator(); }
+
+        public void SetParent(Transform p) { SetParent(p, true); }
+        public void SetParent(Transform p, bool worldPositionStays)
+        {
+            if (ReferenceEquals(p, m_Parent)) return;
+            for (var t = p; t != null; t = t.m_Parent)
+                if (ReferenceEquals(t, this)) throw new InvalidOperationException("SetParent would make a cycle");
+            Vector3 pos = position, scale = lossyScale; Quaternion rot = rotation;
+            bool wasActive = gameObject.activeInHierarchy;
+            if (m_Parent != null) m_Parent.m_Children.Remove(this);
+            m_Parent = p;
+            if (p != null) p.m_Children.Add(this);
+            if (worldPositionStays)
+            {
+                position = pos; rotation = rot;
+                Vector3 ps = p != null ? p.lossyScale : Vector3.one;
+                m_LocalScale = new Vector3(Div(scale.x, ps.x), Div(scale.y, ps.y), Div(scale.z, ps.z));
+            }
+            if (wasActive != gameObject.activeInHierarchy) Lifecycle.RefreshTree(gameObject);
+        }
+        static float Div(float a, float b) { return b == 0f ? a : a / b; }
+
+        /// <summary>Finds a descendant by a relative path of child names, e.g. "Content/Title".</summary>
+        public Transform Find(string path)
+        {
+            Transform cur = this;
+            foreach (var part in path.Split('/'))
+            {
+                Transform next = null;
+                foreach (var c in cur.m_Children)
+                    if (c.gameObject.name == part && !c.m_Destroyed) { next = c; break; }
+                if (next == null) return null;
+                cur = next;
+            }
+            return cur;
+        }
+
+        public virtual Vector3 localPosition { get { return m_LocalPosition; } set { m_LocalPosition = value; } }
+        public Quaternion localRotation { get { return m_LocalRotation; } set { m_LocalRotation = value.normalized; } }
+        public Vector3 localScale { get { return m_LocalScale; } set { m_LocalScale = value; } }
+
+        public Vector3 position
+        {
+            get { return m_Parent == null ? localPosition : m_Parent.TransformPoint(localPosition); }
+            set { localPosition = m_Parent == null ? value : m_Parent.InverseTransformPoint(value); }
+        }
+        public Quaternion rotation
+        {
+            get { return m_Parent == null ? m_LocalRotation : m_Parent.rotation * m_LocalRotation; }
+            set { localRotation = m_Parent == null ? value : Quaternion.Inverse(m_Parent.rotation) * value; }
+        }
+        public Vector3 lossyScale
+        {
+            get { return m_Parent == null ? m_LocalScale : Vector3.Scale(m_Parent.lossyScale, m_LocalScale); }
+        }
+        public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
+        public Vector3 localEulerAngles { get { return m_LocalRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
+
+        public Vector3 forward { get { return rotation * Vector3.forward; } set { rotation = Quaternion.LookRotation(value); } }
+        public Vector3 up { get { return rotation * Vector3.up; } }
+        public Vector3 right { get { return rotation * Vector3.right; } }
+
+        public Vector3 TransformDirection(Vector3 direction) { return rotation * direction; }
+        public Vector3 TransformPoint(Vector3 p)
+        {
+            Vector3 local = localPosition + m_LocalRotation * Vector3.Scale(m_LocalScale, p);
+            return m_Parent == null ? local : m_Parent.TransformPoint(local);
+        }
+        public Vector3 InverseTransformPoint(Vector3 p)
+        {
+            Vector3 local = m_Parent == null ? p : m_Parent.InverseTransformPoint(p);
+            Vector3 v = Quaternion.Inverse(m_LocalRotation) * (local - localPosition);
+            return new Vector3(Div(v.x, m_LocalScale.x), Div(v.y, m_LocalScale.y), Div(v.z, m_LocalScale.z));
+        }
+
+        internal virtual void CopyFrom(Transform other)
+        {
+            m_LocalPosition = other.m_LocalPosition;
+            m_LocalRotation = other.m_LocalRotation;
+            m_LocalScale = other.m_LocalScale;
+            m_Parent = other.m_Parent;
+            if (m_Parent != null) m_Parent.m_Children[m_Parent.m_Children.IndexOf(other)] = this;
+            foreach (var c in other.m_Children) { c.m_Parent = this; m_Children.Add(c); }
+            other.m_Children.Clear();
+            other.m_Parent = null;
+        }
+    }
+
+    public sealed class RectTransform : Transform
+    {
+        public Vector2 anchorMin { get; set; } = new Vector2(0.5f, 0.5f);
+        public Vector2 anchorMax { get; set; } = new Vector2(0.5f, 0.5f);
+        public Vector2 pivot { get; set; } = new Vector2(0.5f, 0.5f);
+        public Vector2 sizeDelta { get; set; } = new Vector2(100f, 100f);
+
+        Rect ParentRect { get { return m_Parent is RectTransform p ? p.rect : new Rect(0, 0, 0, 0); } }
+
+        /// <summary>The local rectangle: its size is sizeDelta plus the anchors' share of the parent's size.</summary>
+        public Rect rect
+        {
+            get
+            {
+                Rect pr = ParentRect;
+                float w = sizeDelta.x + (anchorMax.x - anchorMin.x) * pr.width;
+                float h = sizeDelta.y + (anchorMax.y - anchorMin.y) * pr.height;
+                return new Rect(-pivot.x * w, -pivot.y * h, w, h);
+            }
+        }
+
+        Vector2 AnchorReference
+        {
+            get
+            {
+                Rect pr = ParentRect;
+                float ax = Mathf.Lerp(anchorMin.x, anchorMax.x, pivot.x), ay = Mathf.Lerp(anchorMin.y, anchorMax.y, pivot.y);
+                return new Vector2(pr.x + ax * pr.width, pr.y + ay * pr.height);
+            }
+        }
+
+        /// <summary>Position of the pivot relative to the anchors' reference point.</summary>
+        public Vector2 anchoredPosition
+        {
+            get { Vector3 lp = localPosition; Vector2 r = AnchorReference; return new Vector2(lp.x - r.x, lp.y - r.y); }
+            set { Vector2 r = AnchorReference; localPosition = new Vector3(value.x + r.x, value.y + r.y, localPosition.z); }
+        }
+
+        /// <summary>World corners: bottom-left, top-left, top-right, bottom-right.</summary>
+        public void GetWorldCorners(Vector3[] fourCornersArray)
+        {
+            Rect r = rect;
+            fourCornersArray[0] = TransformPoint(new Vector3(r.xMin, r.yMin, 0));
+            fourCornersArray[1] = TransformPoint(new Vector3(r.xMin, r.yMax, 0));
+            fourCornersArray[2] = TransformPoint(new Vector3(r.xMax, r.yMax, 0));
+            fourCornersArray[3] = TransformPoint(new Vector3(r.xMax, r.yMin, 0));
+        }
+
+        internal override void CopyFrom(Transform other)
+        {
+            base.CopyFrom(other);
+            if (other is RectTransform o) { anchorMin = o.anchorMin; anchorMax = o.anchorMax; pivot = o.pivot; sizeDelta = o.sizeDelta; }
+        }
+    }
+}
