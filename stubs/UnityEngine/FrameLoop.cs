@@ -14,7 +14,7 @@ namespace UnityEngine
         static readonly List<Coroutine> s_Coroutines = new List<Coroutine>();
         static readonly List<AsyncOperation> s_Operations = new List<AsyncOperation>();
         static readonly Stopwatch s_Clock = Stopwatch.StartNew();
-        static double s_LastFrame = -1;
+        static double s_LastFrame; // real time of the last frame (or of the start / Reset)
         static bool s_InStep;
 
         /// <summary>Raised once a frame after LateUpdate (tween engines and similar stand-ins hook in here).</summary>
@@ -39,7 +39,7 @@ namespace UnityEngine
             try
             {
                 double now = RealTime;
-                float dt = s_LastFrame < 0 ? 0f : (float)(now - s_LastFrame);
+                float dt = (float)(now - s_LastFrame);
                 s_LastFrame = now;
                 Time.Advance(dt);
                 Input.BeginFrame();
@@ -104,13 +104,23 @@ namespace UnityEngine
             Ticked = null;
             QuitRequested = false;
             LastException = null;
-            s_LastFrame = -1;
+            s_LastFrame = RealTime;
             s_InStep = false;
             Time.Reset();
             Input.Reset();
             Screen.Reset();
             PlayerPrefs.Reset();
             Application.Reset();
+        }
+
+        /// <summary>The host's window gains or loses focus: OnApplicationFocus(focus), then OnApplicationPause(!focus),
+        /// go to every live behaviour, as in Unity.</summary>
+        public static void SetFocus(bool focus)
+        {
+            foreach (var mb in Lifecycle.s_Behaviours.ToArray())
+                if (!mb.m_Destroyed && mb.m_Awoken) mb.Send("OnApplicationFocus", focus);
+            foreach (var mb in Lifecycle.s_Behaviours.ToArray())
+                if (!mb.m_Destroyed && mb.m_Awoken) mb.Send("OnApplicationPause", !focus);
         }
 
         internal static void Report(Exception e)
