@@ -125,11 +125,16 @@ namespace DG.Tweening
                 (a, b) => a + b, (s, e, r) => e - s, (s, c, k) => s + c * k), null);
         }
 
+        static int lastFrame;
+
         internal static T Add<T>(T t, object target) where T : Tween
         {
+            // FrameLoop.Reset (tests) drops every Ticked subscriber and restarts the frame count:
+            // forget the tweens of before and subscribe again (at most once).
+            if (Time.frameCount < lastFrame) tweens.Clear();
+            lastFrame = Time.frameCount;
             t.target = target;
             tweens.Add(t);
-            // FrameLoop.Reset drops every Ticked subscriber, so subscribe again (at most once).
             FrameLoop.Ticked -= Update;
             FrameLoop.Ticked += Update;
             return t;
@@ -137,9 +142,9 @@ namespace DG.Tweening
 
         static void Update()
         {
-            float dt = Time.deltaTime;
+            lastFrame = Time.frameCount;
             foreach (Tween t in tweens.ToArray())
-                if (!t.Step(dt)) tweens.Remove(t);
+                if (!t.Step(t.isIndependentUpdate ? Time.unscaledDeltaTime : Time.deltaTime)) tweens.Remove(t);
         }
     }
 
@@ -153,7 +158,7 @@ namespace DG.Tweening
             if (!t.started) { t.loops = loops == 0 ? 1 : loops; t.loopType = loopType; }
             return t;
         }
-        /// <summary>True: runs on unscaled time. The stand-in's frame loop has no time scale, so both run alike.</summary>
+        /// <summary>True: runs on unscaled time, ignoring Time.timeScale.</summary>
         public static T SetUpdate<T>(this T t, bool isIndependentUpdate) where T : Tween { t.isIndependentUpdate = isIndependentUpdate; return t; }
         public static T SetDelay<T>(this T t, float delay) where T : Tween { if (!t.started) t.delay = delay; return t; }
         /// <summary>Makes the end value an offset from the start value; only before the tween starts.</summary>

@@ -135,7 +135,7 @@ namespace UnityEngine
             else if (ext == ".spriteatlas")
                 asset = MakeAtlas(text());
             else if (type == typeof(Object) || typeof(TextAsset).IsAssignableFrom(type) || type.IsAbstract)
-                asset = TextAsset.FromBytes(bytes);
+                asset = new TextAsset(assetName, bytes);
             else if (typeof(Object).IsAssignableFrom(type))
                 asset = (Object)Activator.CreateInstance(type, true);
             else
@@ -175,7 +175,7 @@ namespace UnityEngine
                 if (s != null) sprites.Add(s);
                 else Debug.LogWarning("AssetBundle: sprite atlas names a missing image " + line);
             }
-            return SpriteAtlas.FromSprites(sprites);
+            return new SpriteAtlas("", sprites);
         }
     }
 
