@@ -1,0 +1,154 @@
+// Stand-in for xLua's LuaBase, LuaTable and LuaFunction: C# handles on Lua values (registry references).
+using System;
+using KeraLua;
+
+namespace XLua
+{
+    public abstract class LuaBase : IDisposable
+    {
+        protected internal int luaReference;
+        protected internal LuaEnv luaEnv;
+        bool disposed;
+
+        protected LuaBase(int reference, LuaEnv env)
+        {
+            luaReference = reference;
+            luaEnv = env;
+        }
+
+        ~LuaBase()
+        {
+            Dispose(false);
+        }
+
+        public void Dispose()
+        {
+            Dispose(true);
+            GC.SuppressFinalize(this);
+        }
+
+        /// <summary>Explicit disposal frees the reference now; a finalizer leaves it to LuaEnv.Tick.</summary>
+        protected virtual void Dispose(bool disposeManagedResources)
+        {
+            if (disposed) return;
+            disposed = true;
+            if (luaEnv.IsDisposed) return;
+            if (disposeManagedResources) luaEnv.Unref(luaReference);
+            else luaEnv.EnqueueUnref(luaReference);
+        }
+
+        internal KeraLua.Lua State
+        {
+            get
+            {
+                if (disposed || luaEnv.IsDisposed) throw new ObjectDisposedException(GetType().Name, "the Lua value or its LuaEnv is disposed");
+                return luaEnv.lua;
+            }
+        }
+
+        internal void Push(KeraLua.Lua s)
+        {
+            if (disposed || luaEnv.IsDisposed) throw new ObjectDisposedException(GetType().Name, "the Lua value or its LuaEnv is disposed");
+            s.RawGetInteger(LuaRegistry.Index, luaReference);
+        }
+    }
+
+    public class LuaTable : LuaBase
+    {
+        public LuaTable(int reference, LuaEnv env) : base(reference, env) { }
+
+        /// <summary>t[key] as T; metamethods (__index) take part, as in Lua.</summary>
+        public T Get<T>(string key)
+        {
+            return Get<string, T>(key);
+        }
+
+        public TValue Get<TKey, TValue>(TKey key)
+        {
+            var s = State;
+            var tr = luaEnv.translator;
+            int top = s.GetTop();
+            tr.PushTraceback(s);
+            tr.PushHelper(s, "get");
+            Push(s);
+            tr.Push(s, key);
+            if (s.PCall(2, 1, top + 1) != LuaStatus.OK) throw tr.PopError(s, top);
+            object v = tr.GetObject(s, -1, typeof(TValue));
+            s.SetTop(top);
+            return (TValue)v;
+        }
+
+        /// <summary>t[key] = value; __newindex takes part, as in Lua.</summary>
+        public void Set<TKey, TValue>(TKey key, TValue value)
+        {
+            var s = State;
+            var tr = luaEnv.translator;
+            int top = s.GetTop();
+            tr.PushTraceback(s);
+            tr.PushHelper(s, "set");
+            Push(s);
+            tr.Push(s, key);
+            tr.Push(s, value);
+            if (s.PCall(3, 0, top + 1) != LuaStatus.OK) throw tr.PopError(s, top);
+            s.SetTop(top);
+        }
+
+        public object this[object field]
+        {
+            get { return Get<object, object>(field); }
+            set { Set(field, value); }
+        }
+
+        /// <summary>The raw length (#t without __len), as xLua gives it.</summary>
+        public int Length
+        {
+            get
+            {
+                var s = State;
+                Push(s);
+                int n = (int)s.RawLen(-1);
+                s.Pop(1);
+                return n;
+            }
+        }
+
+        public void SetMetaTable(LuaTable metaTable)
+        {
+            var s = State;
+            Push(s);
+            metaTable.Push(s);
+            s.SetMetaTable(-2);
+            s.Pop(1);
+        }
+
+        public override string ToString()
+        {
+            return "table :" + luaReference;
+        }
+    }
+
+    public class LuaFunction : LuaBase
+    {
+        public LuaFunction(int reference, LuaEnv env) : base(reference, env) { }
+
+        public object[] Call(params object[] args)
+        {
+            return Call(args, null);
+        }
+
+        /// <summary>Calls the function; a Lua error comes back as a LuaException. Results are
+        /// converted to returnTypes (missing results give the type's default).</summary>
+        public object[] Call(object[] args, Type[] returnTypes)
+        {
+            var s = State;
+            var tr = luaEnv.translator;
+            int top = s.GetTop();
+            tr.PushTraceback(s);
+            Push(s);
+            int n = args == null ? 0 : args.Length;
+            for (int i = 0; i < n; i++) tr.Push(s, args[i]);
+            if (s.PCall(n, -1, top + 1) != LuaStatus.OK) throw tr.PopError(s, top);
+            return tr.PopResults(s, top + 2, returnTypes, top);
+        }
+    }
+}
