@@ -1,3 +1,5 @@
+using LuaAPI = XLua.LuaDLL.Lua;
+using RealStatePtr = System.IntPtr;
 using System;
 using UnityEngine;
 using XLua;
