@@ -1,0 +1,116 @@
+using System;
+using System.IO;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using XLua;
+using Xunit;
+
+public class XLuaTests
+{
+    // Runs a hall script through LuaManager (its loader reads <dataPath>/AssetBundle/<hall>/Lua
+    // when hot update is off), hands the script's scope table to check, then shuts Lua down.
+    static void RunHallScript(string lua, Action<LuaManager, LuaTable> check, Action scene = null)
+    {
+        FrameLoop.Reset();
+        string oldDataPath = Application.dataPath;
+        bool oldHot = AppConst.IsUseHotUpdate;
+        string root = Path.Combine(Path.GetTempPath(), "lua_" + Guid.NewGuid().ToString("N"));
+        string dir = Path.Combine(root, "AssetBundle", AppConst.Name_Hall, "Lua");
+        Directory.CreateDirectory(dir);
+        File.WriteAllText(Path.Combine(dir, "T.lua"), lua);
+        scene?.Invoke();
+        var mgr = new GameObject("GameManager").AddComponent<LuaManager>();
+        try
+        {
+            Application.SetDataPath(root);
+            AppConst.IsUseHotUpdate = false;
+            mgr.StartUp(null);
+            check(mgr, mgr.DoString("T"));
+        }
+        finally
+        {
+            mgr.ShutDown(null);
+            AppConst.IsUseHotUpdate = oldHot;
+            Application.SetDataPath(oldDataPath);
+            Directory.Delete(root, true);
+            FrameLoop.Reset();
+        }
+    }
+
+    // The wraps' getters/setters/methods and constructor error, a reflection path for what they
+    // return (TimeSpan), and a Lua error raised from a function C# calls.
+    [Fact]
+    public void Lua_UsesWrappedTypes_AndItsErrorsReachCSharp()
+    {
+        RunHallScript(@"
+            anim = CS.UISpriteAnimation()
+            anim.NamePrefix = 'fish_'
+            anim.Framerate = 12.7
+            anim.Loop = 0
+            anim:Play(); anim:Pause(); anim:ResetToBeginning()
+            local utc = CS.System.TimeZoneInfo.Utc
+            utcId, utcHours, utcDst = utc.Id, utc.BaseUtcOffset.TotalHours, utc.SupportsDaylightSavingTime
+            local ok, err = pcall(CS.System.TimeZoneInfo)
+            ctorError = err
+            function Fail() error('no such fish') end",
+            (mgr, t) =>
+            {
+                var anim = t.Get<UISpriteAnimation>("anim");
+                Assert.Equal("fish_", anim.NamePrefix);
+                Assert.Equal(12, anim.Framerate);
+                Assert.True(anim.Loop);
+                Assert.Equal(TimeZoneInfo.Utc.Id, t.Get<string>("utcId"));
+                Assert.Equal(0.0, t.Get<double>("utcHours"));
+                Assert.False(t.Get<bool>("utcDst"));
+                Assert.Contains("System.TimeZoneInfo does not have a constructor!", t.Get<string>("ctorError"));
+                var e = Assert.Throws<LuaException>(() => mgr.CallFunction(t, "Fail"));
+                Assert.Contains("no such fish", e.Message);
+            });
+    }
+
+    // Lua functions set as UIScrollRectHorAni's callbacks run when C# drags the ScrollRect and
+    // when it centres a grid; the content then eases onto the chosen grid.
+    [Fact]
+    public void UIScrollRectHorAni_CallsLuaCallbacks_OnDragAndCenter()
+    {
+        RunHallScript(@"
+            local ani = CS.UnityEngine.GameObject.Find('Scroll'):GetComponent(typeof(CS.UIScrollRectHorAni))
+            log = ''
+            ani.OnScrollStartDrag = function() log = log .. 'start,' end
+            ani.OnSelectGridChanged = function(i) log = log .. 'select' .. i .. ',' end
+            ani.OnScrollEndDrag = function(i) log = log .. 'end' .. i .. ',' end
+            ani:InitData()",
+            (mgr, t) =>
+            {
+                var go = GameObject.Find("Scroll");
+                var scroll = go.GetComponent<ScrollRect>();
+                var ani = go.GetComponent<UIScrollRectHorAni>();
+                var e = new PointerEventData(null) { delta = new Vector2(-130, 0) };
+                ani.OnBeginDrag(e);
+                scroll.OnDrag(e);
+                ani.OnDrag(e);
+                ani.OnEndDrag(e);
+                Assert.Equal("start,select1,end1,", t.Get<string>("log"));
+                Assert.True(FrameLoop.RunUntil(() => scroll.content.anchoredPosition.x == -100f, 3f));
+                ani.CenterItem(2);
+                ani.CenterItem(5);
+                Assert.Equal("start,select1,end1,select2,", t.Get<string>("log"));
+                Assert.True(FrameLoop.RunUntil(() => scroll.content.anchoredPosition.x == -200f, 3f));
+            },
+            () =>
+            {
+                var go = new GameObject("Scroll", typeof(RectTransform));
+                var content = new GameObject("Content", typeof(RectTransform)).transform as RectTransform;
+                content.SetParent(go.transform);
+                for (int i = 0; i < 3; i++)
+                {
+                    var grid = new GameObject("Grid" + i, typeof(RectTransform)).transform as RectTransform;
+                    grid.SetParent(content);
+                    grid.anchoredPosition = new Vector2(i * 100, 0);
+                }
+                go.AddComponent<ScrollRect>().content = content;
+                go.AddComponent<UIScrollRectHorAni>();
+            });
+    }
+}
