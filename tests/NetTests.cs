@@ -1,0 +1,90 @@
+using UnityEngine;
+using Xunit;
+
+public class NetTests
+{
+    static bool Near(Vector3 a, Vector3 b) => Vector3.Distance(a, b) < 1e-3f;
+
+    [Fact]
+    public void TweenPosition_PlayForward_ReachesTo_FinishesOnce_ResetRestoresFrom()
+    {
+        FrameLoop.Reset();
+        var tw = new GameObject("pos").AddComponent<TweenPosition>();
+        tw.from = new Vector3(1, 2, 3); tw.to = new Vector3(0, 100, 0); tw.duration = 0.2f;
+        int finished = 0;
+        tw.SetOnFinished(() => finished++);
+        tw.ResetToBeginning();
+        Assert.True(Near(tw.transform.localPosition, tw.from));
+        tw.PlayForward();
+        Assert.True(FrameLoop.RunUntil(() => finished > 0, 5));
+        FrameLoop.RunUntil(() => false, 0.1f);
+        Assert.Equal(1, finished);
+        Assert.True(Near(tw.transform.localPosition, tw.to));
+        tw.ResetToBeginning();
+        Assert.True(Near(tw.transform.localPosition, tw.from));
+    }
+
+    [Fact]
+    public void UITweener_ResetWhilePlaying_StopsWithoutFinishing()
+    {
+        FrameLoop.Reset();
+        var tw = new GameObject("scale").AddComponent<TweenScale>();
+        tw.from = Vector3.one; tw.to = new Vector3(3, 3, 3); tw.duration = 1f;
+        int finished = 0;
+        tw.SetOnFinished(() => finished++);
+        tw.PlayForward();
+        Assert.True(FrameLoop.RunUntil(() => tw.transform.localScale.x > 1.2f, 5));
+        tw.ResetToBeginning();
+        FrameLoop.RunUntil(() => false, 0.2f);
+        Assert.True(Near(tw.transform.localScale, Vector3.one));
+        Assert.Equal(0, finished);
+    }
+
+    [Fact]
+    public void TweenRotation_Relative_TurnsByToFromTheCurrentAngles()
+    {
+        FrameLoop.Reset();
+        var tw = new GameObject("rot").AddComponent<TweenRotation>();
+        tw.from = new Vector3(0, 0, 30); tw.to = new Vector3(0, 0, 90); tw.isRelative = true; tw.duration = 0.1f;
+        bool done = false;
+        tw.SetOnFinished(() => done = true);
+        tw.ResetToBeginning();
+        tw.PlayForward();
+        Assert.True(FrameLoop.RunUntil(() => done, 5));
+        Assert.Equal(120f, tw.transform.localEulerAngles.z, 2);
+    }
+
+    [Fact]
+    public void TweenAlpha_DelayedYoyoOfTwoLoops_EndsBackAtFrom()
+    {
+        FrameLoop.Reset();
+        var go = new GameObject("alpha");
+        var tw = go.AddComponent<TweenAlpha>();
+        tw.from = 0.2f; tw.to = 1f; tw.duration = 0.15f; tw.loops = 2; tw.loopType = DG.Tweening.LoopType.Yoyo; tw.startDelay = 0.2f;
+        float peak = 0; int finished = 0;
+        tw.SetOnFinished(() => finished++);
+        tw.ResetToBeginning();
+        tw.PlayForward();
+        FrameLoop.RunUntil(() => false, 0.1f);
+        Assert.Equal(0.2f, go.GetComponent<CanvasGroup>().alpha); // still in the delay
+        Assert.True(FrameLoop.RunUntil(() => { peak = System.Math.Max(peak, go.GetComponent<CanvasGroup>().alpha); return finished > 0; }, 5));
+        Assert.True(peak > 0.9f);
+        Assert.Equal(0.2f, go.GetComponent<CanvasGroup>().alpha, 3);
+        Assert.Equal(1, finished);
+    }
+
+    [Fact]
+    public void TweenTest_KeyA_MovesUp100_KeyS_ReplaysFromFrom()
+    {
+        FrameLoop.Reset();
+        var go = new GameObject("tweentest");
+        var tw = go.AddComponent<TweenPosition>();
+        go.AddComponent<TweenTest>().tween = tw;
+        Input.PressKey(KeyCode.A);
+        Assert.True(FrameLoop.RunUntil(() => Near(go.transform.localPosition, new Vector3(0, 100, 0)), 5));
+        Input.PressKey(KeyCode.S);
+        FrameLoop.Step();
+        Assert.True(go.transform.localPosition.y < 50);
+        Assert.True(FrameLoop.RunUntil(() => Near(go.transform.localPosition, new Vector3(0, 100, 0)), 5));
+    }
+}
