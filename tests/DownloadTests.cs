@@ -10,7 +10,7 @@ public class DownloadTests
 {
     // DownloadManager fetches a game's files five at a time through DownLoadFile over http,
     // checks each file's MD5 when its progress reaches 1 and succeeds once all bytes are in;
-    // a missing file fails the task with NETWORK_ERROR and stops the game's other downloads.
+    // a missing file fails the task once with NETWORK_ERROR and silences the game's other downloads.
     [Fact]
     public void DownloadManager_GetsFilesInBatches_AndFailsOnAMissingFile()
     {
@@ -58,13 +58,13 @@ public class DownloadTests
                     random.NextBytes(bytes);
                     File.WriteAllBytes(Path.Combine(dir, name), bytes);
                     info.ResInfoDict.Add(name, new ABFileMD5Data { SourceName = name, SourcePath = name, Size = bytes.Length, FileMd5 = FileUtil.GetMD5FromFile(Path.Combine(dir, name)) });
-                    if (name == missing) File.Delete(Path.Combine(dir, name));
+                    if (missing.Contains(name)) File.Delete(Path.Combine(dir, name));
                 }
                 return info;
             };
 
             string result = "";
-            DownloadResInfo ok = task(7, 7, null), bad = task(8, 3, "f1.bin");
+            DownloadResInfo ok = task(7, 7, ""), bad = task(8, 4, "f1.bin f2.bin");
             foreach (DownloadResInfo info in new[] { ok, bad })
             {
                 info.SuccessFunc = (id, server) => result += "ok" + id + ";";
