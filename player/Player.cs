@@ -51,7 +51,7 @@ public static class Player
     {
         GameObject uiRoot = new GameObject("UIRoot");
         Transform video = Node(Node(uiRoot.transform, "VideoPanel"), "Video", typeof(RawImage));
-        Node(video, "Video Player", typeof(VideoPlayer)).GetComponent<VideoPlayer>().clip = new VideoClip();
+        Node(video, "Video Player", typeof(VideoPlayer)).GetComponent<VideoPlayer>().clip = new VideoClip("placeholder", 1);
         Node(video.parent, "PlayVideo", typeof(Button));
 
         Transform loading = Node(Node(uiRoot.transform, "UIAnchors"), "LoadingPanel");
