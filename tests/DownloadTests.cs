@@ -1,8 +1,5 @@
 using System;
 using System.IO;
-using System.Net;
-using System.Net.Sockets;
-using System.Threading;
 using UnityEngine;
 using Xunit;
 
@@ -14,36 +11,15 @@ public class DownloadTests
     [Fact]
     public void DownloadManager_GetsFilesInBatches_AndFailsOnAMissingFile()
     {
-        FrameLoop.Reset();
-        string oldDataPath = Application.dataPath;
-        string root = Path.Combine(Path.GetTempPath(), "dl_" + Guid.NewGuid().ToString("N"));
+        string root = TestHost.NewDataFolder();
         string web = Path.Combine(root, "web");
-        var probe = new TcpListener(IPAddress.Loopback, 0);
-        probe.Start();
-        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-        probe.Stop();
-        var listener = new HttpListener();
-        listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
-        listener.Start();
-        new Thread(() =>
-        {
-            while (true)
-            {
-                HttpListenerContext c;
-                try { c = listener.GetContext(); } catch { return; }
-                string f = Path.Combine(web, Uri.UnescapeDataString(c.Request.Url.AbsolutePath).TrimStart('/'));
-                if (File.Exists(f)) { byte[] b = File.ReadAllBytes(f); c.Response.ContentLength64 = b.Length; c.Response.OutputStream.Write(b, 0, b.Length); }
-                else c.Response.StatusCode = 404;
-                c.Response.Close();
-            }
-        }) { IsBackground = true }.Start();
+        var server = new TestHost.StaticServer(web);
         try
         {
-            Application.SetDataPath(root);
             new GameObject("GameManager");
             DownloadManager dm = AppFacade.Instance.AddManager<DownloadManager>("DownloadManager");
             AppFacade.Instance.AddManager<VersionUpdateManager>("VersionUpdateManager");
-            AppFacade.Instance.AddManager<ConfigInfoManager>("ConfigInfoManager").DownResUrl = "http://127.0.0.1:" + port;
+            AppFacade.Instance.AddManager<ConfigInfoManager>("ConfigInfoManager").DownResUrl = server.Url;
 
             var random = new System.Random(1);
             Func<int, int, string, DownloadResInfo> task = (gameID, count, missing) =>
@@ -84,12 +60,7 @@ public class DownloadTests
         }
         finally
         {
-            listener.Close();
-            foreach (string name in new[] { "DownloadManager", "VersionUpdateManager", "ConfigInfoManager" })
-                AppFacade.Instance.RemoveManager(name);
-            FrameLoop.Reset();
-            Application.SetDataPath(oldDataPath);
-            Directory.Delete(root, true);
+            server.Dispose();
         }
     }
 }
