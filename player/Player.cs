@@ -2,6 +2,7 @@
 // name, takes its settings, then runs the engine stand-in's frame loop until Application.Quit or
 // the given time.
 using System;
+using System.Linq;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
@@ -23,6 +24,7 @@ public static class Player
         if (version != null) Application.SetVersion(version);
         if (resUrl != null) UseResourceServer(resUrl);
         BuildScene();
+        FrameLoop.Ticked += ShowScreen;
         FrameLoop.Run(seconds == null ? 0 : float.Parse(seconds));
         return 0;
     }
@@ -34,6 +36,19 @@ public static class Player
     public static void UseResourceServer(string url)
     {
         EncryDataDefine.ResDownAddress = GMUtil.StringToBinary(EncryptUtil.EncryptStringDES(url, EncryDataDefine.PlatformName));
+    }
+
+    static string s_Screen = "";
+
+    /// <summary>
+    /// The screen: the texts shown under UIRoot, printed whenever they change.
+    /// </summary>
+    static void ShowScreen()
+    {
+        GameObject root = GameObject.Find("UIRoot");
+        if (root == null) return;
+        string screen = string.Join(" | ", root.GetComponentsInChildren<TMP_Text>().Where(t => t.text != "").Select(t => t.text));
+        if (screen != s_Screen) Console.WriteLine("[screen] " + (s_Screen = screen));
     }
 
     static string Setting(string[] args, string name)
