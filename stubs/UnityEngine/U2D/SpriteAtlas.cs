@@ -1,14 +1,36 @@
 // Stand-in for Unity's UnityEngine.U2D SpriteAtlas and SpriteAtlasManager: an atlas holds named sprites
 // (filled by whoever loads it: stand-in-only constructor), and a host raises atlasRequested through the
 // stand-in-only SpriteAtlasManager.RequestAtlas, as Unity does when a late-bound atlas is needed.
+// Resources.Load<SpriteAtlas>("A/x") reads Resources/A/x.spriteatlas: one image file (next to it) per line.
 using System;
 using System.Collections.Generic;
+using System.IO;
 
 namespace UnityEngine.U2D
 {
     public class SpriteAtlas : Object
     {
         readonly List<Sprite> m_Sprites = new List<Sprite>();
+
+        static SpriteAtlas() { Resources.RegisterLoader(typeof(SpriteAtlas), LoadFile); }
+
+        static SpriteAtlas LoadFile(string file)
+        {
+            if (!file.EndsWith(".spriteatlas", StringComparison.OrdinalIgnoreCase)) return null;
+            var sprites = new List<Sprite>();
+            foreach (string line in File.ReadAllLines(file))
+            {
+                string image = Path.Combine(Path.GetDirectoryName(file), line.Trim());
+                if (line.Trim().Length == 0) continue;
+                if (!File.Exists(image)) { Debug.LogWarning("SpriteAtlas: missing image " + image); continue; }
+                var tex = new Texture2D(2, 2);
+                tex.LoadImage(File.ReadAllBytes(image));
+                Sprite s = Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), new Vector2(0.5f, 0.5f));
+                s.name = Path.GetFileNameWithoutExtension(image);
+                sprites.Add(s);
+            }
+            return new SpriteAtlas(Path.GetFileNameWithoutExtension(file), sprites);
+        }
 
         // Stand-in only: an atlas named name packing the given sprites.
         public SpriteAtlas(string name, IEnumerable<Sprite> sprites)
