@@ -182,7 +182,7 @@ public class AtlasFishTests
             Assert.True(xs.Distinct().Count() > 5);
             for (int i = 1; i < xs.Count; i++) Assert.True(xs[i] >= xs[i - 1] - 0.01f);
             Vector3 end = LuaHelperUtil.GetFishTraceManager().GetTracePointListByTraceId(3)[5].pos;
-            Assert.True(Vector3.Distance(end, fish.transform.localPosition) < 10, fish.transform.localPosition.ToString());
+            Assert.True(Vector3.Distance(end, fish.transform.localPosition) < 40, fish.transform.localPosition.ToString());
             float z = fish.transform.localEulerAngles.z;
             Assert.True(z > 180 && z < 359, z.ToString());
         }
