@@ -192,7 +192,7 @@ public class WidgetTests
         var t2 = go.AddComponent<TriggerBehaviour2D>();
         t2.onTriggerExit2DCallBack = c => log.Add("t2 exit " + c.name);
 
-        var col = other.AddComponent<BoxCollider>();
+        var col = other.AddComponent<Collider>();
         var col2 = other.AddComponent<Collider2D>();
         foreach (var m in new[] { "OnCollisionEnter", "OnCollisionStay", "OnCollisionExit" }) go.SendMessage(m, new Collision(col));
         foreach (var m in new[] { "OnCollisionEnter2D", "OnCollisionStay2D", "OnCollisionExit2D" }) go.SendMessage(m, new Collision2D(col2));
