@@ -88,7 +88,7 @@ public sealed class ServerContent
         using (var zip = new ZipOutputStream(ms))
             foreach (var f in files)
             {
-                zip.PutNextEntry(new ZipEntry(f.Key));
+                zip.PutNextEntry(new ZipEntry(f.Key) { DateTime = new DateTime(2020, 1, 1) }); // same bytes on each Publish
                 zip.Write(f.Value, 0, f.Value.Length);
             }
         return ms.ToArray();
