@@ -51,7 +51,7 @@ public class GMSocket : GMSocketBase
         socket.EndConnect(ar);  //必须是使用了BeginConnect方法才能调用
 
         //开始接收数据
-        socket.BeginReceive(readBuff, buffCount, readBuff.Length - buffCount, SocketFlags.None, ReceiveCb, null);
+        socket.BeginReceive(readBuff, buffCount, readBuff.Length - buffCount, SocketFlags.None, ReceiveCb, socket);
 
         //通知连接上
         if (connectCallback != null)
@@ -65,7 +65,7 @@ public class GMSocket : GMSocketBase
     {
         try
         {
-            if (socket == null)
+            if (socket == null || ar.AsyncState != socket) // a closed socket's late callback must not end a receive on its successor
             {
                 return; //为空防止空指针异常
             }
@@ -96,7 +96,7 @@ public class GMSocket : GMSocketBase
             DismantleData();//拆包
             // Receive resumes at buffCount so the unparsed tail left by DismantleData is kept in
             // front of new data.
-            socket.BeginReceive(readBuff, buffCount, readBuff.Length - buffCount, SocketFlags.None, ReceiveCb, null); //重复挂起
+            socket.BeginReceive(readBuff, buffCount, readBuff.Length - buffCount, SocketFlags.None, ReceiveCb, socket); //重复挂起
         }
         catch (Exception ex)
         {

@@ -176,6 +176,7 @@ public class GMWebSocket : GMSocketBase
         {
             if (webSocket != null)
             {
+                RemoveHandle(); // the closed socket's late OnClosed would otherwise strip the next socket's handlers
                 webSocket.Close();
             }
             webSocket = null;
