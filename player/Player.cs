@@ -12,17 +12,19 @@ public static class Player
 {
     /// <summary>
     /// Settings: --data DIR (the data folder; default the build output), --res-url URL (the
-    /// resource server), --seconds N (how long to run; 0 runs until Application.Quit), --version N.
+    /// resource server), --seconds N (how long to run; 0 runs until Application.Quit), --version N,
+    /// --web-cache DIR (run as a WebGL build hosted by the web page, which caches in DIR).
     /// Each may also come from the environment as PLAYER_DATA, PLAYER_RES_URL, PLAYER_SECONDS,
-    /// PLAYER_VERSION.
+    /// PLAYER_VERSION, PLAYER_WEB_CACHE.
     /// </summary>
     public static int Main(string[] args)
     {
         string data = Setting(args, "data"), resUrl = Setting(args, "res-url");
-        string seconds = Setting(args, "seconds"), version = Setting(args, "version");
+        string seconds = Setting(args, "seconds"), version = Setting(args, "version"), webCache = Setting(args, "web-cache");
         if (data != null) Application.SetDataPath(data);
         if (version != null) Application.SetVersion(version);
         if (resUrl != null) UseResourceServer(resUrl);
+        if (webCache != null) UseWebPage(webCache);
         BuildScene();
         FrameLoop.Ticked += ShowScreen;
         FrameLoop.Run(seconds == null ? 0 : float.Parse(seconds));
@@ -36,6 +38,16 @@ public static class Player
     public static void UseResourceServer(string url)
     {
         EncryDataDefine.ResDownAddress = GMUtil.StringToBinary(EncryptUtil.EncryptStringDES(url, EncryDataDefine.PlatformName));
+    }
+
+    /// <summary>
+    /// A WebGL build with the web cache: the page hosting it answers its calls and keeps the
+    /// downloaded resources in cacheFolder (null: a browser without storage).
+    /// </summary>
+    public static void UseWebPage(string cacheFolder)
+    {
+        AppConst.IsUseWebGL = AppConst.IsUseWebCache = true;
+        WebPage.Host(cacheFolder);
     }
 
     static string s_Screen = "";

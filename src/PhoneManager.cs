@@ -118,6 +118,7 @@ public class PhoneManager : MonoBehaviour
 
     public void MyUnityCallJs(string typeName, string value)
     {
+        Application.ExternalCall(typeName, value);
 	}
 
     //js调用unity，webgl相关方法
@@ -139,7 +140,7 @@ public class PhoneManager : MonoBehaviour
 
     public string MyGetIsSupportPlayVideo()
     {
-        return "";
+        return WebPage.MyGetIsSupportPlayVideo();
     }
 
     public void SetCaptureAllKeyboardInput(bool bol)

@@ -111,7 +111,7 @@ public class ViewTests
     }
 
     // An MP4 holding only its movie header: `seconds` long.
-    static byte[] Mp4(double seconds)
+    internal static byte[] Mp4(double seconds)
     {
         byte[] b = new byte[36];
         Action<int, uint> u32 = (at, v) => { b[at] = (byte)(v >> 24); b[at + 1] = (byte)(v >> 16); b[at + 2] = (byte)(v >> 8); b[at + 3] = (byte)v; };

@@ -89,6 +89,16 @@ namespace UnityEngine
                 if (!mb.m_Destroyed && mb.m_Awoken) mb.Send("OnApplicationQuit");
         }
 
+        /// <summary>Stand-in only: the web page hosting a WebGL build; ExternalCall hands it each call (null: no page).</summary>
+        public static Action<string, object[]> Page;
+
+        /// <summary>Calls the hosting page's JavaScript function of that name; without a page the call goes nowhere.</summary>
+        public static void ExternalCall(string functionName, params object[] args)
+        {
+            if (Page != null) Page(functionName, args);
+            else Debug.LogWarning("Application.ExternalCall without a page: " + functionName);
+        }
+
         public static void OpenURL(string url)
         {
             LastOpenedURL = url;
@@ -101,6 +111,7 @@ namespace UnityEngine
             s_Version = "1";
             targetFrameRate = -1;
             LastOpenedURL = null;
+            Page = null;
         }
     }
 
