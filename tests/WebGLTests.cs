@@ -62,4 +62,62 @@ public class WebGLTests
             Assert.Equal(new[] { content.Rel + "/version_1.json" }, server.Requests.Select(r => r.Split('?')[0]).Distinct());
         }
     }
+
+    // A browser without storage: the page answers 100, the boot goes on and the bundles come from the server.
+    [Fact]
+    public void WebGL_PageWithoutCache_BootsFromTheServer()
+    {
+        using (var server = new TestHost.StaticServer(Temp("res")))
+        {
+            var content = new ServerContent(server.Root);
+            content.Publish();
+            StartInPage(server, null);
+            Assert.True(FrameLoop.RunUntil(() => Booted() != "", 20));
+            Assert.Contains(content.Rel + "/version_1/" + content.LuaBundle, server.Requests);
+            Assert.DoesNotContain(content.Rel + "/version_1/resources.zip", server.Requests);
+        }
+    }
+
+    // A game's web resources as Lua asks: the check answers 51, the page downloads them into its cache
+    // (UPDATE_RES_ALL_COMPLETE), and the next check answers 50 from the cache; a file missing on the
+    // server answers 66; a download stopped at once is cancelled in the page, which keeps nothing of it.
+    [Fact]
+    public void WebGL_GameRes_CheckDownloadFailAndStop()
+    {
+        using (var server = new TestHost.StaticServer(Temp("res")))
+        {
+            new ServerContent(server.Root).Publish();
+            var fish = new ServerContent(server.Root, 101) { HallVersion = 2 };
+            fish.Publish();
+            new ServerContent(server.Root, 102).Publish();
+            File.Delete(Path.Combine(new ServerContent(server.Root, 102).Dir, "resources.zip"));
+            new ServerContent(server.Root, 103).Publish();
+            string cache = Temp("cache");
+            List<string> seen = StartInPage(server, cache, "CSTOLUA_CheckGameResCB", "UPDATE_RES_ALL_COMPLETE");
+            Assert.True(FrameLoop.RunUntil(() => Booted() != "", 20));
+            VersionUpdateManager vum = LuaHelperUtil.GetVersionUpdateManager();
+            Action<int, string> expect = (id, what) => Assert.True(FrameLoop.RunUntil(() => seen.Contains(what.Replace("#", id.ToString())), 10), what);
+
+            vum.StartCheckGameResVersion(101);
+            expect(101, "CSTOLUA_CheckGameResCB #,51");
+            vum.StartDownloadGameRes(101);
+            expect(101, "UPDATE_RES_ALL_COMPLETE #");
+            Assert.StartsWith(new Uri(cache).AbsoluteUri, vum.GetWebVersionInfoUrl(101, fish.LuaBundle));
+            vum.StartCheckGameResVersion(101);
+            expect(101, "CSTOLUA_CheckGameResCB #,50");
+
+            vum.StartCheckGameResVersion(102);
+            expect(102, "CSTOLUA_CheckGameResCB #,51");
+            vum.StartDownloadGameRes(102);
+            expect(102, "CSTOLUA_CheckGameResCB #,66");
+
+            vum.StartCheckGameResVersion(103);
+            expect(103, "CSTOLUA_CheckGameResCB #,51");
+            vum.StartDownloadGameRes(103);
+            vum.StopDownloadSingleGameRes(103);
+            FrameLoop.RunUntil(() => false, 0.5f);
+            Assert.Equal(new[] { "CSTOLUA_CheckGameResCB 103,51" }, seen.Where(s => s.Contains(" 103")));
+            Assert.Empty(Directory.GetDirectories(Path.Combine(cache, "English", ServerContent.Hall, "103_-1")));
+        }
+    }
 }

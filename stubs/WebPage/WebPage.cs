@@ -63,14 +63,16 @@ public static class WebPage
         }
     }
 
-    /// <summary>Fetches the listed files into a new folder (zips unpacked), reporting progress per file; on success
-    /// the folder replaces the game's cached version and its files are answered, else code 104.</summary>
+    /// <summary>Fetches the listed files into a new folder (zips unpacked), reporting progress per file, then
+    /// finishes on the main thread as the page's script does.</summary>
     static async Task Download(JsonData req, CancellationToken cancel)
     {
         string part = Path.Combine(Folder(req), "download_" + Guid.NewGuid().ToString("N"));
-        JsonData files = req["ResInfoDict"], done = Msg(req, 104);
+        JsonData files = req["ResInfoDict"];
+        bool fetched = false;
         try
         {
+            Directory.CreateDirectory(part);
             for (int i = 0; i < files.Count; i++)
             {
                 HttpResponseMessage res = await s_Http.GetAsync((string)files[i]["SourcePath"], cancel);
@@ -83,14 +85,25 @@ public static class WebPage
                 progress["data"] = (i + 1.0) / files.Count;
                 Reply("BeginDownloadWebResInfo", progress, cancel);
             }
-            cancel.ThrowIfCancellationRequested();
+            fetched = true;
+        }
+        catch (Exception e) { Debug.LogWarning("The page's download stopped: " + e.Message); }
+        FrameLoop.Post(() => Finish(req, part, fetched, cancel));
+    }
+
+    /// <summary>On the main thread, as the page's script: unless cancelled, the fetched files replace the game's
+    /// cached version and are answered (101); a failure is answered 104.</summary>
+    static void Finish(JsonData req, string part, bool fetched, CancellationToken cancel)
+    {
+        JsonData done = Msg(req, 104);
+        if (fetched && !cancel.IsCancellationRequested && Application.Page != null)
+        {
             foreach (string old in Directory.GetDirectories(Folder(req), "version_*")) Directory.Delete(old, true);
             Directory.Move(part, Version(req));
             done["code"] = 101;
             done["data"] = Files(Version(req));
         }
-        catch (Exception e) { Debug.LogWarning("The page's download stopped: " + e.Message); }
-        finally { if (Directory.Exists(part)) Directory.Delete(part, true); }
+        if (Directory.Exists(part)) Directory.Delete(part, true);
         Reply("BeginDownloadWebResInfo", done, cancel);
     }
 
@@ -137,7 +150,7 @@ public static class WebPage
         string json = message.ToJson();
         FrameLoop.Post(() =>
         {
-            if (Application.Page != null && !cancel.IsCancellationRequested) GameObject.Find("GameManager").SendMessage("JsCallUnity", json);
+            if (Application.Page != null && !cancel.IsCancellationRequested) GameObject.Find("GameManager")?.SendMessage("JsCallUnity", json);
         });
     }
 }
