@@ -81,7 +81,7 @@ public class WebDataTests
                 form.AddField("user", "ann");
                 web.BeginRequestByPost(server.Url + "p", form, h => posted = h.text, () => posted = "failed");
                 lua.Get<Action<string>>("Post")(server.Url + "lua");
-                Assert.True(FrameLoop.RunUntil(() => got != null && posted != null && lua.Get<string>("withHeader") != null, 10));
+                Assert.True(FrameLoop.RunUntil(() => got != null && posted != null && lua.Get<string>("withHeader") != null && lua.Get<string>("posted") != null, 10));
 
                 Assert.Equal("GET /q?a=1 token= type=\n", got);
                 Assert.Equal("POST /p token= type=application/x-www-form-urlencoded\nuser=ann", posted);
