@@ -29,26 +29,16 @@ namespace DG.Tweening
 
         /// <summary>
         /// Rotates to the world Euler angles endValue. Fast takes the shortest way (at most 180 degrees
-        /// an axis), FastBeyond360 turns by the full difference, World/LocalAxisAdd add endValue around
-        /// the world or local axes.
+        /// an axis), FastBeyond360 turns by the full difference.
         /// </summary>
-        public static TweenerCore<Vector3> DORotate(this Transform target, Vector3 endValue, float duration, RotateMode mode = RotateMode.Fast)
+        public static TweenerCore<Vector3> DORotate(this Transform target, Vector3 endValue, float duration, RotateMode mode)
         {
-            Quaternion startRot = Quaternion.identity;
-            bool axisAdd = mode == RotateMode.WorldAxisAdd || mode == RotateMode.LocalAxisAdd;
             return DOTween.Add(new TweenerCore<Vector3>(
-                () => { startRot = target.rotation; return axisAdd ? Vector3.zero : target.eulerAngles; },
-                v =>
-                {
-                    if (mode == RotateMode.WorldAxisAdd) target.rotation = Quaternion.Euler(v) * startRot;
-                    else if (mode == RotateMode.LocalAxisAdd) target.rotation = startRot * Quaternion.Euler(v);
-                    else target.rotation = Quaternion.Euler(v);
-                },
+                () => target.eulerAngles, v => target.rotation = Quaternion.Euler(v),
                 endValue, duration,
                 (a, b) => a + b,
                 (s, e, relative) =>
                 {
-                    if (axisAdd) return endValue;
                     Vector3 c = e - s;
                     if (mode == RotateMode.Fast && !relative)
                         c = new Vector3(Shortest(e.x, s.x), Shortest(e.y, s.y), Shortest(e.z, s.z));

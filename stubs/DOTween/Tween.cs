@@ -5,8 +5,8 @@ using UnityEngine;
 
 namespace DG.Tweening
 {
-    public enum LoopType { Restart, Yoyo, Incremental }
-    public enum RotateMode { Fast, FastBeyond360, WorldAxisAdd, LocalAxisAdd }
+    public enum LoopType { Restart, Yoyo }
+    public enum RotateMode { Fast, FastBeyond360 }
     public delegate void TweenCallback();
 
     namespace Core
@@ -22,14 +22,14 @@ namespace DG.Tweening
         internal float duration, delay, elapsedDelay, position;
         internal int loops = 1, completedLoops;
         internal LoopType loopType = LoopType.Restart;
-        internal bool isIndependentUpdate, isRelative, isPlaying = true, active = true, started;
+        internal bool isRelative, isPlaying = true, active = true, started;
         internal AnimationCurve easeCurve;
         internal TweenCallback onComplete;
 
         /// <summary>Captures the start value (DOTween does it when the delay has passed).</summary>
         internal abstract void Startup();
-        /// <summary>Writes the value for an eased fraction of loop number loopIndex.</summary>
-        internal abstract void Apply(float eased, int loopIndex);
+        /// <summary>Writes the value for an eased fraction.</summary>
+        internal abstract void Apply(float eased);
 
         float Ease(float t)
         {
@@ -40,7 +40,7 @@ namespace DG.Tweening
         void ApplyAt(float t, int loopIndex)
         {
             if (loopType == LoopType.Yoyo && loopIndex % 2 == 1) t = 1f - t;
-            Apply(Ease(t), loopIndex);
+            Apply(Ease(t));
         }
 
         /// <summary>Advances by dt seconds; false once the tween is dead.</summary>
@@ -90,7 +90,7 @@ namespace DG.Tweening
         readonly T endValue;
         readonly Func<T, T, T> add;
         readonly Func<T, T, bool, T> change;   // (start, end, relative) -> change
-        readonly Func<T, T, float, T> evaluate; // (start, change*k, eased) -> value
+        readonly Func<T, T, float, T> evaluate; // (start, change, eased) -> value
         T startValue, changeValue;
 
         internal TweenerCore(Func<T> getter, Action<T> setter, T endValue, float duration,
@@ -106,13 +106,7 @@ namespace DG.Tweening
             changeValue = change(startValue, isRelative ? add(startValue, endValue) : endValue, isRelative);
         }
 
-        internal override void Apply(float eased, int loopIndex)
-        {
-            T start = startValue;
-            if (loopType == LoopType.Incremental)
-                for (int i = 0; i < loopIndex; i++) start = add(start, changeValue);
-            setter(evaluate(start, changeValue, eased));
-        }
+        internal override void Apply(float eased) { setter(evaluate(startValue, changeValue, eased)); }
     }
 
     public static class DOTween
@@ -144,7 +138,7 @@ namespace DG.Tweening
         {
             lastFrame = Time.frameCount;
             foreach (Tween t in tweens.ToArray())
-                if (!t.Step(t.isIndependentUpdate ? Time.unscaledDeltaTime : Time.deltaTime)) tweens.Remove(t);
+                if (!t.Step(Time.deltaTime)) tweens.Remove(t);
         }
     }
 
@@ -158,8 +152,8 @@ namespace DG.Tweening
             if (!t.started) { t.loops = loops == 0 ? 1 : loops; t.loopType = loopType; }
             return t;
         }
-        /// <summary>True: runs on unscaled time, ignoring Time.timeScale.</summary>
-        public static T SetUpdate<T>(this T t, bool isIndependentUpdate) where T : Tween { t.isIndependentUpdate = isIndependentUpdate; return t; }
+        /// <summary>True: runs on unscaled time; the stand-in engine has no Time.timeScale, so all time is unscaled.</summary>
+        public static T SetUpdate<T>(this T t, bool isIndependentUpdate) where T : Tween { return t; }
         public static T SetDelay<T>(this T t, float delay) where T : Tween { if (!t.started) t.delay = delay; return t; }
         /// <summary>Makes the end value an offset from the start value; only before the tween starts.</summary>
         public static T SetRelative<T>(this T t, bool isRelative) where T : Tween { if (!t.started) t.isRelative = isRelative; return t; }

@@ -6,7 +6,6 @@ namespace UnityEngine
     public struct Keyframe
     {
         public float time, value, inTangent, outTangent;
-        public Keyframe(float time, float value) : this(time, value, 0f, 0f) { }
         public Keyframe(float time, float value, float inTangent, float outTangent)
         {
             this.time = time; this.value = value; this.inTangent = inTangent; this.outTangent = outTangent;
@@ -18,20 +17,12 @@ namespace UnityEngine
     {
         Keyframe[] m_Keys;
 
-        public AnimationCurve(params Keyframe[] keys)
-        {
-            m_Keys = (Keyframe[])(keys ?? new Keyframe[0]).Clone();
-            Array.Sort(m_Keys, (a, b) => a.time.CompareTo(b.time));
-        }
-        public AnimationCurve() : this(new Keyframe[0]) { }
-
-        public Keyframe[] keys { get { return (Keyframe[])m_Keys.Clone(); } }
-        public int length { get { return m_Keys.Length; } }
+        /// <summary>The keys in time order.</summary>
+        public AnimationCurve(params Keyframe[] keys) { m_Keys = keys; }
 
         /// <summary>The curve's value at time: Hermite interpolation between the keys, clamped outside them.</summary>
         public float Evaluate(float time)
         {
-            if (m_Keys.Length == 0) return 0f;
             if (time <= m_Keys[0].time) return m_Keys[0].value;
             var last = m_Keys[m_Keys.Length - 1];
             if (time >= last.time) return last.value;
@@ -39,10 +30,8 @@ namespace UnityEngine
             while (m_Keys[i].time < time) i++;
             Keyframe k0 = m_Keys[i - 1], k1 = m_Keys[i];
             float dt = k1.time - k0.time;
-            if (dt <= 0f) return k1.value;
             float t = (time - k0.time) / dt, t2 = t * t, t3 = t2 * t;
             float m0 = k0.outTangent * dt, m1 = k1.inTangent * dt;
-            if (float.IsInfinity(m0) || float.IsInfinity(m1)) return k0.value; // stepped key
             return (2 * t3 - 3 * t2 + 1) * k0.value + (t3 - 2 * t2 + t) * m0 + (-2 * t3 + 3 * t2) * k1.value + (t3 - t2) * m1;
         }
     }

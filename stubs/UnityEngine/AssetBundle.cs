@@ -184,7 +184,5 @@ namespace UnityEngine
     {
         internal AssetBundleRequest(Object asset) { this.asset = asset; }
         public Object asset { get; }
-        public override bool isDone => true;
-        public override float progress => 1f;
     }
 }

@@ -9,28 +9,10 @@ namespace UnityEngine
 {
     internal static class Cloner
     {
-        internal static Object Clone(Object original, Transform parent)
+        internal static GameObject Clone(GameObject root, Transform parent)
         {
-            if (original == null) throw new ArgumentException("The Object you want to instantiate is null.");
-            if (original is GameObject go) return CloneTree(go, parent);
-            if (original is Component c)
-            {
-                var map = new Dictionary<Object, Object>();
-                CloneTree(c.gameObject, parent, map);
-                return map[c];
-            }
-            var copy = original.ShallowCopy();
-            copy.name = original.name + "(Clone)";
-            return copy;
-        }
-
-        static GameObject CloneTree(GameObject root, Transform parent)
-        {
-            return CloneTree(root, parent, new Dictionary<Object, Object>());
-        }
-
-        static GameObject CloneTree(GameObject root, Transform parent, Dictionary<Object, Object> map)
-        {
+            if (root == null) throw new ArgumentException("The Object you want to instantiate is null.");
+            var map = new Dictionary<Object, Object>();
             var created = new List<GameObject>();
             var clone = Build(root, map, created);
             clone.name = root.name + "(Clone)";
@@ -50,7 +32,6 @@ namespace UnityEngine
             var go = src.transform is RectTransform ? new GameObject(src.name, typeof(RectTransform)) : new GameObject(src.name);
             go.m_ActiveSelf = src.m_ActiveSelf;
             go.tag = src.tag;
-            go.layer = src.layer;
             map[src] = go;
             map[src.transform] = go.transform;
             var t = go.transform;

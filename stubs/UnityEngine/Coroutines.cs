@@ -1,4 +1,4 @@
-// Stand-in for Unity's yield instructions (YieldInstruction, Coroutine, WaitForSeconds, WaitForEndOfFrame, CustomYieldInstruction, AsyncOperation): plain C# run by FrameLoop.
+// Stand-in for Unity's yield instructions (YieldInstruction, Coroutine, WaitForSeconds, AsyncOperation): plain C# run by FrameLoop.
 using System;
 using System.Collections;
 
@@ -25,48 +25,10 @@ namespace UnityEngine
         public WaitForSeconds(float seconds) { m_Seconds = seconds; }
     }
 
-    public sealed class WaitForEndOfFrame : YieldInstruction { }
-
-    /// <summary>Waits while keepWaiting is true (checked once a frame).</summary>
-    public abstract class CustomYieldInstruction : IEnumerator
-    {
-        public abstract bool keepWaiting { get; }
-        public object Current { get { return null; } }
-        public bool MoveNext() { return keepWaiting; }
-        public virtual void Reset() { }
-    }
-
-    /// <summary>An operation that finishes later; the frame loop raises completed once isDone turns true.</summary>
+    /// <summary>An operation that finishes later: a coroutine yielding it goes on once isDone is true.
+    /// A plain one (Resources.UnloadUnusedAssets) is finished at once.</summary>
     public class AsyncOperation : YieldInstruction
     {
-        bool m_Done;
-        internal bool m_Raised;
-        Action<AsyncOperation> m_Completed;
-
-        public AsyncOperation() { FrameLoop.Track(this); }
-        /// <summary>Stand-in only: an operation that is already finished (or finished by calling SetDone).</summary>
-        protected internal AsyncOperation(bool done) : this() { m_Done = done; }
-
-        public virtual bool isDone { get { return m_Done; } }
-        public virtual float progress { get { return isDone ? 1f : 0f; } }
-        public bool allowSceneActivation { get; set; } = true;
-        public int priority { get; set; }
-
-        /// <summary>Stand-in only: marks a plain operation finished.</summary>
-        protected void SetDone() { m_Done = true; }
-
-        /// <summary>Raised on the main thread once isDone is true; subscribing after that calls back at once.</summary>
-        public event Action<AsyncOperation> completed
-        {
-            add { if (m_Raised) value?.Invoke(this); else m_Completed += value; }
-            remove { m_Completed -= value; }
-        }
-
-        internal void RaiseCompleted()
-        {
-            m_Raised = true;
-            var c = m_Completed; m_Completed = null;
-            c?.Invoke(this);
-        }
+        public virtual bool isDone { get { return true; } }
     }
 }

@@ -12,7 +12,6 @@ namespace UnityEngine
     {
         static readonly ConcurrentQueue<Action> s_Posted = new ConcurrentQueue<Action>();
         static readonly List<Coroutine> s_Coroutines = new List<Coroutine>();
-        static readonly List<AsyncOperation> s_Operations = new List<AsyncOperation>();
         static readonly Stopwatch s_Clock = Stopwatch.StartNew();
         static double s_LastFrame; // real time of the last frame (or of the start / Reset)
         static bool s_InStep;
@@ -50,11 +49,9 @@ namespace UnityEngine
                 RunStarts();
                 ForEachRunning("FixedUpdate");
                 ForEachRunning("Update");
-                PollOperations();
-                ResumeCoroutines(false);
+                ResumeCoroutines();
                 ForEachRunning("LateUpdate");
                 ForEachRunning("OnGUI");
-                ResumeCoroutines(true);
                 var ticked = Ticked;
                 if (ticked != null)
                     foreach (Action h in ticked.GetInvocationList()) Guard(h);
@@ -100,7 +97,6 @@ namespace UnityEngine
             Lifecycle.DestroyAll();
             while (s_Posted.TryDequeue(out _)) { }
             lock (s_Coroutines) s_Coroutines.Clear();
-            lock (s_Operations) s_Operations.Clear();
             Ticked = null;
             QuitRequested = false;
             LastException = null;
@@ -111,16 +107,6 @@ namespace UnityEngine
             Screen.Reset();
             PlayerPrefs.Reset();
             Application.Reset();
-        }
-
-        /// <summary>The host's window gains or loses focus: OnApplicationFocus(focus), then OnApplicationPause(!focus),
-        /// go to every live behaviour, as in Unity.</summary>
-        public static void SetFocus(bool focus)
-        {
-            foreach (var mb in Lifecycle.s_Behaviours.ToArray())
-                if (!mb.m_Destroyed && mb.m_Awoken) mb.Send("OnApplicationFocus", focus);
-            foreach (var mb in Lifecycle.s_Behaviours.ToArray())
-                if (!mb.m_Destroyed && mb.m_Awoken) mb.Send("OnApplicationPause", !focus);
         }
 
         internal static void Report(Exception e)
@@ -157,24 +143,6 @@ namespace UnityEngine
                 if (mb.m_Started && mb.m_IsEnabledNow && !mb.m_Destroyed) mb.Send(message);
         }
 
-        // ---- async operations ----
-
-        internal static void Track(AsyncOperation op) { lock (s_Operations) s_Operations.Add(op); }
-
-        static void PollOperations()
-        {
-            AsyncOperation[] ops;
-            lock (s_Operations) ops = s_Operations.ToArray();
-            foreach (var op in ops)
-            {
-                bool done;
-                try { done = op.isDone; } catch (Exception e) { Report(e); done = true; }
-                if (!done) continue;
-                lock (s_Operations) s_Operations.Remove(op);
-                Guard(op.RaiseCompleted);
-            }
-        }
-
         // ---- coroutines ----
 
         internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
@@ -190,17 +158,6 @@ namespace UnityEngine
             lock (s_Coroutines) s_Coroutines.Add(co);
             Advance(co);
             return co;
-        }
-
-        internal static void StopCoroutine(MonoBehaviour owner, Coroutine co)
-        {
-            if (co != null && co.m_Owner == owner) End(co, false);
-        }
-
-        internal static void StopCoroutine(MonoBehaviour owner, IEnumerator routine)
-        {
-            foreach (var co in owner.m_Coroutines.ToArray())
-                if (co.m_Routine == routine) End(co, false);
         }
 
         internal static void StopAllCoroutines(MonoBehaviour owner)
@@ -232,7 +189,7 @@ namespace UnityEngine
             object w = co.m_Routine.Current;
             co.m_YieldFrame = Time.frameCount;
             if (w is WaitForSeconds ws) co.m_ResumeTime = Time.time + ws.m_Seconds;
-            else if (w is IEnumerator ie && !(w is CustomYieldInstruction))
+            else if (w is IEnumerator ie)
             {
                 var child = StartCoroutine(co.m_Owner, ie);
                 w = child;
@@ -241,19 +198,16 @@ namespace UnityEngine
             if (w is Coroutine c && c.m_Done == false && c != co) c.m_Parent = co;
         }
 
-        static bool Ready(Coroutine co, bool endOfFrame)
+        static bool Ready(Coroutine co)
         {
             object w = co.m_Wait;
-            if (w is WaitForEndOfFrame) return endOfFrame;
-            if (endOfFrame) return false;
             if (w is Coroutine c) return c.m_Done;
             if (w is AsyncOperation op) return op.isDone;
-            if (w is CustomYieldInstruction cy) return !cy.keepWaiting;
             if (w is WaitForSeconds) return Time.time >= co.m_ResumeTime && Time.frameCount > co.m_YieldFrame;
             return Time.frameCount > co.m_YieldFrame; // null or anything else: the next frame
         }
 
-        static void ResumeCoroutines(bool endOfFrame)
+        static void ResumeCoroutines()
         {
             Coroutine[] all;
             lock (s_Coroutines) all = s_Coroutines.ToArray();
@@ -262,7 +216,7 @@ namespace UnityEngine
                 if (co.m_Done) continue;
                 if (co.m_Owner.m_Destroyed || !co.m_Owner.m_GameObject.activeInHierarchy) { End(co, false); continue; }
                 bool ready;
-                try { ready = Ready(co, endOfFrame); } catch (Exception e) { Report(e); ready = true; }
+                try { ready = Ready(co); } catch (Exception e) { Report(e); ready = true; }
                 if (ready) Advance(co);
             }
         }

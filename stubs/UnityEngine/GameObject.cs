@@ -10,7 +10,6 @@ namespace UnityEngine
         internal bool m_ActiveSelf = true;
         Transform m_Transform;
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, new Type[0]) { }
         public GameObject(string name, params Type[] components)
         {
@@ -25,9 +24,7 @@ namespace UnityEngine
         }
 
         public Transform transform { get { return m_Transform; } }
-        public GameObject gameObject { get { return this; } }
         public string tag { get; set; } = "Untagged";
-        public int layer { get; set; }
 
         public bool activeSelf { get { return m_ActiveSelf; } }
         public bool activeInHierarchy
@@ -94,11 +91,6 @@ namespace UnityEngine
             foreach (var c in m_Components)
                 if (c is T t && !c.m_Destroyed) list.Add(t);
             return list.ToArray();
-        }
-        public T GetComponentInChildren<T>(bool includeInactive = false)
-        {
-            var all = GetComponentsInChildren<T>(includeInactive);
-            return all.Length > 0 ? all[0] : default(T);
         }
         public T[] GetComponentsInChildren<T>(bool includeInactive = false)
         {

@@ -37,23 +37,13 @@ namespace UnityEngine
 
         /// <summary>Destroyed at the end of the frame (or after t seconds of game time).</summary>
         public static void Destroy(Object obj, float t = 0f) { Lifecycle.ScheduleDestroy(obj, t); }
-        public static void DestroyImmediate(Object obj) { Lifecycle.DestroyNow(obj); }
         /// <summary>There is one scene and no scene loading, so nothing unloads objects.</summary>
         public static void DontDestroyOnLoad(Object target) { }
 
-        public static T Instantiate<T>(T original) where T : Object { return (T)Cloner.Clone(original, null); }
-        public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Cloner.Clone(original, parent); }
-        public static Object Instantiate(Object original) { return Cloner.Clone(original, null); }
+        public static GameObject Instantiate(GameObject original, Transform parent) { return Cloner.Clone(original, parent); }
 
         /// <summary>Called when the object is really destroyed (after OnDestroy for components).</summary>
         internal virtual void OnDestroyed() { }
-
-        internal Object ShallowCopy()
-        {
-            var o = (Object)MemberwiseClone();
-            o.m_Destroyed = false; o.m_DestroyPending = false;
-            return o;
-        }
     }
 
     public class Component : Object
@@ -63,13 +53,9 @@ namespace UnityEngine
         public GameObject gameObject { get { return m_GameObject; } }
         public Transform transform { get { return m_GameObject != null ? m_GameObject.transform : null; } }
         public override string name { get { return m_GameObject != null ? m_GameObject.name : base.name; } set { if (m_GameObject != null) m_GameObject.name = value; else base.name = value; } }
-        public string tag { get { return m_GameObject.tag; } set { m_GameObject.tag = value; } }
 
         public T GetComponent<T>() { return m_GameObject.GetComponent<T>(); }
-        public Component GetComponent(Type type) { return m_GameObject.GetComponent(type); }
-        public T GetComponentInChildren<T>() { return m_GameObject.GetComponentInChildren<T>(); }
         public T GetComponentInParent<T>() { return m_GameObject.GetComponentInParent<T>(); }
-        public T[] GetComponents<T>() { return m_GameObject.GetComponents<T>(); }
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return m_GameObject.GetComponentsInChildren<T>(includeInactive); }
         public void SendMessage(string methodName, object value = null) { m_GameObject.SendMessage(methodName, value); }
     }
@@ -100,8 +86,6 @@ namespace UnityEngine
         internal readonly List<Coroutine> m_Coroutines = new List<Coroutine>();
 
         public Coroutine StartCoroutine(IEnumerator routine) { return FrameLoop.StartCoroutine(this, routine); }
-        public void StopCoroutine(Coroutine routine) { FrameLoop.StopCoroutine(this, routine); }
-        public void StopCoroutine(IEnumerator routine) { FrameLoop.StopCoroutine(this, routine); }
         public void StopAllCoroutines() { FrameLoop.StopAllCoroutines(this); }
 
         internal object Send(string message, params object[] args) { return Messages.Send(this, message, args); }

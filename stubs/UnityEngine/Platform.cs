@@ -9,25 +9,22 @@ namespace UnityEngine
 {
     public static class Time
     {
-        /// <summary>Seconds the last frame took (real elapsed time, scaled by timeScale).</summary>
+        /// <summary>Seconds the last frame took (real elapsed time; there is no time scale).</summary>
         public static float deltaTime { get; private set; }
-        public static float unscaledDeltaTime { get; private set; }
         /// <summary>Game time at the start of this frame.</summary>
         public static float time { get; private set; }
-        public static float timeScale { get; set; } = 1f;
         public static int frameCount { get; private set; }
         /// <summary>Real seconds since the engine started.</summary>
         public static float realtimeSinceStartup { get { return (float)FrameLoop.RealTime; } }
 
         internal static void Advance(float realDelta)
         {
-            unscaledDeltaTime = realDelta;
-            deltaTime = realDelta * timeScale;
+            deltaTime = realDelta;
             time += deltaTime;
             frameCount++;
         }
 
-        internal static void Reset() { deltaTime = 0; unscaledDeltaTime = 0; time = 0; frameCount = 0; timeScale = 1f; }
+        internal static void Reset() { deltaTime = 0; time = 0; frameCount = 0; }
     }
 
     public enum RuntimePlatform
@@ -37,7 +34,6 @@ namespace UnityEngine
         IPhonePlayer = 8,
         Android = 11,
         LinuxPlayer = 13,
-        WebGLPlayer = 17,
     }
 
     public static class Application
@@ -49,7 +45,6 @@ namespace UnityEngine
         /// <summary>The data folder: by default the folder of the running program's output.</summary>
         public static string dataPath { get { return s_DataPath; } }
         public static string streamingAssetsPath { get { return s_DataPath + "/StreamingAssets"; } }
-        public static string persistentDataPath { get { return s_DataPath + "/Persistent"; } }
         public static string version { get { return s_Version; } }
         public static string productName { get { return "Program"; } }
         public static RuntimePlatform platform
@@ -118,24 +113,21 @@ namespace UnityEngine
     public static class SleepTimeout
     {
         public const int NeverSleep = -1;
-        public const int SystemSetting = -2;
     }
 
     public static class Screen
     {
         public static int width { get; private set; } = 1920;
         public static int height { get; private set; } = 1080;
-        public static bool fullScreen { get; private set; }
-        public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
+        public static int sleepTimeout { get; set; }
 
         public static void SetResolution(int width, int height, bool fullscreen, int preferredRefreshRate = 0)
         {
             Screen.width = width;
             Screen.height = height;
-            fullScreen = fullscreen;
         }
 
-        internal static void Reset() { width = 1920; height = 1080; fullScreen = false; sleepTimeout = SleepTimeout.SystemSetting; }
+        internal static void Reset() { width = 1920; height = 1080; sleepTimeout = 0; }
     }
 
     public static class SystemInfo
@@ -173,7 +165,6 @@ namespace UnityEngine
 
     public enum KeyCode
     {
-        None = 0,
         Escape = 27,
         A = 97,
         S = 115,

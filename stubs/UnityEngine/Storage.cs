@@ -143,7 +143,7 @@ namespace UnityEngine
         }
 
         /// <summary>Nothing is cached, so nothing is unloaded; the operation is done at once.</summary>
-        public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation(true); }
+        public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation(); }
     }
 
     public static class Debug

@@ -59,7 +59,7 @@ namespace UnityEngine.Networking
         public UnityWebRequestAsyncOperation SendWebRequest()
         {
             if (operation != null) throw new InvalidOperationException("UnityWebRequest has already been sent");
-            operation = new UnityWebRequestAsyncOperation(this);
+            operation = new UnityWebRequestAsyncOperation();
             cancel = new CancellationTokenSource();
             if (timeout > 0) cancel.CancelAfter(timeout * 1000);
             CancellationToken token = cancel.Token;
@@ -138,9 +138,6 @@ namespace UnityEngine.Networking
     public class UnityWebRequestAsyncOperation : AsyncOperation
     {
         internal volatile bool done;
-        public UnityWebRequest webRequest { get; }
-        internal UnityWebRequestAsyncOperation(UnityWebRequest request) { webRequest = request; }
         public override bool isDone => done;
-        public override float progress => done ? 1f : 0f;
     }
 }
