@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEngine.EventSystems (EventSystem, BaseEventData, PointerEventData, UIBehaviour):
+// Stand-in for Unity's UnityEngine.EventSystems (EventSystem, PointerEventData, UIBehaviour):
 // plain C#; a host or test delivers pointer events by calling the handler interfaces, as the EventSystem would.
 namespace UnityEngine.EventSystems
 {
@@ -11,19 +11,10 @@ namespace UnityEngine.EventSystems
     {
     }
 
-    public class BaseEventData
+    public class PointerEventData
     {
-        public BaseEventData(EventSystem eventSystem) { }
-    }
+        public PointerEventData(EventSystem eventSystem) { }
 
-    public class PointerEventData : BaseEventData
-    {
-        public enum InputButton { Left = 0, Right = 1, Middle = 2 }
-
-        public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
-
-        public Vector2 position { get; set; }
         public Vector2 delta { get; set; }
-        public InputButton button { get; set; }
     }
 }

@@ -5,8 +5,6 @@ namespace UnityEngine.UI
 {
     public abstract class Graphic : UIBehaviour
     {
-        public Color color { get; set; } = Color.white;
-
         public RectTransform rectTransform { get { return transform as RectTransform; } }
 
         // Sizes the rect to the content's pixel size (sprite or texture), as Unity does with 100 pixels per unit.

@@ -5,17 +5,14 @@ using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
-    public class ScrollRect : UIBehaviour, IBeginDragHandler, IDragHandler, IEndDragHandler
+    public class ScrollRect : UIBehaviour
     {
         public class ScrollRectEvent : UnityEvent<Vector2> { }
 
         RectTransform m_Content;
         Vector2 m_PrevPosition;
 
-        public bool horizontal { get; set; } = true;
-        public bool vertical { get; set; } = true;
-        public RectTransform viewport { get; set; }
-        public ScrollRectEvent onValueChanged { get; set; } = new ScrollRectEvent();
+        public ScrollRectEvent onValueChanged { get; } = new ScrollRectEvent();
 
         public RectTransform content
         {
@@ -23,14 +20,12 @@ namespace UnityEngine.UI
             set { m_Content = value; if (value != null) m_PrevPosition = value.anchoredPosition; }
         }
 
-        RectTransform viewRect { get { return viewport != null ? viewport : transform as RectTransform; } }
-
-        // 0..1 along each axis: x is 0 at the left end, y is 1 at the top, as in Unity.
+        // 0..1 along each axis: x is 0 at the left end, y is 1 at the top, as in Unity (the view is this object's rect).
         public Vector2 normalizedPosition
         {
             get
             {
-                if (m_Content == null) return Vector2.zero;
+                var viewRect = transform as RectTransform;
                 Vector2 view = viewRect != null ? viewRect.rect.size : Vector2.zero;
                 Vector2 size = m_Content.rect.size;
                 Vector2 pos = m_Content.anchoredPosition;
@@ -39,16 +34,11 @@ namespace UnityEngine.UI
             }
         }
 
-        public virtual void OnBeginDrag(PointerEventData eventData) { }
-
         public virtual void OnDrag(PointerEventData eventData)
         {
             if (m_Content == null || !IsActive()) return;
-            Vector2 d = eventData.delta;
-            m_Content.anchoredPosition += new Vector2(horizontal ? d.x : 0f, vertical ? d.y : 0f);
+            m_Content.anchoredPosition += eventData.delta;
         }
-
-        public virtual void OnEndDrag(PointerEventData eventData) { }
 
         protected virtual void LateUpdate()
         {
