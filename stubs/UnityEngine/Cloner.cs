@@ -64,7 +64,7 @@ namespace UnityEngine
 
         static readonly Assembly s_StandIns = typeof(Object).Assembly;
 
-        /// <summary>Project scripts: public and [SerializeField] fields (not [NonSerialized]), as Unity serializes them.
+        /// <summary>Project scripts: public fields (not [NonSerialized]), as Unity serializes them.
         /// Stand-in components hold their state in private fields, so all of theirs are copied.</summary>
         static void CopyFields(Component src, Component dst, Dictionary<Object, Object> map)
         {
@@ -75,7 +75,7 @@ namespace UnityEngine
                 {
                     if (f.IsInitOnly && !all) continue;
                     if (typeof(Delegate).IsAssignableFrom(f.FieldType)) continue;
-                    if (!all && !(f.IsPublic || f.IsDefined(typeof(SerializeField), true))) continue;
+                    if (!all && !f.IsPublic) continue;
                     if (f.IsNotSerialized) continue;
                     f.SetValue(dst, CopyValue(f.GetValue(src), map, 0));
                 }

@@ -12,8 +12,6 @@ namespace UnityEngine.Events
         internal readonly List<Delegate> m_Listeners = new List<Delegate>();
 
         protected void AddDelegate(Delegate d) { if (d != null) m_Listeners.Add(d); }
-        protected void RemoveDelegate(Delegate d) { int i = m_Listeners.LastIndexOf(d); if (i >= 0) m_Listeners.RemoveAt(i); }
-        public void RemoveAllListeners() { m_Listeners.Clear(); }
         /// <summary>Listeners added or removed during an Invoke take effect from the next one.</summary>
         protected Delegate[] Snapshot() { return m_Listeners.ToArray(); }
     }
@@ -22,7 +20,6 @@ namespace UnityEngine.Events
     public class UnityEvent : UnityEventBase
     {
         public void AddListener(UnityAction call) { AddDelegate(call); }
-        public void RemoveListener(UnityAction call) { RemoveDelegate(call); }
         public void Invoke()
         {
             foreach (var d in Snapshot()) ((UnityAction)d)();
@@ -33,7 +30,6 @@ namespace UnityEngine.Events
     public class UnityEvent<T0> : UnityEventBase
     {
         public void AddListener(UnityAction<T0> call) { AddDelegate(call); }
-        public void RemoveListener(UnityAction<T0> call) { RemoveDelegate(call); }
         public void Invoke(T0 arg0)
         {
             foreach (var d in Snapshot()) ((UnityAction<T0>)d)(arg0);

@@ -49,28 +49,13 @@ namespace UnityEngine
         public Component AddComponent(Type componentType)
         {
             if (m_Destroyed) throw new InvalidOperationException("AddComponent on a destroyed GameObject " + name);
-            if (componentType == typeof(RectTransform) || componentType == typeof(Transform))
-            {
-                if (componentType == typeof(RectTransform) && !(m_Transform is RectTransform))
-                    ReplaceTransform(new RectTransform());
-                return m_Transform;
-            }
             foreach (RequireComponent rc in componentType.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (var req in new[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
-                    if (req != null && !req.IsAbstract && GetComponent(req) == null) AddComponent(req);
+                if (GetComponent(rc.m_Type0) == null) AddComponent(rc.m_Type0);
             var c = (Component)Activator.CreateInstance(componentType, true);
             c.m_GameObject = this;
             m_Components.Add(c);
             if (c is MonoBehaviour mb) Lifecycle.Added(mb);
             return c;
-        }
-
-        void ReplaceTransform(Transform rt)
-        {
-            rt.m_GameObject = this;
-            rt.CopyFrom(m_Transform);
-            m_Components[m_Components.IndexOf(m_Transform)] = rt;
-            m_Transform = rt;
         }
 
         public T GetComponent<T>()

@@ -15,7 +15,7 @@ namespace UnityEngine
 
         internal Transform() { }
 
-        public Transform parent { get { return m_Parent; } set { SetParent(value, true); } }
+        public Transform parent { get { return m_Parent; } }
         public int childCount { get { return m_Children.Count; } }
         public Transform GetChild(int index) { return m_Children[index]; }
         public IEnumerator GetEnumerator() { return m_Children.ToArray().GetEnumerator(); }
@@ -74,12 +74,10 @@ namespace UnityEngine
         {
             get { return m_Parent == null ? m_LocalScale : Vector3.Scale(m_Parent.lossyScale, m_LocalScale); }
         }
-        public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
+        public Vector3 eulerAngles { get { return rotation.eulerAngles; } }
         public Vector3 localEulerAngles { get { return m_LocalRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
 
         public Vector3 forward { get { return rotation * Vector3.forward; } set { rotation = Quaternion.LookRotation(value); } }
-        public Vector3 up { get { return rotation * Vector3.up; } }
-        public Vector3 right { get { return rotation * Vector3.right; } }
 
         public Vector3 TransformDirection(Vector3 direction) { return rotation * direction; }
         public Vector3 TransformPoint(Vector3 p)
@@ -92,18 +90,6 @@ namespace UnityEngine
             Vector3 local = m_Parent == null ? p : m_Parent.InverseTransformPoint(p);
             Vector3 v = Quaternion.Inverse(m_LocalRotation) * (local - localPosition);
             return new Vector3(Div(v.x, m_LocalScale.x), Div(v.y, m_LocalScale.y), Div(v.z, m_LocalScale.z));
-        }
-
-        internal virtual void CopyFrom(Transform other)
-        {
-            m_LocalPosition = other.m_LocalPosition;
-            m_LocalRotation = other.m_LocalRotation;
-            m_LocalScale = other.m_LocalScale;
-            m_Parent = other.m_Parent;
-            if (m_Parent != null) m_Parent.m_Children[m_Parent.m_Children.IndexOf(other)] = this;
-            foreach (var c in other.m_Children) { c.m_Parent = this; m_Children.Add(c); }
-            other.m_Children.Clear();
-            other.m_Parent = null;
         }
     }
 
@@ -153,12 +139,6 @@ namespace UnityEngine
             fourCornersArray[1] = TransformPoint(new Vector3(r.xMin, r.yMax, 0));
             fourCornersArray[2] = TransformPoint(new Vector3(r.xMax, r.yMax, 0));
             fourCornersArray[3] = TransformPoint(new Vector3(r.xMax, r.yMin, 0));
-        }
-
-        internal override void CopyFrom(Transform other)
-        {
-            base.CopyFrom(other);
-            if (other is RectTransform o) { anchorMin = o.anchorMin; anchorMax = o.anchorMax; pivot = o.pivot; sizeDelta = o.sizeDelta; }
         }
     }
 }

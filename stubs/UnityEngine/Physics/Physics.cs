@@ -3,23 +3,13 @@
 
 namespace UnityEngine
 {
+    // The scripts only pass rays and hits through to the queries, which hit nothing.
     public struct Ray
     {
-        Vector3 m_Direction;
-        public Vector3 origin { get; set; }
-        public Vector3 direction { get { return m_Direction; } set { m_Direction = value.normalized; } }
-
-        public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; m_Direction = direction.normalized; }
-
-        public Vector3 GetPoint(float distance) { return origin + m_Direction * distance; }
     }
 
     public struct RaycastHit
     {
-        public Vector3 point { get; set; }
-        public float distance { get; set; }
-        public Collider collider { get; set; }
-        public Transform transform { get { return collider != null ? collider.transform : null; } }
     }
 
     public struct LayerMask
@@ -63,6 +53,5 @@ namespace UnityEngine
 
         public Collider collider { get; private set; }
         public GameObject gameObject { get { return collider != null ? collider.gameObject : null; } }
-        public Transform transform { get { return collider != null ? collider.transform : null; } }
     }
 }

@@ -4,7 +4,6 @@ namespace UnityEngine
 {
     public class Collider2D : Behaviour
     {
-        public bool isTrigger { get; set; }
     }
 
     public class Collision2D
@@ -14,6 +13,5 @@ namespace UnityEngine
 
         public Collider2D collider { get; private set; }
         public GameObject gameObject { get { return collider != null ? collider.gameObject : null; } }
-        public Transform transform { get { return collider != null ? collider.transform : null; } }
     }
 }

@@ -1,6 +1,6 @@
 // Stand-in for Unity's Camera: real world-to-screen projection (perspective or orthographic) over the
 // screen size, Camera.main by the "MainCamera" tag, and a render step after each frame that sends
-// OnWillRenderObject to the scripts on every enabled renderer in an active object, as Unity does per camera.
+// OnWillRenderObject to the scripts on every renderer in an active object, as Unity does per camera.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -12,7 +12,7 @@ namespace UnityEngine
 
         public bool orthographic { get; set; }
         public float orthographicSize { get; set; } = 5f;
-        public float fieldOfView { get; set; } = 60f;
+        public float fieldOfView { get; } = 60f;
         public int pixelWidth { get { return Screen.width; } }
         public int pixelHeight { get { return Screen.height; } }
         public float aspect { get { return pixelHeight > 0 ? (float)pixelWidth / pixelHeight : 1f; } }
@@ -58,7 +58,7 @@ namespace UnityEngine
                 if (cam == null || !cam.isActiveAndEnabled) continue;
                 foreach (var r in s_Renderers.ToArray())
                 {
-                    if (r == null || !r.enabled || !r.gameObject.activeInHierarchy) continue;
+                    if (r == null || !r.gameObject.activeInHierarchy) continue;
                     r.gameObject.SendMessage("OnWillRenderObject");
                 }
             }

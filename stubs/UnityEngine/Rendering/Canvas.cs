@@ -1,7 +1,7 @@
 // Stand-in for Unity's Canvas, CanvasGroup and RenderMode: plain components holding their settings.
 namespace UnityEngine
 {
-    public enum RenderMode { ScreenSpaceOverlay = 0, ScreenSpaceCamera = 1, WorldSpace = 2 }
+    public enum RenderMode { ScreenSpaceOverlay = 0, ScreenSpaceCamera = 1 }
 
     public class Canvas : Behaviour
     {

@@ -9,7 +9,7 @@ namespace UnityEngine
 
     public class GUIStyle
     {
-        public GUIStyleState normal { get; set; } = new GUIStyleState();
+        public GUIStyleState normal { get; } = new GUIStyleState();
         public int fontSize { get; set; }
     }
 

@@ -55,32 +55,16 @@ namespace UnityEngine
 
         public Renderer() { Camera.s_Renderers.RemoveAll(r => r == null); Camera.s_Renderers.Add(this); }
 
-        public bool enabled { get; set; } = true;
         public int sortingOrder { get; set; }
 
-        public Material sharedMaterial
-        {
-            get { return m_Shared.Length > 0 ? m_Shared[0] : null; }
-            set { m_Shared = new[] { value }; m_Instanced = false; }
-        }
+        public Material sharedMaterial { set { m_Shared = new[] { value }; m_Instanced = false; } }
 
-        public Material[] sharedMaterials
-        {
-            get { return (Material[])m_Shared.Clone(); }
-            set { m_Shared = (Material[])value.Clone(); m_Instanced = false; }
-        }
+        public Material[] sharedMaterials { get { return (Material[])m_Shared.Clone(); } }
 
         // The first read copies the shared materials, so later changes touch only this renderer.
-        public Material[] materials
-        {
-            get { Instance(); return (Material[])m_Shared.Clone(); }
-            set { m_Shared = (Material[])value.Clone(); m_Instanced = true; }
-        }
-
         public Material material
         {
             get { Instance(); return m_Shared.Length > 0 ? m_Shared[0] : null; }
-            set { m_Shared = new[] { value }; m_Instanced = true; }
         }
 
         void Instance()

@@ -4,7 +4,7 @@ using System;
 
 namespace UnityEngine
 {
-    public enum RenderTextureFormat { ARGB32 = 0, Depth = 1, ARGBHalf = 2, Default = 7 }
+    public enum RenderTextureFormat { ARGB32 = 0 }
 
     public class Texture : Object
     {
@@ -33,18 +33,12 @@ namespace UnityEngine
             return block;
         }
 
-        public Color[] GetPixels() { return (Color[])m_Pixels.Clone(); }
-
         public void SetPixels(Color[] colors)
         {
             if (colors == null || colors.Length != m_Pixels.Length)
                 throw new ArgumentException("Array size must match the texture's width * height");
             Array.Copy(colors, m_Pixels, colors.Length);
         }
-
-        public Color GetPixel(int x, int y) { return m_Pixels[y * width + x]; }
-
-        public void SetPixel(int x, int y, Color c) { m_Pixels[y * width + x] = c; }
 
         // Uploading to the GPU has nothing to do here: the pixels are already the texture's.
         public void Apply() { }
@@ -64,24 +58,16 @@ namespace UnityEngine
         }
     }
 
+    /// <summary>Nothing is rendered: a render texture is its size only.</summary>
     public class RenderTexture : Texture
     {
-        public RenderTextureFormat format { get; private set; }
-        public int depth { get; private set; }
-        public bool IsCreated() { return m_Created; }
-        bool m_Created;
-
         public RenderTexture(int width, int height, int depth, RenderTextureFormat format)
         {
             this.width = width;
             this.height = height;
-            this.depth = depth;
-            this.format = format;
         }
 
-        public bool Create() { m_Created = true; return true; }
-
-        public void Release() { m_Created = false; }
+        public bool Create() { return true; }
     }
 
     public class Sprite : Object

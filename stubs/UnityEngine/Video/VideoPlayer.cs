@@ -1,6 +1,6 @@
 // Stand-in for Unity's UnityEngine.Video (VideoPlayer, VideoClip, VideoSource): no picture is decoded, but
 // the player's timeline is real: Prepare reads the clip or the URL's file (local path, file:// or http) and
-// its length (from the MP4 'mvhd' box), raising prepareCompleted or errorReceived on a later frame; Play
+// its length (from the MP4 'mvhd' box), raising prepareCompleted (or logging the error) on a later frame; Play
 // advances time through the frame loop and raises loopPointReached at the end.
 using System;
 using System.IO;
@@ -22,11 +22,9 @@ namespace UnityEngine.Video
     public sealed class VideoPlayer : Behaviour
     {
         public delegate void EventHandler(VideoPlayer source);
-        public delegate void ErrorEventHandler(VideoPlayer source, string message);
 
         public event EventHandler prepareCompleted;
         public event EventHandler loopPointReached;
-        public event ErrorEventHandler errorReceived;
 
         Task<double> m_Loading;
         bool m_PlayWhenPrepared;
@@ -67,12 +65,6 @@ namespace UnityEngine.Video
             Listen(true);
         }
 
-        public void Pause()
-        {
-            isPlaying = false;
-            Listen(false);
-        }
-
         public void Stop()
         {
             isPlaying = false;
@@ -101,7 +93,7 @@ namespace UnityEngine.Video
                 {
                     Listen(false);
                     string why = t.IsFaulted ? t.Exception.GetBaseException().Message : "No clip to prepare";
-                    if (errorReceived != null) errorReceived(this, why);
+                    Debug.LogError("VideoPlayer: " + why);
                     return;
                 }
                 length = t.Result;
