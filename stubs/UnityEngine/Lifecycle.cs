@@ -34,8 +34,6 @@ namespace UnityEngine
             }
         }
 
-        internal static bool Has(MonoBehaviour mb, string name) { return Find(mb.GetType(), name, 0) != null; }
-
         /// <summary>Calls the message if the behaviour has it; an exception is logged, as Unity does, and kept in FrameLoop.LastException.</summary>
         internal static object Send(MonoBehaviour mb, string name, params object[] args)
         {

@@ -81,10 +81,8 @@ namespace UnityEngine
     public class TextAsset : Object
     {
         readonly byte[] m_Bytes;
-        public TextAsset() : this("") { }
-        public TextAsset(string text) { m_Bytes = new UTF8Encoding(false).GetBytes(text ?? ""); }
         /// <summary>Stand-in only: an asset over raw bytes (files and bundle entries).</summary>
-        public TextAsset(string name, byte[] bytes) { this.name = name; m_Bytes = bytes ?? new byte[0]; }
+        public TextAsset(string name, byte[] bytes) { this.name = name; m_Bytes = bytes; }
 
         public byte[] bytes { get { return (byte[])m_Bytes.Clone(); } }
         /// <summary>The bytes decoded as UTF-8 (a byte order mark is dropped).</summary>
@@ -92,53 +90,19 @@ namespace UnityEngine
         public override string ToString() { return text; }
     }
 
-    /// <summary>Loads from Application.dataPath/Resources; path is relative and without extension.</summary>
+    /// <summary>Loads from Application.dataPath/Resources; path is relative and without extension:
+    /// a TextAsset from path.txt, .bytes or .json, a SpriteAtlas from path.spriteatlas (see SpriteAtlas).</summary>
     public static class Resources
     {
-        static readonly string[] s_TextExtensions = { ".txt", ".bytes", ".json", ".xml", ".csv", ".html", ".htm", ".yaml", ".fnt" };
-        static readonly Dictionary<Type, Func<string, Object>> s_Loaders = new Dictionary<Type, Func<string, Object>>();
+        static readonly string[] s_TextExtensions = { ".txt", ".bytes", ".json" };
 
-        /// <summary>Stand-in only: other stand-ins (e.g. a sprite atlas) say how to make their type from a file.
-        /// The type's static constructor is run before each lookup, so it may register itself there.</summary>
-        public static void RegisterLoader(Type type, Func<string, Object> loadFromFile)
-        {
-            lock (s_Loaders) s_Loaders[type] = loadFromFile;
-        }
-
-        public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
-        public static Object Load(string path) { return Load(path, typeof(Object)); }
-
-        public static Object Load(string path, Type systemTypeInstance)
+        public static T Load<T>(string path) where T : Object
         {
             string basePath = Path.Combine(Application.dataPath, "Resources", path.Replace('\\', '/'));
-            string dir = Path.GetDirectoryName(basePath), file = Path.GetFileName(basePath);
-            if (!Directory.Exists(dir)) return null;
-            var candidates = new List<string>();
-            foreach (var f in Directory.GetFiles(dir, file + ".*"))
-                if (Path.GetFileNameWithoutExtension(f) == file && !f.EndsWith(".meta")) candidates.Add(f);
-            if (File.Exists(basePath)) candidates.Add(basePath);
-            if (candidates.Count == 0) return null;
-
-            if (systemTypeInstance == typeof(TextAsset) || systemTypeInstance == typeof(Object))
-            {
-                foreach (var ext in s_TextExtensions)
-                    foreach (var f in candidates)
-                        if (string.Equals(Path.GetExtension(f), ext, StringComparison.OrdinalIgnoreCase))
-                            return new TextAsset(file, File.ReadAllBytes(f));
-                if (systemTypeInstance == typeof(TextAsset)) return null;
-            }
-
-            System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(systemTypeInstance.TypeHandle);
-            Func<string, Object> loader = null;
-            lock (s_Loaders)
-                foreach (var kv in s_Loaders)
-                    if (systemTypeInstance.IsAssignableFrom(kv.Key)) { loader = kv.Value; break; }
-            if (loader == null) return null;
-            foreach (var f in candidates)
-            {
-                var o = loader(f);
-                if (o != null) { if (string.IsNullOrEmpty(o.name)) o.name = file; return o; }
-            }
+            if (typeof(T) == typeof(U2D.SpriteAtlas))
+                return File.Exists(basePath + ".spriteatlas") ? U2D.SpriteAtlas.LoadFile(basePath + ".spriteatlas") as T : null;
+            foreach (var ext in s_TextExtensions)
+                if (File.Exists(basePath + ext)) return new TextAsset(Path.GetFileName(basePath), File.ReadAllBytes(basePath + ext)) as T;
             return null;
         }
 

@@ -96,7 +96,6 @@ namespace XLua
         public object this[object field]
         {
             get { return Get<object, object>(field); }
-            set { Set(field, value); }
         }
 
         /// <summary>The raw length (#t without __len), as xLua gives it.</summary>
@@ -130,11 +129,6 @@ namespace XLua
     public class LuaFunction : LuaBase
     {
         public LuaFunction(int reference, LuaEnv env) : base(reference, env) { }
-
-        public object[] Call(params object[] args)
-        {
-            return Call(args, null);
-        }
 
         /// <summary>Calls the function; a Lua error comes back as a LuaException. Results are
         /// converted to returnTypes (missing results give the type's default).</summary>

@@ -4,10 +4,10 @@ using System.Runtime.InteropServices;
 
 namespace XLua
 {
+    // Lua's type codes (lua.h); the wraps compare against these two.
     public enum LuaTypes
     {
-        LUA_TNONE = -1, LUA_TNIL = 0, LUA_TBOOLEAN = 1, LUA_TLIGHTUSERDATA = 2, LUA_TNUMBER = 3,
-        LUA_TSTRING = 4, LUA_TTABLE = 5, LUA_TFUNCTION = 6, LUA_TUSERDATA = 7, LUA_TTHREAD = 8,
+        LUA_TBOOLEAN = 1, LUA_TSTRING = 4,
     }
 
     [AttributeUsage(AttributeTargets.Method)]

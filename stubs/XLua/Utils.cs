@@ -7,14 +7,11 @@ namespace XLua
     {
         // Stack slots while a type registers: Begin*Register pushes four tables, RegisterFunc
         // fills one of them, End*Register builds the metatable or class table from them.
-        public const int OBJ_META_IDX = -4;
         public const int METHOD_IDX = -3;
         public const int GETTER_IDX = -2;
         public const int SETTER_IDX = -1;
         public const int CLS_IDX = -4;
-        public const int CLS_META_IDX = -3;
         public const int CLS_GETTER_IDX = -2;
-        public const int CLS_SETTER_IDX = -1;
 
         static KeraLua.Lua S(IntPtr L) { return KeraLua.Lua.FromIntPtr(L); }
 

@@ -12,11 +12,8 @@ namespace UnityEngine.U2D
     {
         readonly List<Sprite> m_Sprites = new List<Sprite>();
 
-        static SpriteAtlas() { Resources.RegisterLoader(typeof(SpriteAtlas), LoadFile); }
-
-        static SpriteAtlas LoadFile(string file)
+        internal static SpriteAtlas LoadFile(string file)
         {
-            if (!file.EndsWith(".spriteatlas", StringComparison.OrdinalIgnoreCase)) return null;
             var sprites = new List<Sprite>();
             foreach (string line in File.ReadAllLines(file))
             {
@@ -38,8 +35,6 @@ namespace UnityEngine.U2D
             this.name = name;
             if (sprites != null) m_Sprites.AddRange(sprites);
         }
-
-        public int spriteCount { get { return m_Sprites.Count; } }
 
         // As in Unity, a copy of the named sprite (named "<name>(Clone)"), or null when the atlas has none.
         public Sprite GetSprite(string name)
