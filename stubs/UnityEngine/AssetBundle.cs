@@ -119,7 +119,7 @@ namespace UnityEngine
                 asset = new AssetBundleManifest(text());
             else if (ext == ".prefab")
                 asset = MakePrefab(text());
-            else if (ext == ".png" || ext == ".jpg" || ext == ".jpeg")
+            else if (ext == ".png")
             {
                 var tex = new Texture2D(2, 2);
                 if (!tex.LoadImage(bytes)) Debug.LogWarning("AssetBundle: " + file + " is not an image the stand-in reads; left blank");
