@@ -66,31 +66,16 @@ namespace XLua
         public TValue Get<TKey, TValue>(TKey key)
         {
             var s = State;
-            var tr = luaEnv.translator;
-            int top = s.GetTop();
-            tr.PushTraceback(s);
-            tr.PushHelper(s, "get");
-            Push(s);
-            tr.Push(s, key);
-            if (s.PCall(2, 1, top + 1) != LuaStatus.OK) throw tr.PopError(s, top);
-            object v = tr.GetObject(s, -1, typeof(TValue));
-            s.SetTop(top);
-            return (TValue)v;
+            luaEnv.translator.PushHelper(s, "get");
+            return (TValue)luaEnv.translator.Call(s, new object[] { this, key }, new[] { typeof(TValue) })[0];
         }
 
         /// <summary>t[key] = value; __newindex takes part, as in Lua.</summary>
         public void Set<TKey, TValue>(TKey key, TValue value)
         {
             var s = State;
-            var tr = luaEnv.translator;
-            int top = s.GetTop();
-            tr.PushTraceback(s);
-            tr.PushHelper(s, "set");
-            Push(s);
-            tr.Push(s, key);
-            tr.Push(s, value);
-            if (s.PCall(3, 0, top + 1) != LuaStatus.OK) throw tr.PopError(s, top);
-            s.SetTop(top);
+            luaEnv.translator.PushHelper(s, "set");
+            luaEnv.translator.Call(s, new object[] { this, key, value }, Type.EmptyTypes);
         }
 
         public object this[object field]
@@ -135,14 +120,8 @@ namespace XLua
         public object[] Call(object[] args, Type[] returnTypes)
         {
             var s = State;
-            var tr = luaEnv.translator;
-            int top = s.GetTop();
-            tr.PushTraceback(s);
             Push(s);
-            int n = args == null ? 0 : args.Length;
-            for (int i = 0; i < n; i++) tr.Push(s, args[i]);
-            if (s.PCall(n, -1, top + 1) != LuaStatus.OK) throw tr.PopError(s, top);
-            return tr.PopResults(s, top + 2, returnTypes, top);
+            return luaEnv.translator.Call(s, args, returnTypes);
         }
     }
 }

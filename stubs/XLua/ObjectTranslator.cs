@@ -1,7 +1,6 @@
 // Stand-in for xLua's ObjectTranslator and ObjectTranslatorPool: moves values between C# and Lua
 // (C# objects as userdata with per-type metatables) and reaches unwrapped C# types by reflection.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Linq.Expressions;
@@ -66,12 +65,6 @@ function X.cls_index(getters, fallback)
     return fallback(cls, k)
   end
 end
-function X.cls_newindex(setters, fallback)
-  return function(cls, k, v)
-    local f = setters[k]
-    if f ~= nil then f(v) else fallback(cls, k, v) end
-  end
-end
 function X.get(t, k) return t[k] end
 function X.set(t, k, v) t[k] = v end
 function X.traceback(m)
@@ -109,7 +102,7 @@ return X
         readonly LuaEnv env;
         readonly KeraLua.Lua lua;
         int helpersRef, errRef, cacheRef;
-        int objIndexRef, objNewIndexRef, gcRef, toStringRef, eqRef, callRef;
+        int objIndexRef, objNewIndexRef, gcRef;
 
         readonly List<object> objects = new List<object>();
         readonly Stack<int> freeIds = new Stack<int>();
@@ -121,7 +114,7 @@ return X
         readonly List<MethodGroup> groups = new List<MethodGroup>();
         readonly Dictionary<string, int> groupRefs = new Dictionary<string, int>();
         readonly List<Delegate> keepAlive = new List<Delegate>();
-        KeraLua.LuaFunction clsIndexFn, clsNewIndexFn, ctorFn, groupFn;
+        KeraLua.LuaFunction clsIndexFn, ctorFn, groupFn;
 
         class RefComparer : IEqualityComparer<object>
         {
@@ -131,8 +124,7 @@ return X
 
         class MethodGroup
         {
-            public Type Type;
-            public string Name;
+            public string What;
             public MethodBase[] Methods;
             public bool IsStatic;
         }
@@ -162,13 +154,9 @@ return X
 
             objIndexRef = RefFunction(s, ObjIndex);
             objNewIndexRef = RefFunction(s, ObjNewIndex);
-            toStringRef = RefFunction(s, o => { s.PushString(FastGetCSObj(o.Handle, 1)?.ToString() ?? "null"); return 1; });
-            eqRef = RefFunction(s, o => { s.PushBoolean(Equals(FastGetCSObj(o.Handle, 1), FastGetCSObj(o.Handle, 2))); return 1; });
-            callRef = RefFunction(s, CallDelegate);
             s.PushCFunction(Raw(Gc));
             gcRef = s.Ref(LuaRegistry.Index);
             clsIndexFn = Raw(s2 => Guard(s2, ClsIndex));
-            clsNewIndexFn = Raw(s2 => Guard(s2, ClsNewIndex));
             ctorFn = Raw(s2 => Guard(s2, Construct));
             groupFn = Raw(s2 => Guard(s2, CallGroup));
         }
@@ -223,7 +211,6 @@ return X
         }
 
         internal void PushErrorMarker(KeraLua.Lua s) { s.RawGetInteger(LuaRegistry.Index, errRef); }
-        internal void PushTraceback(KeraLua.Lua s) { PushHelper(s, "traceback"); }
         void PushRef(KeraLua.Lua s, int r) { s.RawGetInteger(LuaRegistry.Index, r); }
 
         internal LuaException PopError(KeraLua.Lua s, int top)
@@ -233,8 +220,17 @@ return X
             return new LuaException(msg);
         }
 
-        internal object[] PopResults(KeraLua.Lua s, int first, Type[] types, int top)
+        /// <summary>Calls the function on top of the stack with args under a traceback handler; a
+        /// Lua error comes back as a LuaException. Results are converted to types (null: all of
+        /// them as objects; a missing one gives the type's default).</summary>
+        internal object[] Call(KeraLua.Lua s, object[] args, Type[] types)
         {
+            int top = s.GetTop() - 1;
+            PushHelper(s, "traceback");
+            s.Insert(top + 1);
+            foreach (var a in args) Push(s, a);
+            if (s.PCall(args.Length, -1, top + 1) != LuaStatus.OK) throw PopError(s, top);
+            int first = top + 2;
             int n = types != null ? types.Length : s.GetTop() - first + 1;
             var r = new object[n];
             for (int i = 0; i < n; i++)
@@ -257,9 +253,7 @@ return X
             if (o == null) { s.PushNil(); return; }
             if (o is bool) { s.PushBoolean((bool)o); return; }
             if (o is string) { s.PushString((string)o); return; }
-            if (o is byte[]) { s.PushBuffer((byte[])o); return; }
             if (o is LuaBase) { ((LuaBase)o).Push(s); return; }
-            if (o is IntPtr) { s.PushLightUserData((IntPtr)o); return; }
             if (!(o is Enum))
             {
                 switch (Convert.GetTypeCode(o))
@@ -267,8 +261,7 @@ return X
                     case TypeCode.SByte: case TypeCode.Byte: case TypeCode.Int16: case TypeCode.UInt16:
                     case TypeCode.Int32: case TypeCode.UInt32: case TypeCode.Int64: case TypeCode.Char:
                         s.PushInteger(Convert.ToInt64(o)); return;
-                    case TypeCode.UInt64: s.PushInteger((long)(ulong)o); return;
-                    case TypeCode.Single: case TypeCode.Double: case TypeCode.Decimal:
+                    case TypeCode.Single: case TypeCode.Double:
                         s.PushNumber(Convert.ToDouble(o)); return;
                 }
             }
@@ -343,9 +336,6 @@ return X
             s.Call(2, 1);
             s.SetField(meta, "__newindex");
             PushRef(s, gcRef); s.SetField(meta, "__gc");
-            PushRef(s, toStringRef); s.SetField(meta, "__tostring");
-            PushRef(s, eqRef); s.SetField(meta, "__eq");
-            PushRef(s, callRef); s.SetField(meta, "__call");
             s.PushBoolean(true); s.SetField(meta, "__xlua");
             s.PushCopy(meta);
             metaRefs[type] = s.Ref(LuaRegistry.Index);
@@ -359,11 +349,11 @@ return X
             return id;
         }
 
-        /// <summary>Stack: cls, cls meta, getters, setters. Static members missing from the tables
-        /// fall back to reflection; without a creator, calling the class runs a constructor.</summary>
+        /// <summary>Stack: cls, cls meta, getters (Utils' layout). Static members missing from the
+        /// tables are read by reflection; without a creator, calling the class runs a constructor.</summary>
         internal void FinishClass(KeraLua.Lua s, Type type, bool placeInCS)
         {
-            int cls = s.AbsIndex(-4);
+            int cls = s.AbsIndex(-3);
             int tid = TypeId(type);
             PushHelper(s, "cls_index");
             s.PushCopy(cls + 2);
@@ -371,12 +361,6 @@ return X
             PushWrapped(s, clsIndexFn, 1);
             s.Call(2, 1);
             s.SetField(cls + 1, "__index");
-            PushHelper(s, "cls_newindex");
-            s.PushCopy(cls + 3);
-            s.PushInteger(tid);
-            PushWrapped(s, clsNewIndexFn, 1);
-            s.Call(2, 1);
-            s.SetField(cls + 1, "__newindex");
             s.PushString("__call");
             if (s.RawGet(cls + 1) == LuaType.Nil)
             {
@@ -407,29 +391,21 @@ return X
             int r;
             if (!classRefs.TryGetValue(type, out r))
             {
-                for (int i = 0; i < 4; i++) s.NewTable();
+                for (int i = 0; i < 3; i++) s.NewTable();
                 FinishClass(s, type, false);
                 r = classRefs[type];
             }
             PushRef(s, r);
         }
 
-        static readonly Dictionary<string, Type> typeCache = new Dictionary<string, Type>();
-
         static Type FindType(string name)
         {
-            Type t;
-            lock (typeCache)
+            foreach (var asm in AppDomain.CurrentDomain.GetAssemblies())
             {
-                if (typeCache.TryGetValue(name, out t)) return t;
-                foreach (var asm in AppDomain.CurrentDomain.GetAssemblies())
-                {
-                    t = asm.GetType(name, false);
-                    if (t != null) break;
-                }
-                if (t != null) typeCache[name] = t;
-                return t;
+                var t = asm.GetType(name, false);
+                if (t != null) return t;
             }
+            return null;
         }
 
         int ImportType(KeraLua.Lua s)
@@ -458,81 +434,51 @@ return X
 
         public void Get<T>(IntPtr L, int index, out T v) { v = (T)GetObject(L, index, typeof(T)); }
 
-        public bool Assignable<T>(IntPtr L, int index) { return Match(KeraLua.Lua.FromIntPtr(L), index, typeof(T)) > 0; }
+        public bool Assignable<T>(IntPtr L, int index) { return Fits(KeraLua.Lua.FromIntPtr(L), index, typeof(T)); }
 
         public T GetDelegate<T>(IntPtr L, int index) where T : class { return (T)GetObject(L, index, typeof(T)); }
 
-        static bool IsNumeric(Type u)
-        {
-            return (u.IsPrimitive && u != typeof(bool) && u != typeof(IntPtr) && u != typeof(UIntPtr)) || u == typeof(decimal) || u.IsEnum;
-        }
-
         static bool IsDelegate(Type t) { return typeof(Delegate).IsAssignableFrom(t) && t != typeof(Delegate) && t != typeof(MulticastDelegate); }
 
-        /// <summary>0: the Lua value cannot become a t; 1: it converts; 2: it matches exactly.</summary>
-        int Match(KeraLua.Lua s, int index, Type t)
+        /// <summary>Whether the Lua value at index can become a t (C# objects and enums keep their type).</summary>
+        bool Fits(KeraLua.Lua s, int index, Type t)
         {
-            if (t.IsByRef) t = t.GetElementType();
-            Type u = Nullable.GetUnderlyingType(t) ?? t;
             bool obj = t == typeof(object);
             switch (s.Type(index))
             {
                 case LuaType.None:
-                case LuaType.Nil: return !t.IsValueType || u != t ? 2 : 0;
-                case LuaType.Boolean: return u == typeof(bool) ? 2 : obj ? 1 : 0;
-                case LuaType.Number:
-                    if (obj) return 1;
-                    if (!IsNumeric(u)) return 0;
-                    bool integral = u != typeof(float) && u != typeof(double) && u != typeof(decimal);
-                    return integral == s.IsInteger(index) ? 2 : 1;
-                case LuaType.String: return u == typeof(string) ? 2 : (obj || u == typeof(byte[])) ? 1 : 0;
-                case LuaType.Table: return t == typeof(LuaTable) ? 2 : t.IsAssignableFrom(typeof(LuaTable)) ? 1 : 0;
-                case LuaType.Function: return IsDelegate(t) || t == typeof(LuaFunction) ? 2 : t.IsAssignableFrom(typeof(LuaFunction)) ? 1 : 0;
-                case LuaType.LightUserData: return u == typeof(IntPtr) ? 2 : obj ? 1 : 0;
-                case LuaType.UserData:
-                    object o = GetCSObj(s, index);
-                    if (o == null) return 0;
-                    if (o.GetType() == u) return 2;
-                    if (u.IsInstanceOfType(o)) return 1;
-                    return u.IsEnum && o is Enum ? 1 : 0;
+                case LuaType.Nil: return !t.IsValueType;
+                case LuaType.Boolean: return t == typeof(bool) || obj;
+                case LuaType.Number: return (t.IsPrimitive && t != typeof(bool)) || obj;
+                case LuaType.String: return t == typeof(string) || obj;
+                case LuaType.Table: return t.IsAssignableFrom(typeof(LuaTable));
+                case LuaType.Function: return IsDelegate(t) || t.IsAssignableFrom(typeof(LuaFunction));
+                case LuaType.UserData: return t.IsInstanceOfType(GetCSObj(s, index));
             }
-            return obj ? 1 : 0;
+            return false;
         }
 
         internal object GetObject(KeraLua.Lua s, int index, Type t)
         {
-            if (t.IsByRef) t = t.GetElementType();
-            Type u = Nullable.GetUnderlyingType(t) ?? t;
             switch (s.Type(index))
             {
-                case LuaType.None:
-                case LuaType.Nil: return u == t ? Default(t) : null;
                 case LuaType.Boolean: return s.ToBoolean(index);
                 case LuaType.Number:
                     bool isInt = s.IsInteger(index);
                     if (t == typeof(object)) return isInt ? (object)s.ToInteger(index) : s.ToNumber(index);
-                    if (u.IsEnum) return Enum.ToObject(u, s.ToInteger(index));
-                    if (u == typeof(string)) return s.ToString(index, false);
-                    if (u == typeof(float) || u == typeof(double) || u == typeof(decimal)) return Convert.ChangeType(s.ToNumber(index), u);
-                    return Convert.ChangeType(isInt ? s.ToInteger(index) : (long)s.ToNumber(index), u);
-                case LuaType.String:
-                    if (u == typeof(byte[])) return s.ToBuffer(index, false);
-                    return s.ToString(index, false);
+                    if (t == typeof(float) || t == typeof(double)) return Convert.ChangeType(s.ToNumber(index), t);
+                    return Convert.ChangeType(isInt ? s.ToInteger(index) : (long)s.ToNumber(index), t);
+                case LuaType.String: return s.ToString(index, false);
                 case LuaType.Table:
-                    if (!t.IsAssignableFrom(typeof(LuaTable))) return null;
                     s.PushCopy(index);
                     return new LuaTable(s.Ref(LuaRegistry.Index), env);
                 case LuaType.Function:
                     s.PushCopy(index);
                     var f = new LuaFunction(s.Ref(LuaRegistry.Index), env);
                     return IsDelegate(t) ? CreateDelegate(t, f) : f;
-                case LuaType.LightUserData: return s.ToUserData(index);
-                case LuaType.UserData:
-                    object o = GetCSObj(s, index);
-                    if (o != null && u.IsEnum && o is Enum && o.GetType() != u) return Enum.ToObject(u, Convert.ToInt64(o));
-                    return o;
+                case LuaType.UserData: return GetCSObj(s, index);
             }
-            return null;
+            return Default(t);
         }
 
         // ---- Lua functions as C# delegates ----------------------------------------------------
@@ -586,7 +532,7 @@ return X
                 var methods = type.GetMethods(isStatic ? Stat : Inst)
                     .Where(m => m.Name == name && !m.IsGenericMethodDefinition).Cast<MethodBase>().ToArray();
                 if (methods.Length == 0) return false;
-                groups.Add(new MethodGroup { Type = type, Name = name, Methods = methods, IsStatic = isStatic });
+                groups.Add(new MethodGroup { What = type.FullName + "." + name, Methods = methods, IsStatic = isStatic });
                 s.PushInteger(groups.Count - 1);
                 PushWrapped(s, groupFn, 1);
                 r = s.Ref(LuaRegistry.Index);
@@ -596,167 +542,77 @@ return X
             return true;
         }
 
-        int ObjIndex(KeraLua.Lua s)
+        /// <summary>Pushes the method group, property or field name of target (null: a static
+        /// one of type), or nil.</summary>
+        int PushMember(KeraLua.Lua s, Type type, object target, string name)
         {
-            object o = GetCSObj(s, 1);
-            if (o == null) { s.PushNil(); return 1; }
-            if (s.Type(2) == LuaType.Number && o is IList)
-            {
-                Push(s, ((IList)o)[(int)s.ToInteger(2)]);
-                return 1;
-            }
-            string name = s.ToString(2, false);
-            Type type = o.GetType();
-            if (name == null || PushMethodGroup(s, type, name, false)) { if (name == null) s.PushNil(); return 1; }
-            var p = type.GetProperty(name, Inst);
-            if (p != null && p.GetIndexParameters().Length == 0) { Push(s, p.GetValue(o, null)); return 1; }
-            var f = type.GetField(name, Inst);
-            if (f != null) { Push(s, f.GetValue(o)); return 1; }
-            s.PushNil();
+            BindingFlags flags = target == null ? Stat : Inst;
+            if (PushMethodGroup(s, type, name, target == null)) return 1;
+            var p = type.GetProperty(name, flags);
+            var f = p == null ? type.GetField(name, flags) : null;
+            Push(s, p != null ? p.GetValue(target, null) : f != null ? f.GetValue(target) : null);
             return 1;
         }
 
-        int ObjNewIndex(KeraLua.Lua s)
+        int ObjIndex(KeraLua.Lua s)
         {
             object o = GetCSObj(s, 1);
-            if (o == null) return LuaDLL.Lua.luaL_error(s.Handle, "attempt to set a member of a non-C# object");
-            if (s.Type(2) == LuaType.Number && o is IList)
-            {
-                var list = (IList)o;
-                Type et = o.GetType().IsArray ? o.GetType().GetElementType() : typeof(object);
-                list[(int)s.ToInteger(2)] = GetObject(s, 3, et);
-                return 0;
-            }
-            string name = s.ToString(2, false);
-            Type type = o.GetType();
-            var p = type.GetProperty(name, Inst);
-            if (p != null && p.CanWrite) { p.SetValue(o, ConvertArg(s, 3, p.PropertyType, name), null); return 0; }
-            var f = type.GetField(name, Inst);
-            if (f != null && !f.IsInitOnly) { f.SetValue(o, ConvertArg(s, 3, f.FieldType, name)); return 0; }
-            return LuaDLL.Lua.luaL_error(s.Handle, "no settable member " + name + " in " + type.FullName);
-        }
-
-        object ConvertArg(KeraLua.Lua s, int index, Type t, string what)
-        {
-            if (Match(s, index, t) == 0) throw new LuaException("invalid value for " + what + ", " + t.FullName + " expected");
-            return GetObject(s, index, t);
+            return PushMember(s, o.GetType(), o, s.ToString(2, false));
         }
 
         Type UpType(KeraLua.Lua s) { return typeList[(int)s.ToInteger(KeraLua.Lua.UpValueIndex(1))]; }
 
-        int ClsIndex(KeraLua.Lua s)
-        {
-            Type type = UpType(s);
-            string name = s.ToString(2, false);
-            if (name == null) { s.PushNil(); return 1; }
-            if (PushMethodGroup(s, type, name, true)) return 1;
-            var p = type.GetProperty(name, Stat);
-            if (p != null && p.GetIndexParameters().Length == 0) { Push(s, p.GetValue(null, null)); return 1; }
-            var f = type.GetField(name, Stat);
-            if (f != null) { Push(s, f.GetValue(null)); return 1; }
-            var nested = type.GetNestedType(name, BindingFlags.Public);
-            if (nested != null) { PushClass(s, nested); return 1; }
-            s.PushNil();
-            return 1;
-        }
+        int ClsIndex(KeraLua.Lua s) { return PushMember(s, UpType(s), null, s.ToString(2, false)); }
 
-        int ClsNewIndex(KeraLua.Lua s)
+        int ObjNewIndex(KeraLua.Lua s)
         {
-            Type type = UpType(s);
+            object o = GetCSObj(s, 1);
             string name = s.ToString(2, false);
-            var p = type.GetProperty(name, Stat);
-            if (p != null && p.CanWrite) { p.SetValue(null, ConvertArg(s, 3, p.PropertyType, name), null); return 0; }
-            var f = type.GetField(name, Stat);
-            if (f != null && !f.IsInitOnly && !f.IsLiteral) { f.SetValue(null, ConvertArg(s, 3, f.FieldType, name)); return 0; }
-            return LuaDLL.Lua.luaL_error(s.Handle, "no static settable member " + name + " in " + type.FullName);
+            var p = o.GetType().GetProperty(name, Inst);
+            var f = p == null ? o.GetType().GetField(name, Inst) : null;
+            if (p == null && f == null) return LuaDLL.Lua.luaL_error(s.Handle, "no member " + name + " in " + o.GetType().FullName);
+            Type t = p != null ? p.PropertyType : f.FieldType;
+            if (!Fits(s, 3, t)) return LuaDLL.Lua.luaL_error(s.Handle, "invalid value for " + name + ", " + t.FullName + " expected");
+            if (p != null) p.SetValue(o, GetObject(s, 3, t), null); else f.SetValue(o, GetObject(s, 3, t));
+            return 0;
         }
 
         int Construct(KeraLua.Lua s)
         {
             Type type = UpType(s);
-            int nargs = s.GetTop() - 1;
-            if (nargs == 0 && type.IsValueType) { PushObject(s, Activator.CreateInstance(type)); return 1; }
             return Invoke(s, type.GetConstructors(), null, 2, type.FullName + " constructor");
         }
 
         int CallGroup(KeraLua.Lua s)
         {
             var g = groups[(int)s.ToInteger(KeraLua.Lua.UpValueIndex(1))];
-            object target = null;
-            if (!g.IsStatic)
-            {
-                target = GetCSObj(s, 1);
-                if (target == null || !g.Type.IsInstanceOfType(target))
-                    return LuaDLL.Lua.luaL_error(s.Handle, "call " + g.Type.Name + "." + g.Name + " on its object with ':'");
-            }
-            return Invoke(s, g.Methods, target, g.IsStatic ? 1 : 2, g.Type.FullName + "." + g.Name);
+            return Invoke(s, g.Methods, g.IsStatic ? null : GetCSObj(s, 1), g.IsStatic ? 1 : 2, g.What);
         }
 
-        int CallDelegate(KeraLua.Lua s)
-        {
-            var d = GetCSObj(s, 1) as Delegate;
-            if (d == null) return LuaDLL.Lua.luaL_error(s.Handle, "attempt to call a C# object that is not a delegate");
-            return Invoke(s, new MethodBase[] { d.GetType().GetMethod("Invoke") }, d, 2, d.GetType().FullName);
-        }
-
-        /// <summary>Picks the overload whose parameters best fit the Lua arguments from slot first
-        /// on, calls it, and pushes its result then its ref/out values.</summary>
+        /// <summary>Calls the first of methods whose parameters fit the Lua arguments from slot
+        /// first on (missing trailing arguments take their defaults) and pushes its result.</summary>
         int Invoke(KeraLua.Lua s, MethodBase[] methods, object target, int first, string what)
         {
             int nargs = s.GetTop() - first + 1;
-            MethodBase best = null;
-            int bestScore = -1;
-            foreach (var m in methods)
-            {
-                int score = Score(s, m.GetParameters(), first, nargs);
-                if (score > bestScore) { best = m; bestScore = score; }
-            }
-            if (best == null) return LuaDLL.Lua.luaL_error(s.Handle, "invalid arguments to " + what);
-            var ps = best.GetParameters();
+            var m = methods.FirstOrDefault(c => Fits(s, c.GetParameters(), first, nargs));
+            if (m == null) return LuaDLL.Lua.luaL_error(s.Handle, "invalid arguments to " + what);
+            var ps = m.GetParameters();
             var args = new object[ps.Length];
-            int idx = first;
             for (int i = 0; i < ps.Length; i++)
-            {
-                var p = ps[i];
-                if (p.IsOut && !p.IsIn) continue;
-                if (p.IsDefined(typeof(ParamArrayAttribute), false))
-                {
-                    var et = p.ParameterType.GetElementType();
-                    var arr = Array.CreateInstance(et, Math.Max(0, first + nargs - idx));
-                    for (int k = 0; k < arr.Length; k++) arr.SetValue(GetObject(s, idx++, et), k);
-                    args[i] = arr;
-                }
-                else if (idx < first + nargs) args[i] = GetObject(s, idx++, p.ParameterType);
-                else args[i] = p.HasDefaultValue ? p.DefaultValue : Type.Missing;
-            }
-            object ret = best is ConstructorInfo ? ((ConstructorInfo)best).Invoke(args)
-                : target is Delegate ? ((Delegate)target).DynamicInvoke(args) : best.Invoke(target, args);
-            int n = 0;
-            s.SetTop(first + nargs - 1);
-            if (best is ConstructorInfo || ((MethodInfo)best).ReturnType != typeof(void)) { Push(s, ret); n++; }
-            for (int i = 0; i < ps.Length; i++)
-                if (ps[i].ParameterType.IsByRef) { Push(s, args[i]); n++; }
-            return n;
+                args[i] = i < nargs ? GetObject(s, first + i, ps[i].ParameterType) : ps[i].DefaultValue;
+            var ctor = m as ConstructorInfo;
+            object ret = ctor != null ? ctor.Invoke(args) : m.Invoke(target, args);
+            if (ctor == null && ((MethodInfo)m).ReturnType == typeof(void)) return 0;
+            Push(s, ret);
+            return 1;
         }
 
-        int Score(KeraLua.Lua s, ParameterInfo[] ps, int first, int nargs)
+        bool Fits(KeraLua.Lua s, ParameterInfo[] ps, int first, int nargs)
         {
-            int score = 1, idx = first, end = first + nargs;
-            foreach (var p in ps)
-            {
-                if (p.IsOut && !p.IsIn) continue;
-                if (p.IsDefined(typeof(ParamArrayAttribute), false))
-                {
-                    var et = p.ParameterType.GetElementType();
-                    for (; idx < end; idx++) { if (Match(s, idx, et) == 0) return -1; }
-                    continue;
-                }
-                if (idx >= end) { if (!p.HasDefaultValue) return -1; continue; }
-                int m = Match(s, idx++, p.ParameterType);
-                if (m == 0) return -1;
-                score += m;
-            }
-            return idx == end ? score : -1;
+            if (nargs > ps.Length) return false;
+            for (int i = 0; i < ps.Length; i++)
+                if (i < nargs ? !Fits(s, first + i, ps[i].ParameterType) : !ps[i].HasDefaultValue) return false;
+            return true;
         }
     }
 }

@@ -5,13 +5,14 @@ namespace XLua
 {
     public static class Utils
     {
-        // Stack slots while a type registers: Begin*Register pushes four tables, RegisterFunc
-        // fills one of them, End*Register builds the metatable or class table from them.
+        // Stack slots while a type registers: BeginObjectRegister pushes four tables and
+        // BeginClassRegister three (no wrap has static setters), RegisterFunc fills one of them,
+        // End*Register builds the metatable or class table from them.
         public const int METHOD_IDX = -3;
         public const int GETTER_IDX = -2;
         public const int SETTER_IDX = -1;
-        public const int CLS_IDX = -4;
-        public const int CLS_GETTER_IDX = -2;
+        public const int CLS_IDX = -3;
+        public const int CLS_GETTER_IDX = -1;
 
         static KeraLua.Lua S(IntPtr L) { return KeraLua.Lua.FromIntPtr(L); }
 
@@ -55,7 +56,6 @@ namespace XLua
                 s.RawSet(-3);
             }
             s.CreateTable(0, static_getter_count);
-            s.CreateTable(0, static_setter_count);
         }
 
         public static void EndClassRegister(Type type, IntPtr L, ObjectTranslator translator)
