@@ -104,11 +104,6 @@ namespace XLua
             s.SetMetaTable(-2);
             s.Pop(1);
         }
-
-        public override string ToString()
-        {
-            return "table :" + luaReference;
-        }
     }
 
     public class LuaFunction : LuaBase
