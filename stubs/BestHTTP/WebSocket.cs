@@ -48,7 +48,7 @@ namespace BestHTTP.WebSocket
                 }
                 catch (Exception e)
                 {
-                    Post(() => { if (!finished) { Finish(); OnError?.Invoke(this, e); } });
+                    FrameLoop.Post(() => { if (!finished) { Finish(); OnError?.Invoke(this, e); } });
                 }
             });
         }
@@ -66,7 +66,7 @@ namespace BestHTTP.WebSocket
                     string reason = r.CloseStatusDescription ?? "";
                     if (socket.State == WebSocketState.CloseReceived)
                         try { await socket.CloseOutputAsync(WebSocketCloseStatus.NormalClosure, "", CancellationToken.None).ConfigureAwait(false); } catch { }
-                    Post(() => { if (!finished) { Finish(); OnClosed?.Invoke(this, code, reason); } });
+                    FrameLoop.Post(() => { if (!finished) { Finish(); OnClosed?.Invoke(this, code, reason); } });
                     return;
                 }
                 message.Write(buffer, 0, r.Count);
@@ -76,14 +76,12 @@ namespace BestHTTP.WebSocket
                 if (r.MessageType == WebSocketMessageType.Text)
                 {
                     string text = Encoding.UTF8.GetString(data);
-                    Post(() => { if (open) OnMessage?.Invoke(this, text); });
+                    FrameLoop.Post(() => { if (open) OnMessage?.Invoke(this, text); });
                 }
                 else
-                    Post(() => { if (open) OnBinary?.Invoke(this, data); });
+                    FrameLoop.Post(() => { if (open) OnBinary?.Invoke(this, data); });
             }
         }
-
-        static void Post(Action a) => FrameLoop.Post(a);
 
         void Finish()
         {

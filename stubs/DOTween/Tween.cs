@@ -60,23 +60,19 @@ namespace DG.Tweening
             if (duration <= 0f) position = 0f;
             while (position >= duration)
             {
-                if (loops >= 0 && completedLoops + 1 >= loops) { Complete(); return false; }
+                if (loops >= 0 && completedLoops + 1 >= loops)
+                {
+                    ApplyAt(1f, completedLoops);
+                    active = false;
+                    onComplete?.Invoke();
+                    return false;
+                }
                 position -= duration;
                 completedLoops++;
                 if (duration <= 0f) break;
             }
             ApplyAt(duration > 0f ? position / duration : 1f, completedLoops);
             return true;
-        }
-
-        internal void Complete()
-        {
-            if (!active) return;
-            if (!started) { started = true; Startup(); }
-            int last = loops < 0 ? completedLoops : Math.Max(loops - 1, 0);
-            ApplyAt(1f, last);
-            active = false;
-            onComplete?.Invoke();
         }
     }
 
@@ -162,12 +158,10 @@ namespace DG.Tweening
 
     public static class TweenExtensions
     {
-        /// <summary>Kills the tween; complete = true first sends it to its end and raises OnComplete.</summary>
-        public static void Kill(this Tween t, bool complete = false)
+        /// <summary>Stops the tween where it is (src always passes complete = false).</summary>
+        public static void Kill(this Tween t, bool complete)
         {
-            if (t == null || !t.active) return;
-            if (complete) t.Complete();
-            t.active = false;
+            if (t != null) t.active = false;
         }
         public static T Pause<T>(this T t) where T : Tween { if (t != null) t.isPlaying = false; return t; }
     }
