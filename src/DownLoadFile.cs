@@ -94,7 +94,6 @@ namespace myWebDownLoad
                     int read;
                     while ((read = await source.ReadAsync(buffer, 0, buffer.Length, token)) > 0)
                     {
-                        token.ThrowIfCancellationRequested();
                         await target.WriteAsync(buffer, 0, read, token);
                         done += read;
                         float progress = total > 0 ? (float)done / total : 0f;

@@ -26,7 +26,6 @@ public class UIScrollRectHorAni : MonoBehaviour, IBeginDragHandler, IDragHandler
     /// </summary>
     public Action<int> OnSelectGridChanged;
 
-    ScrollRect m_ScrollRect;
     RectTransform m_ContentRectTransform;
     List<float> m_GridPosList = new List<float>();//每个Grid居中时Content的x
     int m_SelectGrid = -1;
@@ -36,8 +35,7 @@ public class UIScrollRectHorAni : MonoBehaviour, IBeginDragHandler, IDragHandler
 
     public void InitData()
     {
-        m_ScrollRect = GetComponent<ScrollRect>();
-        m_ContentRectTransform = m_ScrollRect.content;
+        m_ContentRectTransform = GetComponent<ScrollRect>().content;
         m_GridPosList.Clear();
         for (int i = 0; i < m_ContentRectTransform.childCount; i++)
         {
