@@ -7,6 +7,7 @@ using System.Net.Sockets;
 using System.Reflection;
 using System.Threading;
 using UnityEngine;
+using XLua;
 
 /// <summary>
 /// What the tests share: a clean process state, a fresh data folder, the player's scene, and a
@@ -69,20 +70,53 @@ public static class TestHost
         return port;
     }
 
+    /// <summary>A new folder path under the system's temporary folder.</summary>
+    public static string Temp(string name) => Path.Combine(Path.GetTempPath(), name + "_" + Guid.NewGuid().ToString("N"));
+
+    /// <summary>Records "name args" of each event raised.</summary>
+    public static List<string> Listen(params string[] names)
+    {
+        var seen = new List<string>();
+        foreach (string name in names)
+            GlobalDispatcher.GetInstance().AddEventListener(name, (EventContext c) => seen.Add(name + " " + string.Join(",", c.m_data ?? new object[0])));
+        return seen;
+    }
+
     /// <summary>
-    /// Serves the files under root on http://127.0.0.1:port/ (404 for a missing one) and records
-    /// each path asked for. Dispose stops it.
+    /// A fresh data folder holding the hall Lua script T.lua where LuaManager's loader reads it with
+    /// hot update off, "GameManager" with the managers scene adds, then a started LuaManager runs T;
+    /// body gets its scope table, and Lua is shut down after.
+    /// </summary>
+    public static void WithHallLua(string lua, Action<LuaManager, LuaTable> body, Action scene = null)
+    {
+        string dir = Path.Combine(NewDataFolder(), "AssetBundle", AppConst.Name_Hall, "Lua");
+        AppConst.IsUseHotUpdate = false;
+        Directory.CreateDirectory(dir);
+        File.WriteAllText(Path.Combine(dir, "T.lua"), lua);
+        new GameObject("GameManager");
+        scene?.Invoke();
+        var mgr = AppFacade.Instance.AddManager<LuaManager>("LuaManager");
+        mgr.StartUp(null);
+        try { body(mgr, mgr.DoString("T")); }
+        finally { mgr.ShutDown(null); FrameLoop.Reset(); }
+    }
+
+    /// <summary>
+    /// Serves the files under root (a new temporary folder if none) on http://127.0.0.1:port/ and
+    /// records each path asked for; a path with no file goes to answer, or gets 404. Dispose stops it.
     /// </summary>
     public sealed class StaticServer : IDisposable
     {
         readonly HttpListener m_Listener = new HttpListener();
+        readonly Action<HttpListenerContext> m_Answer;
         public readonly string Root, Url;
         public readonly List<string> Requests = new List<string>();
 
-        public StaticServer(string root)
+        public StaticServer(string root = null, Action<HttpListenerContext> answer = null)
         {
-            Root = root;
-            Directory.CreateDirectory(root);
+            Root = root ?? Temp("res");
+            m_Answer = answer ?? (c => c.Response.StatusCode = 404);
+            Directory.CreateDirectory(Root);
             Url = "http://127.0.0.1:" + FreePort();
             m_Listener.Prefixes.Add(Url + "/");
             m_Listener.Start();
@@ -104,7 +138,7 @@ public static class TestHost
                     c.Response.ContentLength64 = bytes.Length;
                     c.Response.OutputStream.Write(bytes, 0, bytes.Length);
                 }
-                else c.Response.StatusCode = 404;
+                else m_Answer(c);
                 c.Response.Close();
             }
         }

@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -8,42 +7,12 @@ using Xunit;
 
 public class XLuaTests
 {
-    // Runs a hall script through LuaManager (its loader reads <dataPath>/AssetBundle/<hall>/Lua
-    // when hot update is off), hands the script's scope table to check, then shuts Lua down.
-    static void RunHallScript(string lua, Action<LuaManager, LuaTable> check, Action scene = null)
-    {
-        FrameLoop.Reset();
-        string oldDataPath = Application.dataPath;
-        bool oldHot = AppConst.IsUseHotUpdate;
-        string root = Path.Combine(Path.GetTempPath(), "lua_" + Guid.NewGuid().ToString("N"));
-        string dir = Path.Combine(root, "AssetBundle", AppConst.Name_Hall, "Lua");
-        Directory.CreateDirectory(dir);
-        File.WriteAllText(Path.Combine(dir, "T.lua"), lua);
-        scene?.Invoke();
-        var mgr = new GameObject("GameManager").AddComponent<LuaManager>();
-        try
-        {
-            Application.SetDataPath(root);
-            AppConst.IsUseHotUpdate = false;
-            mgr.StartUp(null);
-            check(mgr, mgr.DoString("T"));
-        }
-        finally
-        {
-            mgr.ShutDown(null);
-            AppConst.IsUseHotUpdate = oldHot;
-            Application.SetDataPath(oldDataPath);
-            Directory.Delete(root, true);
-            FrameLoop.Reset();
-        }
-    }
-
     // The wraps' getters/setters/methods and constructor error, a reflection path for what they
     // return (TimeSpan), and a Lua error raised from a function C# calls.
     [Fact]
     public void Lua_UsesWrappedTypes_AndItsErrorsReachCSharp()
     {
-        RunHallScript(@"
+        TestHost.WithHallLua(@"
             anim = CS.UISpriteAnimation()
             anim.NamePrefix = 'fish_'
             anim.Framerate = 12.7
@@ -74,7 +43,7 @@ public class XLuaTests
     [Fact]
     public void UIScrollRectHorAni_CallsLuaCallbacks_OnDragAndCenter()
     {
-        RunHallScript(@"
+        TestHost.WithHallLua(@"
             local ani = CS.UnityEngine.GameObject.Find('Scroll'):GetComponent(typeof(CS.UIScrollRectHorAni))
             log = ''
             ani.OnScrollStartDrag = function() log = log .. 'start,' end
