@@ -9,24 +9,11 @@ using Xunit;
 
 public class BootTests
 {
-    static TestHost.StaticServer Server() => new TestHost.StaticServer(Path.Combine(Path.GetTempPath(), "res_" + Guid.NewGuid().ToString("N")));
-
-    static string Booted() => PlayerPrefs.GetString(ServerContent.Marker, "");
-
     static string Folder(ServerContent content) => Path.Combine(Application.dataPath, content.Rel);
 
     static Transform Box() => GameObject.Find("UIRoot").transform.Find("UIAnchors/LoadingPanel/Hall_ShowMsgBoxPanel");
 
     static void ClickOk() => Box().Find("Content/Btn_OK").GetComponent<Button>().onClick.Invoke();
-
-    /// <summary>Records "name args" of each event raised.</summary>
-    static List<string> Listen(params string[] names)
-    {
-        var seen = new List<string>();
-        foreach (string name in names)
-            GlobalDispatcher.GetInstance().AddEventListener(name, (EventContext c) => seen.Add(name + " " + string.Join(",", c.m_data ?? new object[0])));
-        return seen;
-    }
 
     // First start on an empty data folder: the server version, the hall's two zips downloaded and
     // checked, extracted on the worker thread, version.json written, then Lua, the hall's manifest and
@@ -34,16 +21,16 @@ public class BootTests
     [Fact]
     public void Boot_ZipHotUpdate_RunsGameLoaderInit()
     {
-        using (var server = Server())
+        using (var server = new TestHost.StaticServer())
         {
             var content = new ServerContent(server.Root) { HallVersion = 3, ResVersion = 5, PhoneVersion = 4 };
             content.Phone["Phone_1/data_hot.json"] = System.Text.Encoding.UTF8.GetBytes("{}");
             content.Publish();
             TestHost.StartPlayer(server.Url);
-            List<string> seen = Listen("UPDATE_PROGRESS", "DOWNLOAD_RES_COMPLETE", "EXTRACT_RES_COMPLETE", "UPDATE_RES_ALL_COMPLETE");
+            List<string> seen = TestHost.Listen("UPDATE_PROGRESS", "DOWNLOAD_RES_COMPLETE", "EXTRACT_RES_COMPLETE", "UPDATE_RES_ALL_COMPLETE");
 
-            Assert.True(FrameLoop.RunUntil(() => Booted() != "", 20));
-            Assert.Equal(content.Name, Booted());
+            Assert.True(FrameLoop.RunUntil(() => ServerContent.Booted() != "", 20));
+            Assert.Equal(content.Name, ServerContent.Booted());
             Assert.Equal(new[] { "UPDATE_PROGRESS", "DOWNLOAD_RES_COMPLETE 0", "EXTRACT_RES_COMPLETE 0", "UPDATE_RES_ALL_COMPLETE 0" },
                 seen.Select(s => s.StartsWith("UPDATE_PROGRESS") ? "UPDATE_PROGRESS" : s).Distinct());
             string folder = Folder(content);
@@ -60,12 +47,12 @@ public class BootTests
     [Fact]
     public void SecondStart_IncrementalUpdate_GetsOnlyChangedFiles()
     {
-        using (var server = Server())
+        using (var server = new TestHost.StaticServer())
         {
             var content = new ServerContent(server.Root);
             content.Publish();
             TestHost.StartPlayer(server.Url);
-            Assert.True(FrameLoop.RunUntil(() => Booted() != "", 20));
+            Assert.True(FrameLoop.RunUntil(() => ServerContent.Booted() != "", 20));
             string data = Application.dataPath, folder = Folder(content);
 
             content.HallVersion = content.ResVersion = 2;
@@ -75,7 +62,7 @@ public class BootTests
             Application.SetDataPath(data);
             lock (server.Requests) server.Requests.Clear();
 
-            Assert.True(FrameLoop.RunUntil(() => Booted() == "v2", 20));
+            Assert.True(FrameLoop.RunUntil(() => ServerContent.Booted() == "v2", 20));
             Assert.Equal("{\"ResVersion\":2,\"PhoneVersion\":1}", File.ReadAllText(folder + "/version.json"));
             Assert.Equal(files["ComparisonInfo.dm"], File.ReadAllBytes(folder + "/ComparisonInfo.dm"));
             string v2 = content.Rel + "/version_2/";
@@ -88,7 +75,7 @@ public class BootTests
     [Fact]
     public void WrongMd5_FailsThePackage_AndOkRetries()
     {
-        using (var server = Server())
+        using (var server = new TestHost.StaticServer())
         {
             var content = new ServerContent(server.Root);
             content.Publish();
@@ -96,7 +83,7 @@ public class BootTests
             byte[] good = File.ReadAllBytes(zip);
             File.WriteAllText(zip, "not the published zip");
             TestHost.StartPlayer(server.Url);
-            List<string> seen = Listen("Down_Res_ServerPackage_Failed", "CSTOLUA_CheckGameResCB");
+            List<string> seen = TestHost.Listen("Down_Res_ServerPackage_Failed", "CSTOLUA_CheckGameResCB");
 
             Assert.True(FrameLoop.RunUntil(() => seen.Count == 2 && Box().gameObject.activeSelf, 20));
             Assert.Equal(new[] { "Down_Res_ServerPackage_Failed 0,True," + (int)AppUpdateState.MD5_EOORR, "CSTOLUA_CheckGameResCB 0,63" }, seen);
@@ -104,7 +91,7 @@ public class BootTests
 
             File.WriteAllBytes(zip, good);
             ClickOk();
-            Assert.True(FrameLoop.RunUntil(() => Booted() != "", 20));
+            Assert.True(FrameLoop.RunUntil(() => ServerContent.Booted() != "", 20));
         }
     }
 
@@ -113,11 +100,11 @@ public class BootTests
     [Fact]
     public void MissingVersionFile_ShowsRetryBox_AndOkAsksAgain()
     {
-        using (var server = Server())
+        using (var server = new TestHost.StaticServer())
         {
             var content = new ServerContent(server.Root);
             TestHost.StartPlayer(server.Url);
-            List<string> seen = Listen("Load_ServerVersion_Failed", "CSTOLUA_CheckGameResCB");
+            List<string> seen = TestHost.Listen("Load_ServerVersion_Failed", "CSTOLUA_CheckGameResCB");
 
             Assert.True(FrameLoop.RunUntil(() => seen.Count == 2 && Box().gameObject.activeSelf, 20));
             Assert.Equal(new[] { "Load_ServerVersion_Failed 0,1", "CSTOLUA_CheckGameResCB 0,61" }, seen);
@@ -125,7 +112,7 @@ public class BootTests
 
             content.Publish();
             ClickOk();
-            Assert.True(FrameLoop.RunUntil(() => Booted() != "", 20));
+            Assert.True(FrameLoop.RunUntil(() => ServerContent.Booted() != "", 20));
         }
     }
 
@@ -134,7 +121,7 @@ public class BootTests
     [Fact]
     public void BrokenBundle_FailsThreeTimes_ThenReLoadAssets()
     {
-        using (var server = Server())
+        using (var server = new TestHost.StaticServer())
         {
             var content = new ServerContent(server.Root);
             content.Publish();
@@ -147,15 +134,15 @@ public class BootTests
                 good = File.ReadAllBytes(lua);
                 File.WriteAllText(lua, "broken");
             });
-            List<string> seen = Listen("Load_Res_Failed_To_Reload", "Load_Res_Failed_Click_Reload");
+            List<string> seen = TestHost.Listen("Load_Res_Failed_To_Reload", "Load_Res_Failed_Click_Reload");
 
             Assert.True(FrameLoop.RunUntil(() => seen.Count == 1 && Box().gameObject.activeSelf, 20));
             Assert.Equal(new[] { $"Load_Res_Failed_To_Reload 0,{content.Name}/{content.LuaBundle}" }, seen);
-            Assert.Equal("", Booted());
+            Assert.Equal("", ServerContent.Booted());
 
             File.WriteAllBytes(lua, good);
             ClickOk();
-            Assert.True(FrameLoop.RunUntil(() => Booted() != "", 20));
+            Assert.True(FrameLoop.RunUntil(() => ServerContent.Booted() != "", 20));
             Assert.Equal("Load_Res_Failed_Click_Reload 0", seen[1]);
         }
     }
@@ -165,7 +152,7 @@ public class BootTests
     [Fact]
     public void NewerInstaller_OkDownloadsOpensAndQuits()
     {
-        using (var server = Server())
+        using (var server = new TestHost.StaticServer())
         {
             var content = new ServerContent(server.Root) { InstallPackVersion = int.Parse(Application.version) + 1, UpdateTip = "Install the new version", InstallPackageUrl = server.Url + "/setup/Game_2.exe" };
             content.Publish();
@@ -181,7 +168,7 @@ public class BootTests
             string exe = PathDefine.AssetBundleDownPath() + "/UpdateApplication/Game_2.exe";
             Assert.Equal(exe, Application.LastOpenedURL);
             Assert.Equal("installer", File.ReadAllText(exe));
-            Assert.Equal("", Booted());
+            Assert.Equal("", ServerContent.Booted());
         }
     }
 
@@ -190,12 +177,12 @@ public class BootTests
     [Fact]
     public void QuitAndShutdown_ReleaseWhatTheStartTook()
     {
-        using (var server = Server())
+        using (var server = new TestHost.StaticServer())
         {
             var content = new ServerContent(server.Root);
             content.Publish();
             GameObject gameManager = TestHost.StartPlayer(server.Url);
-            Assert.True(FrameLoop.RunUntil(() => Booted() != "", 20));
+            Assert.True(FrameLoop.RunUntil(() => ServerContent.Booted() != "", 20));
             var resources = AppFacade.Instance.GetManager<ResourceManager>("ResourceManager");
             var lua = AppFacade.Instance.GetManager<LuaManager>("LuaManager");
             string bundle = content.Name + "/" + content.LuaBundle;

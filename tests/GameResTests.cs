@@ -20,9 +20,7 @@ public class GameResTests
             fish.Publish();
             var crab = new ServerContent(hall.Server.Root, 102);
             crab.Publish();
-            var seen = new List<string>();
-            foreach (string name in new[] { "CSTOLUA_CheckGameResCB", "UPDATE_RES_ALL_COMPLETE" })
-                GlobalDispatcher.GetInstance().AddEventListener(name, (EventContext c) => seen.Add(name + " " + string.Join(",", c.m_data)));
+            List<string> seen = TestHost.Listen("CSTOLUA_CheckGameResCB", "UPDATE_RES_ALL_COMPLETE");
             VersionUpdateManager vum = LuaHelperUtil.GetVersionUpdateManager();
             string fishDir = Path.Combine(Application.dataPath, fish.Rel), crabDir = Path.Combine(Application.dataPath, crab.Rel);
 

@@ -33,14 +33,7 @@ public class LuaManagerTests
     {
         using (ResourceTests.BootHall(c => c.Lua("LuaProbe", Probe)))
         {
-            var game = new ServerContent(Path.Combine(Path.GetTempPath(), "g_" + Guid.NewGuid().ToString("N")), 101).Lua("Fish", "return { name = 'carp' }");
-            foreach (var f in game.Publish())
-            {
-                string target = Path.Combine(Application.dataPath, game.Rel, f.Key);
-                Directory.CreateDirectory(Path.GetDirectoryName(target));
-                File.WriteAllBytes(target, f.Value);
-            }
-            Directory.Delete(game.Root, true);
+            new ServerContent(TestHost.Temp("g"), 101).Lua("Fish", "return { name = 'carp' }").Install();
 
             LuaManager lm = LuaHelperUtil.GetLuaManager();
             LuaTable scope = lm.DoString("ui/LuaProbe");

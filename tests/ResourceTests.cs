@@ -21,12 +21,12 @@ public class ResourceTests
     /// </summary>
     internal static Hall BootHall(Action<ServerContent> more = null)
     {
-        var server = new TestHost.StaticServer(Path.Combine(Path.GetTempPath(), "res_" + Guid.NewGuid().ToString("N")));
+        var server = new TestHost.StaticServer();
         var content = new ServerContent(server.Root);
         more?.Invoke(content);
         content.Publish();
         TestHost.StartPlayer(server.Url);
-        Assert.True(FrameLoop.RunUntil(() => PlayerPrefs.GetString(ServerContent.Marker, "") != "", 20));
+        Assert.True(FrameLoop.RunUntil(() => ServerContent.Booted() != "", 20));
         return new Hall { Server = server, Content = content };
     }
 

@@ -20,6 +20,9 @@ public sealed class ServerContent
     public const int Agent = 1; // ConfigInfo.json's agent id
     public const string Marker = "GameLoader.Init"; // the PlayerPrefs key the default GameLoader.Init sets
 
+    /// <summary>What the default GameLoader.Init recorded ("" before it ran).</summary>
+    public static string Booted() => UnityEngine.PlayerPrefs.GetString(Marker, "");
+
     public readonly string Root, Name, Rel;
     public readonly int GameID;
     public int HallVersion = 1, ResVersion = 1, PhoneVersion = 1, InstallPackVersion = 0, IsForceUpdate = 0;
@@ -78,6 +81,17 @@ public sealed class ServerContent
             $"\"PhoneVersion\":{PhoneVersion},\"PhoneMd5\":\"{(phoneZip == null ? "" : Md5(phoneZip))}\",\"PhoneSize\":{phoneZip?.Length ?? 0}," +
             $"\"IsForceUpdate\":{IsForceUpdate},\"InstallPackVersion\":{InstallPackVersion},\"UpdateTip\":\"{UpdateTip}\",\"InstallPackageUrl\":\"{InstallPackageUrl}\"}}");
         return res;
+    }
+
+    /// <summary>Publishes, then puts the bundles into the data folder as a finished download leaves them.</summary>
+    public void Install()
+    {
+        foreach (var f in Publish())
+        {
+            string target = Path.Combine(UnityEngine.Application.dataPath, Rel, f.Key);
+            Directory.CreateDirectory(Path.GetDirectoryName(target));
+            File.WriteAllBytes(target, f.Value);
+        }
     }
 
     public static string Md5(byte[] bytes) => string.Concat(MD5.Create().ComputeHash(bytes).Select(b => b.ToString("x2")));

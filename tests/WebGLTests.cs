@@ -9,20 +9,13 @@ using Xunit;
 
 public class WebGLTests
 {
-    static string Booted() => PlayerPrefs.GetString(ServerContent.Marker, "");
-
-    static string Temp(string name) => Path.Combine(Path.GetTempPath(), name + "_" + Guid.NewGuid().ToString("N"));
-
     /// <summary>Starts the player as a WebGL build hosted by the page (cache: its storage) and records "name args" of the events.</summary>
     static List<string> StartInPage(TestHost.StaticServer server, string cache, params string[] names)
     {
         TestHost.StartPlayer(server.Url);
         Player.UseWebPage(cache);
         lock (server.Requests) server.Requests.Clear();
-        var seen = new List<string>();
-        foreach (string name in names)
-            GlobalDispatcher.GetInstance().AddEventListener(name, (EventContext c) => seen.Add(name + " " + string.Join(",", c.m_data ?? new object[0])));
-        return seen;
+        return TestHost.Listen(names);
     }
 
     // First start: the page has no cache (102, no video), downloads the hall's zips into it, reports progress,
@@ -31,15 +24,15 @@ public class WebGLTests
     [Fact]
     public void WebGL_BootDownloadsIntoThePageCache_ThenStartsFromIt_WithItsVideo()
     {
-        using (var server = new TestHost.StaticServer(Temp("res")))
+        using (var server = new TestHost.StaticServer())
         {
             var content = new ServerContent(server.Root) { HallVersion = 3 };
             content.Phone["Phone_1/video.mp4"] = ViewTests.Mp4(0.1);
             content.Publish();
-            string cache = Temp("cache");
+            string cache = TestHost.Temp("cache");
             List<string> seen = StartInPage(server, cache, "UPDATE_PROGRESS", "UPDATE_RES_ALL_COMPLETE");
 
-            Assert.True(FrameLoop.RunUntil(() => Booted() != "", 20));
+            Assert.True(FrameLoop.RunUntil(() => ServerContent.Booted() != "", 20));
             Assert.Contains("UPDATE_RES_ALL_COMPLETE 0", seen);
             Assert.Contains("UPDATE_PROGRESS 1,0", seen);
             Assert.Contains(content.Rel + "/version_3/resources.zip", server.Requests);
@@ -55,9 +48,9 @@ public class WebGLTests
             Assert.True(FrameLoop.RunUntil(() => video.isPrepared, 5));
             Assert.True(play.gameObject.activeSelf);
             Assert.StartsWith(new Uri(cache).AbsoluteUri, video.url);
-            Assert.Equal("", Booted());
+            Assert.Equal("", ServerContent.Booted());
             play.onClick.Invoke();
-            Assert.True(FrameLoop.RunUntil(() => Booted() != "", 10));
+            Assert.True(FrameLoop.RunUntil(() => ServerContent.Booted() != "", 10));
             Assert.Empty(seen);
             Assert.Equal(new[] { content.Rel + "/version_1.json" }, server.Requests.Select(r => r.Split('?')[0]).Distinct());
         }
@@ -67,12 +60,12 @@ public class WebGLTests
     [Fact]
     public void WebGL_PageWithoutCache_BootsFromTheServer()
     {
-        using (var server = new TestHost.StaticServer(Temp("res")))
+        using (var server = new TestHost.StaticServer())
         {
             var content = new ServerContent(server.Root);
             content.Publish();
             StartInPage(server, null);
-            Assert.True(FrameLoop.RunUntil(() => Booted() != "", 20));
+            Assert.True(FrameLoop.RunUntil(() => ServerContent.Booted() != "", 20));
             Assert.Contains(content.Rel + "/version_1/" + content.LuaBundle, server.Requests);
             Assert.DoesNotContain(content.Rel + "/version_1/resources.zip", server.Requests);
         }
@@ -84,7 +77,7 @@ public class WebGLTests
     [Fact]
     public void WebGL_GameRes_CheckDownloadFailAndStop()
     {
-        using (var server = new TestHost.StaticServer(Temp("res")))
+        using (var server = new TestHost.StaticServer())
         {
             new ServerContent(server.Root).Publish();
             var fish = new ServerContent(server.Root, 101) { HallVersion = 2 };
@@ -92,9 +85,9 @@ public class WebGLTests
             new ServerContent(server.Root, 102).Publish();
             File.Delete(Path.Combine(new ServerContent(server.Root, 102).Dir, "resources.zip"));
             new ServerContent(server.Root, 103).Publish();
-            string cache = Temp("cache");
+            string cache = TestHost.Temp("cache");
             List<string> seen = StartInPage(server, cache, "CSTOLUA_CheckGameResCB", "UPDATE_RES_ALL_COMPLETE");
-            Assert.True(FrameLoop.RunUntil(() => Booted() != "", 20));
+            Assert.True(FrameLoop.RunUntil(() => ServerContent.Booted() != "", 20));
             VersionUpdateManager vum = LuaHelperUtil.GetVersionUpdateManager();
             Action<int, string> expect = (id, what) => Assert.True(FrameLoop.RunUntil(() => seen.Contains(what.Replace("#", id.ToString())), 10), what);
 
