@@ -18,20 +18,6 @@ public class AtlasFishTests
         AppFacade.Instance.AddManager<FishTraceManager>("FishTraceManager");
     }
 
-    // A stand-in bundle (zip, made by src's FileUtil) packed as ResourceManager reads it from disk.
-    static void WriteBundle(string key, params (string name, byte[] data)[] entries)
-    {
-        string dir = Path.Combine(Path.GetTempPath(), "ab_" + Guid.NewGuid().ToString("N"));
-        Directory.CreateDirectory(dir);
-        foreach (var e in entries) File.WriteAllBytes(Path.Combine(dir, e.name), e.data);
-        string target = PathDefine.AssetBundleLoadPath() + "/" + key;
-        Directory.CreateDirectory(Path.GetDirectoryName(target));
-        FileUtil.CompressFolder(dir, target);
-        File.WriteAllBytes(target, GMUtil.PackBytes(File.ReadAllBytes(target)));
-        Directory.Delete(dir, true);
-    }
-
-    static byte[] Text(string s) => System.Text.Encoding.UTF8.GetBytes(s);
     static byte[] Png() => new Texture2D(4, 4).EncodeToPNG();
 
     // APK_ atlases come from Resources/Atlas_APK, <gameID>_ atlases from the game's bundle; both are
@@ -45,8 +31,8 @@ public class AtlasFishTests
         Directory.CreateDirectory(data + "/Resources/Atlas_APK");
         File.WriteAllBytes(data + "/Resources/Atlas_APK/icon.png", Png());
         File.WriteAllText(data + "/Resources/Atlas_APK/APK_common.spriteatlas", "icon.png\n");
-        WriteBundle("101/manifest_101", ("AssetBundleManifest", Text("101/common/atlas/101_fish.unity3d:\n")));
-        WriteBundle("101/common/atlas/101_fish.unity3d", ("101_fish.spriteatlas", Text("fin.png")), ("fin.png", Png()));
+        new ServerContent(TestHost.Temp("g"), 101).Bundle("common/atlas/101_fish.unity3d", "101_fish.spriteatlas", "fin.png")
+            .Bundle("common/atlas/101_fish.unity3d", "fin.png", Png()).Install();
         Managers();
         bool ready = false;
         AppFacade.Instance.GetManager<ResourceManager>("ResourceManager").Initialize(101, () => ready = true);
