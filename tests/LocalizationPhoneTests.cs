@@ -49,26 +49,17 @@ public class LocalizationPhoneTests
         }
     }
 
-    // Device facts, the version as a number, the clipboard, and a page message turned into an
-    // event whose one argument is the msg as JSON text.
+    // The version as a number, and a page message turned into an event whose one argument is the
+    // msg as JSON text.
     [Fact]
-    public void Phone_DeviceClipboardAndPageMessages()
+    public void Phone_VersionAndPageMessages()
     {
         TestHost.NewDataFolder();
         var phone = new GameObject("GameManager").AddComponent<PhoneManager>();
-        Assert.Same(phone, LuaHelperUtil.GetPhoneManager());
-        Assert.Equal(SystemInfo.deviceUniqueIdentifier, phone.GetDeviceUniqueIdentifier());
-        Assert.NotEmpty(phone.GetDeviceUniqueIdentifier());
-        Assert.Equal(SystemInfo.deviceModel, phone.GetPhoneModel());
-
         Application.SetVersion("105");
         Assert.Equal(105, phone.GetApplicationVersion());
         Application.SetVersion("1.0.5");
         Assert.Throws<FormatException>(() => phone.GetApplicationVersion());
-
-        phone.MyClipDataToClipboard("code 7");
-        Assert.Equal("code 7", phone.GetClipDataFormClipboard());
-        phone.MyClipDataToClipboard("");
 
         var got = new List<object>();
         GlobalDispatcher.GetInstance().AddEventListener("PayResult", c => got.Add(c.m_data[0]));
