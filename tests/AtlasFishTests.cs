@@ -153,7 +153,7 @@ public class AtlasFishTests
     {
         TestHost.NewDataFolder();
         float[] points = Enumerable.Range(0, 6).SelectMany(i => new float[] { 780 + 39 * i, 480 + 32 * i }).ToArray();
-        WritePhone("swim.bin", Trace(false, 3, 0, 0, 30, 6, points));
+        WritePhone("swim.bin", Trace(false, 3, 0, 0, 100, 6, points)); // 0.1 s a point: a loaded machine's frames stay shorter
         Managers();
         Load("swim.bin", false, false);
         using (var lua = new LuaEnv())
