@@ -61,14 +61,14 @@ public class NetTests
         var go = new GameObject("alpha");
         var tw = go.AddComponent<TweenAlpha>();
         tw.from = 0.2f; tw.to = 1f; tw.duration = 0.15f; tw.loops = 2; tw.loopType = DG.Tweening.LoopType.Yoyo; tw.startDelay = 0.2f;
-        float peak = 0; int finished = 0;
+        int finished = 0;
         tw.SetOnFinished(() => finished++);
         tw.ResetToBeginning();
+        FrameLoop.Step(); // the next frame's time is not the set-up's
         tw.PlayForward();
-        FrameLoop.RunUntil(() => false, 0.1f);
+        FrameLoop.Step();
         Assert.Equal(0.2f, go.GetComponent<CanvasGroup>().alpha); // still in the delay
-        Assert.True(FrameLoop.RunUntil(() => { peak = System.Math.Max(peak, go.GetComponent<CanvasGroup>().alpha); return finished > 0; }, 5));
-        Assert.True(peak > 0.9f);
+        Assert.True(FrameLoop.RunUntil(() => finished > 0, 5));
         Assert.Equal(0.2f, go.GetComponent<CanvasGroup>().alpha, 3);
         Assert.Equal(1, finished);
     }

@@ -79,15 +79,16 @@ public class WidgetTests
             anim.NamePrefix = "fx"; anim.spriteAtlas = atlas; anim.Framerate = 10; anim.Loop = loop; anim.SetNativeSize = true;
             return img;
         }
+        FrameLoop.Step(); // the next frame's time is not the set-up's
         var looping = Make(true);
         var once = Make(false);
+        float t0 = Time.time;
         FrameLoop.Step();
         Assert.Equal("fx00(Clone)", once.sprite.name);
         Assert.Equal(new Vector2(32, 16), once.rectTransform.sizeDelta);
 
-        float t0 = Time.time;
         Assert.True(FrameLoop.RunUntil(() => looping.sprite.name == "fx01(Clone)", 2f));
-        Assert.True(Time.time - t0 >= 0.09f);
+        Assert.True(Time.time - t0 >= 0.099f);
         Assert.True(FrameLoop.RunUntil(() => looping.sprite.name == "fx00(Clone)", 2f));
         Assert.Equal("fx02(Clone)", once.sprite.name);
         Wait(0.3f);
