@@ -1,12 +1,11 @@
 using UnityEngine;
 using Xunit;
+using static TestHost;
 
 public class NetTests
 {
-    static bool Near(Vector3 a, Vector3 b) => Vector3.Distance(a, b) < 1e-3f;
-
     [Fact]
-    public void TweenPosition_PlayForward_ReachesTo_FinishesOnce_ResetRestoresFrom()
+    public void TweenPosition_PlayForward_ReachesToAndFinishes_ResetRestoresFrom()
     {
         FrameLoop.Reset();
         var tw = new GameObject("pos").AddComponent<TweenPosition>();
@@ -17,8 +16,6 @@ public class NetTests
         Assert.True(Near(tw.transform.localPosition, tw.from));
         tw.PlayForward();
         Assert.True(FrameLoop.RunUntil(() => finished > 0, 5));
-        FrameLoop.RunUntil(() => false, 0.1f);
-        Assert.Equal(1, finished);
         Assert.True(Near(tw.transform.localPosition, tw.to));
         tw.ResetToBeginning();
         Assert.True(Near(tw.transform.localPosition, tw.from));

@@ -70,6 +70,8 @@ public static class TestHost
         return port;
     }
 
+    public static bool Near(Vector3 a, Vector3 b) => Vector3.Distance(a, b) < 1e-3f;
+
     /// <summary>A new folder path under the system's temporary folder.</summary>
     public static string Temp(string name) => Path.Combine(Path.GetTempPath(), name + "_" + Guid.NewGuid().ToString("N"));
 

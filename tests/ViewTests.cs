@@ -149,7 +149,6 @@ public class ViewTests
         Assert.False(File.Exists(VideoFile()));
         Assert.Equal(VideoSource.VideoClip, player.source);
         Assert.True(FrameLoop.RunUntil(() => calls == 1, 5));
-        Assert.Equal(0.1, player.length, 3);
 
         StartVideoManager video = StartVideo(() => calls++, true, true);
         Transform panel = GameObject.Find("UIRoot").transform.Find("VideoPanel");

@@ -6,6 +6,7 @@ using UnityEngine.EventSystems;
 using UnityEngine.U2D;
 using UnityEngine.UI;
 using Xunit;
+using static TestHost;
 
 public class WidgetTests
 {
@@ -18,8 +19,6 @@ public class WidgetTests
 
     // Runs frames for that long without the shutdown FrameLoop.Run ends with.
     static void Wait(float seconds) { FrameLoop.RunUntil(() => false, seconds); }
-
-    static bool Near(Vector3 a, Vector3 b) { return (a - b).magnitude < 1e-3f; }
 
     // An orthographic camera over the whole screen: world x/y are screen pixels.
     static Camera PixelCamera(string tag = "Untagged")
@@ -208,12 +207,12 @@ public class WidgetTests
     public void FPSManager_ShowsFramesCountedOverEachSecond()
     {
         FrameLoop.Reset();
-        var fps = new GameObject("FPS").AddComponent<FPSManager>();
+        new GameObject("FPS").AddComponent<FPSManager>();
+        float t0 = Time.realtimeSinceStartup;
         FrameLoop.Step();
-        fps.SendMessage("OnGUI");
         Assert.Equal("FPS: 0", GUI.LastLabel);
-        Wait(1.2f);
-        fps.SendMessage("OnGUI");
+        Assert.True(FrameLoop.RunUntil(() => GUI.LastLabel != "FPS: 0", 5));
+        Assert.True(Time.realtimeSinceStartup - t0 >= 1f);
         float shown = float.Parse(GUI.LastLabel.Substring(5), System.Globalization.CultureInfo.InvariantCulture);
         Assert.True(shown > 0f);
     }
