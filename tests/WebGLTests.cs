@@ -108,9 +108,13 @@ public class WebGLTests
             expect(103, "CSTOLUA_CheckGameResCB #,51");
             vum.StartDownloadGameRes(103);
             vum.StopDownloadSingleGameRes(103);
-            FrameLoop.RunUntil(() => false, 0.5f);
+            // The page makes the game's folder as the download starts (on its own thread) and empties it as it ends.
+            string folder = Path.Combine(cache, "English", ServerContent.Hall, "103_-1");
+            Func<bool> emptied = () => Directory.Exists(folder) && Directory.GetDirectories(folder).Length == 0;
+            Assert.True(FrameLoop.RunUntil(emptied, 10));
+            FrameLoop.RunUntil(() => false, 0.1f);
+            Assert.True(emptied());
             Assert.Equal(new[] { "CSTOLUA_CheckGameResCB 103,51" }, seen.Where(s => s.Contains(" 103")));
-            Assert.Empty(Directory.GetDirectories(Path.Combine(cache, "English", ServerContent.Hall, "103_-1")));
         }
     }
 }
