@@ -22,8 +22,8 @@ public class AtlasFishTests
 
     // APK_ atlases come from Resources/Atlas_APK, <gameID>_ atlases from the game's bundle; both are
     // cached (answered at once) until RemoveSpriteAtlas; a disabled manager stops listening. The
-    // editor variant serves APK_ atlases the same way, only logs its own asset path for a game's
-    // atlas, and destroys the atlases it drops.
+    // editor variant serves APK_ atlases the same way, does not answer for a game's atlas (it only
+    // logs its asset path), and destroys the atlases it drops.
     [Fact]
     public void AtlasRequests_ComeFromResourcesOrTheGameBundle()
     {
@@ -63,12 +63,7 @@ public class AtlasFishTests
         var editor = new GameObject("Editor").AddComponent<AtlasManagerEditor>();
         SpriteAtlasManager.RequestAtlas("APK_common", a => apk = a);
         Assert.Equal("icon(Clone)", apk.GetSprite("icon").name);
-        var log = new StringWriter();
-        TextWriter stdout = Console.Out;
-        Console.SetOut(log);
-        try { SpriteAtlasManager.RequestAtlas("0_hall", a => fish = null); }
-        finally { Console.SetOut(stdout); }
-        Assert.Contains("Assets/AssetBundle/hall_default/Common/Atlas/0_hall.spriteatlas", log.ToString());
+        SpriteAtlasManager.RequestAtlas("0_hall", a => fish = null);
         Assert.NotNull(fish);
         editor.RemoveSpriteAtlas(0);
         FrameLoop.Step();

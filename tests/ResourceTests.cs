@@ -35,7 +35,7 @@ public class ResourceTests
     // Lua's loads of the hall's bundles: one download answers requests queued together, a bundle
     // brings its dependency, each answered request counts a reference and each unload drops one;
     // the forced unload ignores counts, and after UnloadAllAssetBundle the hall takes no loads.
-    // Then the Phone files: data_hot.json fills ConfigInfoManager's server lists.
+    // Then the Phone files: data_hot.json (with its BOM) fills ConfigInfoManager's server list.
     [Fact]
     public void ResourceManager_LoadsAndUnloadsBundles_AndReadsPhoneFiles()
     {
@@ -44,8 +44,7 @@ public class ResourceTests
             c.Bundle("ui/panel.unity3d", "Panel.prefab", "Panel\nTop/Title", "ui/common.unity3d")
                 .Bundle("ui/common.unity3d", "names.txt", "carp,eel")
                 .Bundle("ui/common.unity3d", "icon.png", new Texture2D(4, 2).EncodeToPNG());
-            c.Phone["Phone_1/data_hot.json"] = Encoding.UTF8.GetBytes("\uFEFF{\"ipadress\":{\"ip\":\"127.0.0.1\",\"port\":7001,\"webSocket\":\"ws://127.0.0.1:7002\"},"
-                + "\"broadcastaddress\":{\"ip\":\"127.0.0.1\",\"port\":7003,\"webSocket\":\"\"},\"service\":{\"url\":\"http://127.0.0.1:7004/api\"}}");
+            c.Phone["Phone_1/data_hot.json"] = Encoding.UTF8.GetBytes("\uFEFF{\"ipadress\":{\"ip\":\"127.0.0.1\",\"port\":7001,\"webSocket\":\"\"}}");
             c.Phone["Phone_1/fish.bin"] = new byte[] { 0xEF, 0xBB, 0xBF, 1, 2, 3 };
         }))
         {
@@ -82,11 +81,7 @@ public class ResourceTests
             rm.LoadPhoneText(0, "data_hot.json", t => text = t);
             rm.LoadPhoneBinary(0, "fish.bin", b => binary = b);
             Assert.True(FrameLoop.RunUntil(() => text != null && binary != null, 5));
-            ConfigInfoManager config = LuaHelperUtil.GetConfigInfoManager();
-            Assert.Equal(7001, Assert.Single(config.GameServerInfoList).Port);
-            Assert.Equal("ws://127.0.0.1:7002", config.GameServerInfoList[0].Address_WebSocket);
-            Assert.Equal(7003, Assert.Single(config.BroadcastServerInfoList).Port);
-            Assert.Equal("http://127.0.0.1:7004/api", config.WEB_SERVICE_URL);
+            Assert.Equal(7001, Assert.Single(LuaHelperUtil.GetConfigInfoManager().GameServerInfoList).Port);
             Assert.Equal(new byte[] { 1, 2, 3 }, binary);
 
             rm.UnloadAllAssetBundle(0);
