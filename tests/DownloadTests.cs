@@ -11,11 +11,10 @@ public class DownloadTests
     [Fact]
     public void DownloadManager_GetsFilesInBatches_AndFailsOnAMissingFile()
     {
-        string root = TestHost.NewDataFolder();
-        string web = Path.Combine(root, "web");
-        var server = new TestHost.StaticServer(web);
-        try
+        TestHost.NewDataFolder();
+        using (var server = new TestHost.StaticServer())
         {
+            string web = server.Root;
             new GameObject("GameManager");
             DownloadManager dm = AppFacade.Instance.AddManager<DownloadManager>("DownloadManager");
             AppFacade.Instance.AddManager<VersionUpdateManager>("VersionUpdateManager");
@@ -57,10 +56,6 @@ public class DownloadTests
                 Assert.Equal(File.ReadAllBytes(Path.Combine(web, PathDefine.GetRelativePathByGameID(7), "version_3", name)),
                     File.ReadAllBytes(PathDefine.AssetBundleDownPath() + "/7/" + name));
             }
-        }
-        finally
-        {
-            server.Dispose();
         }
     }
 }
