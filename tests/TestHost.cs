@@ -100,7 +100,7 @@ public static class TestHost
         var mgr = AppFacade.Instance.AddManager<LuaManager>("LuaManager");
         mgr.StartUp(null);
         try { body(mgr, mgr.DoString("T")); }
-        finally { mgr.ShutDown(null); FrameLoop.Reset(); }
+        finally { mgr.ShutDown(null); FrameLoop.Reset(); AppConst.IsUseHotUpdate = true; }
     }
 
     /// <summary>
