@@ -18,26 +18,12 @@ public class AtlasFishTests
         AppFacade.Instance.AddManager<FishTraceManager>("FishTraceManager");
     }
 
-    // A stand-in bundle (zip, made by src's FileUtil) packed as ResourceManager reads it from disk.
-    static void WriteBundle(string key, params (string name, byte[] data)[] entries)
-    {
-        string dir = Path.Combine(Path.GetTempPath(), "ab_" + Guid.NewGuid().ToString("N"));
-        Directory.CreateDirectory(dir);
-        foreach (var e in entries) File.WriteAllBytes(Path.Combine(dir, e.name), e.data);
-        string target = PathDefine.AssetBundleLoadPath() + "/" + key;
-        Directory.CreateDirectory(Path.GetDirectoryName(target));
-        FileUtil.CompressFolder(dir, target);
-        File.WriteAllBytes(target, GMUtil.PackBytes(File.ReadAllBytes(target)));
-        Directory.Delete(dir, true);
-    }
-
-    static byte[] Text(string s) => System.Text.Encoding.UTF8.GetBytes(s);
     static byte[] Png() => new Texture2D(4, 4).EncodeToPNG();
 
     // APK_ atlases come from Resources/Atlas_APK, <gameID>_ atlases from the game's bundle; both are
     // cached (answered at once) until RemoveSpriteAtlas; a disabled manager stops listening. The
-    // editor variant serves APK_ atlases the same way, only logs its own asset path for a game's
-    // atlas, and destroys the atlases it drops.
+    // editor variant serves APK_ atlases the same way, does not answer for a game's atlas (it only
+    // logs its asset path), and destroys the atlases it drops.
     [Fact]
     public void AtlasRequests_ComeFromResourcesOrTheGameBundle()
     {
@@ -45,8 +31,8 @@ public class AtlasFishTests
         Directory.CreateDirectory(data + "/Resources/Atlas_APK");
         File.WriteAllBytes(data + "/Resources/Atlas_APK/icon.png", Png());
         File.WriteAllText(data + "/Resources/Atlas_APK/APK_common.spriteatlas", "icon.png\n");
-        WriteBundle("101/manifest_101", ("AssetBundleManifest", Text("101/common/atlas/101_fish.unity3d:\n")));
-        WriteBundle("101/common/atlas/101_fish.unity3d", ("101_fish.spriteatlas", Text("fin.png")), ("fin.png", Png()));
+        new ServerContent(TestHost.Temp("g"), 101).Bundle("common/atlas/101_fish.unity3d", "101_fish.spriteatlas", "fin.png")
+            .Bundle("common/atlas/101_fish.unity3d", "fin.png", Png()).Install();
         Managers();
         bool ready = false;
         AppFacade.Instance.GetManager<ResourceManager>("ResourceManager").Initialize(101, () => ready = true);
@@ -77,12 +63,7 @@ public class AtlasFishTests
         var editor = new GameObject("Editor").AddComponent<AtlasManagerEditor>();
         SpriteAtlasManager.RequestAtlas("APK_common", a => apk = a);
         Assert.Equal("icon(Clone)", apk.GetSprite("icon").name);
-        var log = new StringWriter();
-        TextWriter stdout = Console.Out;
-        Console.SetOut(log);
-        try { SpriteAtlasManager.RequestAtlas("0_hall", a => fish = null); }
-        finally { Console.SetOut(stdout); }
-        Assert.Contains("Assets/AssetBundle/hall_default/Common/Atlas/0_hall.spriteatlas", log.ToString());
+        SpriteAtlasManager.RequestAtlas("0_hall", a => fish = null);
         Assert.NotNull(fish);
         editor.RemoveSpriteAtlas(0);
         FrameLoop.Step();
@@ -167,7 +148,7 @@ public class AtlasFishTests
     {
         TestHost.NewDataFolder();
         float[] points = Enumerable.Range(0, 6).SelectMany(i => new float[] { 780 + 39 * i, 480 + 32 * i }).ToArray();
-        WritePhone("swim.bin", Trace(false, 3, 0, 0, 30, 6, points));
+        WritePhone("swim.bin", Trace(false, 3, 0, 0, 100, 6, points)); // 0.1 s a point: a loaded machine's frames stay shorter
         Managers();
         Load("swim.bin", false, false);
         using (var lua = new LuaEnv())

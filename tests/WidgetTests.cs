@@ -6,6 +6,7 @@ using UnityEngine.EventSystems;
 using UnityEngine.U2D;
 using UnityEngine.UI;
 using Xunit;
+using static TestHost;
 
 public class WidgetTests
 {
@@ -18,8 +19,6 @@ public class WidgetTests
 
     // Runs frames for that long without the shutdown FrameLoop.Run ends with.
     static void Wait(float seconds) { FrameLoop.RunUntil(() => false, seconds); }
-
-    static bool Near(Vector3 a, Vector3 b) { return (a - b).magnitude < 1e-3f; }
 
     // An orthographic camera over the whole screen: world x/y are screen pixels.
     static Camera PixelCamera(string tag = "Untagged")
@@ -79,15 +78,16 @@ public class WidgetTests
             anim.NamePrefix = "fx"; anim.spriteAtlas = atlas; anim.Framerate = 10; anim.Loop = loop; anim.SetNativeSize = true;
             return img;
         }
+        FrameLoop.Step(); // the next frame's time is not the set-up's
         var looping = Make(true);
         var once = Make(false);
+        float t0 = Time.time;
         FrameLoop.Step();
         Assert.Equal("fx00(Clone)", once.sprite.name);
         Assert.Equal(new Vector2(32, 16), once.rectTransform.sizeDelta);
 
-        float t0 = Time.time;
         Assert.True(FrameLoop.RunUntil(() => looping.sprite.name == "fx01(Clone)", 2f));
-        Assert.True(Time.time - t0 >= 0.09f);
+        Assert.True(Time.time - t0 >= 0.099f);
         Assert.True(FrameLoop.RunUntil(() => looping.sprite.name == "fx00(Clone)", 2f));
         Assert.Equal("fx02(Clone)", once.sprite.name);
         Wait(0.3f);
@@ -207,12 +207,12 @@ public class WidgetTests
     public void FPSManager_ShowsFramesCountedOverEachSecond()
     {
         FrameLoop.Reset();
-        var fps = new GameObject("FPS").AddComponent<FPSManager>();
+        new GameObject("FPS").AddComponent<FPSManager>();
+        float t0 = Time.realtimeSinceStartup;
         FrameLoop.Step();
-        fps.SendMessage("OnGUI");
         Assert.Equal("FPS: 0", GUI.LastLabel);
-        Wait(1.2f);
-        fps.SendMessage("OnGUI");
+        Assert.True(FrameLoop.RunUntil(() => GUI.LastLabel != "FPS: 0", 5));
+        Assert.True(Time.realtimeSinceStartup - t0 >= 1f);
         float shown = float.Parse(GUI.LastLabel.Substring(5), System.Globalization.CultureInfo.InvariantCulture);
         Assert.True(shown > 0f);
     }
