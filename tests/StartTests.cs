@@ -6,7 +6,7 @@ public class StartTests
 {
     // The player's start with no resource server: localisation, the 14 managers, ConfigInfo.json,
     // the video step, then the version check against the configured address fails and the loading
-    // UI shows the retry box; its OK asks again.
+    // UI shows the retry box (BootTests follows its OK).
     [Fact]
     public void Start_WithoutResourceServer_ShowsTheVersionFailureBox()
     {
@@ -20,9 +20,5 @@ public class StartTests
         Assert.Null(GameObject.Find("UIRoot").transform.Find("VideoPanel"));
         Assert.Equal(MILEFEN.LocalizationManager.Get("Load_ServerVersion_Failed", "0"), box.transform.Find("Content/Content").GetComponent<TMP_Text>().text);
         Assert.NotEqual("Load_ServerVersion_Failed", box.transform.Find("Content/Content").GetComponent<TMP_Text>().text);
-
-        box.transform.Find("Content/Btn_OK").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
-        Assert.False(box.activeSelf);
-        Assert.True(FrameLoop.RunUntil(() => box.activeSelf, 20));
     }
 }
