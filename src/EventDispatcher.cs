@@ -8,6 +8,22 @@ public class EventDispatcher : IEventDispatcher
 {
     public Dictionary<string, EventBridge> m_eventsList = new Dictionary<string, EventBridge>();
 
+    // The EventCallback1 overloads come first: a Lua function fits both, and the Lua bridge binds
+    // the first declared (a Lua function with no parameters still works bound as EventCallback1).
+    public void AddEventListener(string strType, EventCallback1 callback)
+    {
+        if (m_eventsList == null)
+            m_eventsList = new Dictionary<string, EventBridge>();
+
+        EventBridge eventBridge = null;
+        if (!m_eventsList.TryGetValue(strType, out eventBridge) || eventBridge == null)
+        {
+            eventBridge = new EventBridge(this);
+            m_eventsList.Add(strType, eventBridge);
+        }
+        eventBridge.Add(callback);
+    }
+
     public void AddEventListener(string strType, EventCallback0 callback)
     {
         if (m_eventsList == null)
@@ -23,24 +39,10 @@ public class EventDispatcher : IEventDispatcher
         eventBridge.Add(callback);
     }
 
-    public void AddEventListener(string strType, EventCallback1 callback)
-    {
-        if (m_eventsList == null)
-            m_eventsList = new Dictionary<string, EventBridge>();
-
-        EventBridge eventBridge = null;
-        if (!m_eventsList.TryGetValue(strType, out eventBridge) || eventBridge == null)
-        {
-            eventBridge = new EventBridge(this);
-            m_eventsList.Add(strType, eventBridge);
-        }
-        eventBridge.Add(callback);
-    }
-
     /// <summary>
     /// Names with no bridge are ignored.
     /// </summary>
-    public void RemoveEventListener(string strType, EventCallback0 callback)
+    public void RemoveEventListener(string strType, EventCallback1 callback)
     {
         if (m_eventsList == null)
             return;
@@ -52,7 +54,7 @@ public class EventDispatcher : IEventDispatcher
         }
     }
 
-    public void RemoveEventListener(string strType, EventCallback1 callback)
+    public void RemoveEventListener(string strType, EventCallback0 callback)
     {
         if (m_eventsList == null)
             return;

@@ -166,6 +166,26 @@ public class LoginTests : IDisposable
         Assert.Equal(body, Last("HallNetDispatchData")[1]);
     }
 
+    // The hall's Lua logs in, sends a Lua string (with a zero byte) through SendData, and reads the
+    // echo's bytes as a string in its HallNetDispatchData listener.
+    [Fact]
+    public void HallLua_LogsIn_SendsAString_AndReadsTheEchoAsAString()
+    {
+        GameServer server = Serve();
+        TestHost.WithHallLua(@"
+            local d, sm = CS.GlobalDispatcher.GetInstance(), CS.LuaHelperUtil.GetServerManager()
+            d:AddEventListener('LOGIN_SUCCESS', function() sm.gameClient:SendData('fish\0net', 8, 1234, 5, 1) end)
+            d:AddEventListener('HallNetDispatchData', function(ctx) if ctx.m_data[0] == 1234 then echo = ctx.m_data[1] end end)
+            sm:BeginLogin(CS.E_ACCOUNT_TYPE.E_ACCOUNT_TYPE_NORMAL, 'ann', 'ann', '')",
+            (lua, t) => Assert.True(FrameLoop.RunUntil(() => t.Get<string>("echo") == "fish\0net", 10)),
+            () =>
+            {
+                GameObject.Find("GameManager").AddComponent<PhoneManager>();
+                AppFacade.Instance.AddManager<ConfigInfoManager>("ConfigInfoManager").DecodeDataHot(Address("ipadress", server.Port));
+                AppFacade.Instance.AddManager<ServerManager>("ServerManager").StartUp(null);
+            });
+    }
+
     [Fact]
     public void Broadcast_ConnectsAndLogsInWithTheGameLoginHead_SuccessKeepsTheAddress()
     {

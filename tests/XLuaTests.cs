@@ -38,6 +38,41 @@ public class XLuaTests
             });
     }
 
+    // The hall's Lua after a real boot: a listener function(ctx) reads an event's data by index
+    // (CSTOLUA_CheckGameResCB), a table of names goes to LoadAssets, whose results it reads the
+    // same way, and its dispatches with arguments fill the loading screen, then end it.
+    [Fact]
+    public void HallLua_ReadsEventData_PassesATable_AndDrivesTheLoadingScreen()
+    {
+        using (ResourceTests.BootHall(c =>
+        {
+            new ServerContent(c.Root, 101).Publish();
+            c.Bundle("ui/common.unity3d", "coin.txt", "1").Bundle("ui/common.unity3d", "gem.txt", "2").Lua("Probe", @"
+                local d = CS.GlobalDispatcher.GetInstance()
+                d:AddEventListener('CSTOLUA_CheckGameResCB', function(ctx) checked = ctx.m_data[0] .. ':' .. ctx.m_data[1] end)
+                CS.LuaHelperUtil.GetVersionUpdateManager():StartCheckGameResVersion(101)
+                CS.LuaHelperUtil.GetResourceManager():LoadAssets(0, { 'coin', 'gem' }, 'ui/common.unity3d',
+                    typeof(CS.UnityEngine.TextAsset), function(objs) loaded = objs[0].text .. objs[1].text end)
+                function Preload()
+                    d:DispatchEvent('PRELOAD_RES_SET_LOADING_INFO', 0, 'fish')
+                    d:DispatchEvent('PRELOAD_RES_COMPLETE', 0, 'done')
+                end
+                function Finish() d:DispatchEvent('LOAD_RES_ALL_COMPLETE') end");
+        }))
+        {
+            LuaManager lm = LuaHelperUtil.GetLuaManager();
+            LuaTable t = lm.DoString("ui/Probe");
+            Assert.True(FrameLoop.RunUntil(() => t.Get<string>("checked") == "101:51" && t.Get<string>("loaded") == "12", 5));
+            Transform load = GameObject.Find("UIRoot").transform.Find("UIAnchors/LoadingPanel/LoadingLoadPanel/Content");
+            Assert.Equal(42f, load.Find("Mask/Loading_10").localPosition.y);
+            lm.CallFunction(t, "Preload");
+            Assert.Equal(new[] { 0f, 0f }, new[] { load.Find("Mask/Loading_10").localPosition.y, load.Find("Loading_Slider").GetComponent<Slider>().value });
+            lm.CallFunction(t, "Finish");
+            FrameLoop.Step();
+            Assert.Null(GameObject.Find("UIRoot").transform.Find("UIAnchors/LoadingPanel"));
+        }
+    }
+
     // Lua functions set as UIScrollRectHorAni's callbacks run when C# drags the ScrollRect and
     // when it centres a grid; the content then eases onto the chosen grid.
     [Fact]

@@ -253,6 +253,7 @@ return X
             if (o == null) { s.PushNil(); return; }
             if (o is bool) { s.PushBoolean((bool)o); return; }
             if (o is string) { s.PushString((string)o); return; }
+            if (o is byte[]) { s.PushBuffer((byte[])o); return; }
             if (o is LuaBase) { ((LuaBase)o).Push(s); return; }
             if (!(o is Enum))
             {
@@ -450,8 +451,8 @@ return X
                 case LuaType.Nil: return !t.IsValueType;
                 case LuaType.Boolean: return t == typeof(bool) || obj;
                 case LuaType.Number: return (t.IsPrimitive && t != typeof(bool)) || obj;
-                case LuaType.String: return t == typeof(string) || obj;
-                case LuaType.Table: return t.IsAssignableFrom(typeof(LuaTable));
+                case LuaType.String: return t == typeof(string) || t == typeof(byte[]) || obj;
+                case LuaType.Table: return t.IsAssignableFrom(typeof(LuaTable)) || t.IsArray;
                 case LuaType.Function: return IsDelegate(t) || t.IsAssignableFrom(typeof(LuaFunction));
                 case LuaType.UserData: return t.IsInstanceOfType(GetCSObj(s, index));
             }
@@ -468,8 +469,9 @@ return X
                     if (t == typeof(object)) return isInt ? (object)s.ToInteger(index) : s.ToNumber(index);
                     if (t == typeof(float) || t == typeof(double)) return Convert.ChangeType(s.ToNumber(index), t);
                     return Convert.ChangeType(isInt ? s.ToInteger(index) : (long)s.ToNumber(index), t);
-                case LuaType.String: return s.ToString(index, false);
+                case LuaType.String: return t == typeof(byte[]) ? (object)s.ToBuffer(index, false) : s.ToString(index, false);
                 case LuaType.Table:
+                    if (t.IsArray) return ToArray(s, s.AbsIndex(index), t.GetElementType());
                     s.PushCopy(index);
                     return new LuaTable(s.Ref(LuaRegistry.Index), env);
                 case LuaType.Function:
@@ -479,6 +481,19 @@ return X
                 case LuaType.UserData: return GetCSObj(s, index);
             }
             return Default(t);
+        }
+
+        /// <summary>The sequence of the Lua table at index as a C# array of elementType.</summary>
+        Array ToArray(KeraLua.Lua s, int index, Type elementType)
+        {
+            var a = Array.CreateInstance(elementType, (int)s.RawLen(index));
+            for (int i = 0; i < a.Length; i++)
+            {
+                s.RawGetInteger(index, i + 1);
+                a.SetValue(GetObject(s, -1, elementType), i);
+                s.Pop(1);
+            }
+            return a;
         }
 
         // ---- Lua functions as C# delegates ----------------------------------------------------
@@ -557,6 +572,8 @@ return X
         int ObjIndex(KeraLua.Lua s)
         {
             object o = GetCSObj(s, 1);
+            var array = o as Array;
+            if (array != null && s.IsInteger(2)) { Push(s, array.GetValue(s.ToInteger(2))); return 1; } // 0-based, as in C#
             return PushMember(s, o.GetType(), o, s.ToString(2, false));
         }
 
@@ -590,7 +607,8 @@ return X
         }
 
         /// <summary>Calls the first of methods whose parameters fit the Lua arguments from slot
-        /// first on (missing trailing arguments take their defaults) and pushes its result.</summary>
+        /// first on (missing trailing arguments take their defaults, a params array takes the
+        /// arguments left) and pushes its result.</summary>
         int Invoke(KeraLua.Lua s, MethodBase[] methods, object target, int first, string what)
         {
             int nargs = s.GetTop() - first + 1;
@@ -598,8 +616,16 @@ return X
             if (m == null) return LuaDLL.Lua.luaL_error(s.Handle, "invalid arguments to " + what);
             var ps = m.GetParameters();
             var args = new object[ps.Length];
-            for (int i = 0; i < ps.Length; i++)
+            int fixedCount = Spread(s, ps, first, nargs) ? ps.Length - 1 : ps.Length;
+            for (int i = 0; i < fixedCount; i++)
                 args[i] = i < nargs ? GetObject(s, first + i, ps[i].ParameterType) : ps[i].DefaultValue;
+            if (fixedCount < ps.Length)
+            {
+                Type et = ps[fixedCount].ParameterType.GetElementType();
+                var rest = Array.CreateInstance(et, Math.Max(0, nargs - fixedCount));
+                for (int i = 0; i < rest.Length; i++) rest.SetValue(GetObject(s, first + fixedCount + i, et), i);
+                args[fixedCount] = rest;
+            }
             var ctor = m as ConstructorInfo;
             object ret = ctor != null ? ctor.Invoke(args) : m.Invoke(target, args);
             if (ctor == null && ((MethodInfo)m).ReturnType == typeof(void)) return 0;
@@ -609,10 +635,23 @@ return X
 
         bool Fits(KeraLua.Lua s, ParameterInfo[] ps, int first, int nargs)
         {
-            if (nargs > ps.Length) return false;
-            for (int i = 0; i < ps.Length; i++)
+            bool spread = Spread(s, ps, first, nargs);
+            int fixedCount = spread ? ps.Length - 1 : ps.Length;
+            if (nargs > ps.Length && !spread) return false;
+            for (int i = 0; i < fixedCount; i++)
                 if (i < nargs ? !Fits(s, first + i, ps[i].ParameterType) : !ps[i].HasDefaultValue) return false;
+            for (int i = fixedCount; spread && i < nargs; i++)
+                if (!Fits(s, first + i, ps[fixedCount].ParameterType.GetElementType())) return false;
             return true;
+        }
+
+        /// <summary>Whether the last parameter is a params array filled from the Lua arguments
+        /// from its slot on (not when a single argument there already is such an array).</summary>
+        bool Spread(KeraLua.Lua s, ParameterInfo[] ps, int first, int nargs)
+        {
+            int last = ps.Length - 1;
+            return last >= 0 && ps[last].IsDefined(typeof(ParamArrayAttribute), false)
+                && !(nargs == ps.Length && Fits(s, first + last, ps[last].ParameterType));
         }
     }
 }
