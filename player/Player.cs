@@ -42,11 +42,12 @@ public static class Player
 
     /// <summary>
     /// A WebGL build with the web cache: the page hosting it answers its calls and keeps the
-    /// downloaded resources in cacheFolder (null: a browser without storage).
+    /// downloaded resources in cacheFolder (null: a browser without storage). A page has no TCP
+    /// sockets, so the game and broadcast connections go over WebSocket.
     /// </summary>
     public static void UseWebPage(string cacheFolder)
     {
-        AppConst.IsUseWebGL = AppConst.IsUseWebCache = true;
+        AppConst.IsUseWebGL = AppConst.IsUseWebCache = AppConst.IsUseWebSocket = true;
         WebPage.Host(cacheFolder);
     }
 

@@ -29,12 +29,13 @@ public class LoginTests : IDisposable
         return "{\"" + section + "\":{\"ip\":\"127.0.0.1\",\"port\":" + port + ",\"webSocket\":\"ws://127.0.0.1:" + port + "/\"}}";
     }
 
-    /// <summary>Fresh state, the config and server managers, one data_hot entry per game port and
-    /// broadcast port, and a record of the events the login path raises.</summary>
-    ServerManager Start(bool webSocket, int[] gamePorts, params int[] broadcastPorts)
+    /// <summary>Fresh state (webGL: the player's WebGL mode, hosted by the page), the config and
+    /// server managers, one data_hot entry per game port and broadcast port, and a record of the
+    /// events the login path raises.</summary>
+    ServerManager Start(bool webGL, int[] gamePorts, params int[] broadcastPorts)
     {
         TestHost.NewDataFolder();
-        AppConst.IsUseWebSocket = webSocket;
+        if (webGL) Player.UseWebPage(null);
         new GameObject("GameManager").AddComponent<PhoneManager>();
         ConfigInfoManager config = AppFacade.Instance.AddManager<ConfigInfoManager>("ConfigInfoManager");
         foreach (int port in gamePorts) config.DecodeDataHot(Address("ipadress", port));
@@ -95,6 +96,7 @@ public class LoginTests : IDisposable
         Assert.Equal(Packet.StateText(later.LoginState), PlayerPrefs.GetString("loginstate"));
     }
 
+    // The player's WebGL mode logs in over WebSocket.
     [Fact]
     public void BeginLogin_OverWebSocket_RefusedThenAccepted()
     {
