@@ -288,8 +288,10 @@ public class FishTraceManager : Manager
                 tracePointMap[traceHeader.traceId] = firstList;
             }
         }
-        m_CallBack?.Invoke();
+        // Cleared before the call, so a load started from the callback keeps its own.
+        Action callBack = m_CallBack;
         m_CallBack = null;
+        callBack?.Invoke();
     }
     /// <summary>
     /// 获取TraceHeader

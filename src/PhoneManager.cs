@@ -113,7 +113,7 @@ public class PhoneManager : MonoBehaviour
 
     public string MyGetCpuInfo()
     {
-        return "";
+        return WebPage.MyGetCpuInfo();
     }
 
     public void MyUnityCallJs(string typeName, string value)
@@ -135,7 +135,7 @@ public class PhoneManager : MonoBehaviour
 
     public string MyGetCurrentPlatform()
     {
-        return "";
+        return WebPage.MyGetCurrentPlatform();
     }
 
     public string MyGetIsSupportPlayVideo()

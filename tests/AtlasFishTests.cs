@@ -135,6 +135,10 @@ public class AtlasFishTests
         Near(new Vector3(512, 0, 90), t9[1].pos);
         Near(new Vector3(384, 0, 90), t9[2].pos);
 
+        bool chained = false; // a load started from an earlier load's callback calls back too
+        traces.LoadBinaryTraceFile(101, "t2d.bin", false, false, () => traces.LoadBinaryTraceFile(101, "t3d.bin", true, true, () => chained = true));
+        Assert.True(FrameLoop.RunUntil(() => chained, 10));
+
         traces.Init();
         Assert.Null(traces.GetTracePointListByTraceId(7));
         Assert.Null(traces.GetTraceHeaderByTraceId(9));

@@ -66,6 +66,7 @@ public class WebGLTests
             content.Publish();
             StartInPage(server, null);
             Assert.True(FrameLoop.RunUntil(() => ServerContent.Booted() != "", 20));
+            Assert.DoesNotContain("", new[] { PhoneManager.Instance.MyGetCurrentPlatform(), PhoneManager.Instance.MyGetCpuInfo() }); // the page's answers
             Assert.Contains(content.Rel + "/version_1/" + content.LuaBundle, server.Requests);
             Assert.DoesNotContain(content.Rel + "/version_1/resources.zip", server.Requests);
         }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -52,6 +53,7 @@ public class WidgetTests
         list.RefreshList();
         Assert.Equal(new[] { "1:1", "2:2", "3:3", "4:4", "5:5" }, calls);
         Assert.Equal(2190f, content.GetComponent<RectTransform>().sizeDelta.y);
+        Assert.Equal(new[] { 0f, -110f, -220f, -330f, -440f }, new[] { "1", "2", "3", "4", "5" }.Select(n => content.transform.Find(n).GetComponent<RectTransform>().anchoredPosition.y));
 
         calls.Clear();
         content.GetComponent<RectTransform>().anchoredPosition = new Vector2(0, 230);

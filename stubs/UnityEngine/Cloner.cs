@@ -41,6 +41,7 @@ namespace UnityEngine
             if (src.transform is RectTransform sr && t is RectTransform tr)
             {
                 tr.anchorMin = sr.anchorMin; tr.anchorMax = sr.anchorMax; tr.pivot = sr.pivot; tr.sizeDelta = sr.sizeDelta;
+                tr.anchoredPosition = sr.anchoredPosition;
             }
             created.Add(go);
             foreach (var c in src.m_Components)

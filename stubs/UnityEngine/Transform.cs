@@ -124,11 +124,14 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>Position of the pivot relative to the anchors' reference point.</summary>
-        public Vector2 anchoredPosition
+        /// <summary>Position of the pivot relative to the anchors' reference point. It is the stored
+        /// value: when the parent's size changes it stays, and localPosition follows.</summary>
+        public Vector2 anchoredPosition { get; set; }
+
+        public override Vector3 localPosition
         {
-            get { Vector3 lp = localPosition; Vector2 r = AnchorReference; return new Vector2(lp.x - r.x, lp.y - r.y); }
-            set { Vector2 r = AnchorReference; localPosition = new Vector3(value.x + r.x, value.y + r.y, localPosition.z); }
+            get { Vector2 r = AnchorReference; return new Vector3(anchoredPosition.x + r.x, anchoredPosition.y + r.y, base.localPosition.z); }
+            set { Vector2 r = AnchorReference; anchoredPosition = new Vector2(value.x - r.x, value.y - r.y); base.localPosition = value; }
         }
 
         /// <summary>World corners: bottom-left, top-left, top-right, bottom-right.</summary>

@@ -7,6 +7,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
 using System.Net.Http;
+using System.Runtime.InteropServices;
 using System.Threading;
 using System.Threading.Tasks;
 using LitJson;
@@ -23,12 +24,18 @@ public static class WebPage
     {
         foreach (var d in s_Downloads.Values) d.Cancel();
         s_Downloads.Clear();
-        s_Cache = cacheFolder;
+        s_Cache = cacheFolder == null ? null : Path.GetFullPath(cacheFolder);
         Application.Page = Call;
     }
 
     /// <summary>The page's answer to MyGetIsSupportPlayVideo: its video element plays MP4, once a page hosts the build.</summary>
     public static string MyGetIsSupportPlayVideo() { return Application.Page != null ? "1" : ""; }
+
+    /// <summary>The page's answers to MyGetCurrentPlatform and MyGetCpuInfo: what a browser tells of the
+    /// machine it runs on (its platform; its processor's architecture and cores), once a page hosts the build.</summary>
+    public static string MyGetCurrentPlatform() { return Application.Page != null ? Environment.OSVersion.Platform + " " + RuntimeInformation.OSArchitecture : ""; }
+
+    public static string MyGetCpuInfo() { return Application.Page != null ? RuntimeInformation.ProcessArchitecture + ", " + Environment.ProcessorCount + " cores" : ""; }
 
     static void Call(string function, object[] args)
     {
