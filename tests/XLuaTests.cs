@@ -40,7 +40,8 @@ public class XLuaTests
 
     // The hall's Lua after a real boot: a listener function(ctx) reads an event's data by index
     // (CSTOLUA_CheckGameResCB), a table of names goes to LoadAssets, whose results it reads the
-    // same way, and its dispatches with arguments fill the loading screen, then end it.
+    // same way, a listener added twice runs once and is removed by the same function, and its
+    // dispatches with arguments fill the loading screen, then end it.
     [Fact]
     public void HallLua_ReadsEventData_PassesATable_AndDrivesTheLoadingScreen()
     {
@@ -53,6 +54,12 @@ public class XLuaTests
                 CS.LuaHelperUtil.GetVersionUpdateManager():StartCheckGameResVersion(101)
                 CS.LuaHelperUtil.GetResourceManager():LoadAssets(0, { 'coin', 'gem' }, 'ui/common.unity3d',
                     typeof(CS.UnityEngine.TextAsset), function(objs) loaded = objs[0].text .. objs[1].text end)
+                calls = 0
+                local function f(ctx) calls = calls + 1 end
+                d:AddEventListener('X', f); d:AddEventListener('X', f)
+                d:DispatchEvent('X', 1)
+                d:RemoveEventListener('X', f)
+                d:DispatchEvent('X', 2)
                 function Preload()
                     d:DispatchEvent('PRELOAD_RES_SET_LOADING_INFO', 0, 'fish')
                     d:DispatchEvent('PRELOAD_RES_COMPLETE', 0, 'done')
@@ -63,6 +70,7 @@ public class XLuaTests
             LuaManager lm = LuaHelperUtil.GetLuaManager();
             LuaTable t = lm.DoString("ui/Probe");
             Assert.True(FrameLoop.RunUntil(() => t.Get<string>("checked") == "101:51" && t.Get<string>("loaded") == "12", 5));
+            Assert.Equal(1, t.Get<int>("calls"));
             Transform load = GameObject.Find("UIRoot").transform.Find("UIAnchors/LoadingPanel/LoadingLoadPanel/Content");
             Assert.Equal(42f, load.Find("Mask/Loading_10").localPosition.y);
             lm.CallFunction(t, "Preload");

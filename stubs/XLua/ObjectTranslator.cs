@@ -114,6 +114,7 @@ return X
         readonly List<MethodGroup> groups = new List<MethodGroup>();
         readonly Dictionary<string, int> groupRefs = new Dictionary<string, int>();
         readonly List<Delegate> keepAlive = new List<Delegate>();
+        readonly Dictionary<(IntPtr, Type), Delegate> delegates = new Dictionary<(IntPtr, Type), Delegate>();
         KeraLua.LuaFunction clsIndexFn, ctorFn, groupFn;
 
         class RefComparer : IEqualityComparer<object>
@@ -475,9 +476,14 @@ return X
                     s.PushCopy(index);
                     return new LuaTable(s.Ref(LuaRegistry.Index), env);
                 case LuaType.Function:
+                    // One delegate per Lua function and delegate type, so += / -= find it again; the
+                    // kept delegate holds the function alive, so its pointer names only it.
+                    var key = (s.ToPointer(index), t);
+                    Delegate d;
+                    if (IsDelegate(t) && delegates.TryGetValue(key, out d)) return d;
                     s.PushCopy(index);
                     var f = new LuaFunction(s.Ref(LuaRegistry.Index), env);
-                    return IsDelegate(t) ? CreateDelegate(t, f) : f;
+                    return IsDelegate(t) ? delegates[key] = CreateDelegate(t, f) : f;
                 case LuaType.UserData: return GetCSObj(s, index);
             }
             return Default(t);
