@@ -273,6 +273,7 @@ public class DownloadManager : Manager
 
                 //中断下载连接
                 HandleDownLoadResInfoFailed();
+                return;
             }
             else
             {

@@ -31,10 +31,10 @@ public class EncryptUtil
 
     public static string DecryptStringBase64(string sour)
     {
-        byte[] sourBytes = Convert.FromBase64String(sour);
         string destStr = "";
         try
         {
+            byte[] sourBytes = Convert.FromBase64String(sour);
             destStr = Encoding.UTF8.GetString(sourBytes);
         }
         catch (Exception e)
@@ -219,6 +219,7 @@ public class EncryptUtil
         catch (Exception e)
         {
             Debuger.LogError("加密文件出现异常 " + e.Message);
+            throw;
         }
         finally
         {

@@ -27,7 +27,7 @@ public class FileUtil
     {
         try
         {
-            FileStream fs = new FileStream(filePath, FileMode.Open);
+            FileStream fs = new FileStream(filePath, FileMode.Open, FileAccess.Read);
             MD5CryptoServiceProvider md5 = new MD5CryptoServiceProvider();
             byte[] md5hash = md5.ComputeHash(fs);
             StringBuilder SB = new StringBuilder();
@@ -58,7 +58,7 @@ public class FileUtil
         long size = 0;
         if (File.Exists(filePath))
         {
-            using (FileStream fs = new FileStream(filePath, FileMode.OpenOrCreate))
+            using (FileStream fs = new FileStream(filePath, FileMode.OpenOrCreate, FileAccess.Read))
             {
                 size = fs.Length;
             }
@@ -105,14 +105,14 @@ public class FileUtil
             Directory.CreateDirectory(destDir);
         }
 
-        destDir = destDir.Replace("/", "\\");
+        destDir = destDir.Replace("\\", "/");
 
         var sourceDir = new DirectoryInfo(sourDir);
         string curDestFile = "";
         FileInfo[] files = sourceDir.GetFiles();
         for (int i = 0, max = files.Length; i < max; i++)
         {
-            curDestFile = destDir + "\\" + files[i].Name;
+            curDestFile = destDir + "/" + files[i].Name;
             CopyFile(files[i].FullName, curDestFile, overwrite);
         }
 
@@ -120,7 +120,7 @@ public class FileUtil
 
         for (int i = 0, max = dirs.Length; i < max; i++)
         {
-            curDestFile = destDir + "\\" + dirs[i].Name;
+            curDestFile = destDir + "/" + dirs[i].Name;
             CopyDirectory(dirs[i].FullName, curDestFile, overwrite);
         }
     }

@@ -64,7 +64,7 @@ public class PathDefine
     public static string StreamingAssetsPath()
     {
         string path = Application.streamingAssetsPath;
-        path = "file://" + Application.streamingAssetsPath;
+        path = path.Contains("://") ? path : "file://" + path;
 
         return path;
     }

@@ -32,8 +32,8 @@ public class PhoneManager : MonoBehaviour
     {
         //获取本地配置信息
         string configJson = PathDefine.StreamingAssetsPath() + "/ConfigInfo.json";
-        // A loading message is shown before the request and only closed in the success callback,
-        // so a failed request leaves it open.
+        // A loading message is shown before the request. A failed request closes it and offers to
+        // ask again or quit, as the other start-up failures do.
         GlobalDispatcher.GetInstance().DispatchEvent("NetWork_Msg_Info_Open", new object[] { 80 });
         Singleton<AppFacade>.Instance.GetManager<WebDataManager>("WebDataManager").BeginRequestByGet(configJson, (handler) =>
         {
@@ -46,7 +46,12 @@ public class PhoneManager : MonoBehaviour
             // Only the "ConfigInfo" member is passed to cb; a file without it throws.
             config = JsonMapper.ToObject(config)["ConfigInfo"].ToString();
             cb.Invoke(config);
-        }, null, 10);
+        }, () =>
+        {
+            GlobalDispatcher.GetInstance().DispatchEvent("NetWork_Msg_Info_Close");
+            Singleton<AppFacade>.Instance.GetManager<AppViewManager>("AppViewManager").ShowMsgBox(MILEFEN.LocalizationManager.Get("Tips", "0"),
+                MILEFEN.LocalizationManager.Get("Load_Res_Failed", "0"), () => GetConfigInfoLocal(cb), Application.Quit);
+        }, 10);
     }
 
     public void GetConfigInfo(Action<string> callBack)
@@ -173,9 +178,7 @@ public class PhoneManager : MonoBehaviour
         string str = "";
         for (int i = 0; i < len; i++)
         {
-            // Range(0, 61) excludes 61, so indices 0 to 60 are used and the last character of
-            // randomCharStr is never picked.
-            int randomValue = UnityEngine.Random.Range(0, 61);
+            int randomValue = UnityEngine.Random.Range(0, randomCharStr.Length);
             str += randomCharStr.Substring(randomValue, 1);
         }
         return str;

@@ -187,6 +187,9 @@ public class ResourceManager : Manager
     /// </summary>
     IEnumerator OnLoadAsset(int gameID, string abName, Type type)
     {
+        // The game's tables are held from the start, so an UnloadAllAssetBundle during the load
+        // leaves them readable and closed (IsCanLoadRes false).
+        AssetBundleObject assetBundleObject = m_AllAssetBundleObjectDict[gameID];
         AssetBundleInfo bundleInfo = GetLoadedAssetBundle(gameID, abName);
         if (bundleInfo == null)
         {
@@ -197,7 +200,7 @@ public class ResourceManager : Manager
             {
                 Debuger.LogError("--- ab OnLoadAsset failed: gameID = " + gameID + "  abName = " + abName);
                 // Retries happen only while the game still accepts loads.
-                if (m_AllAssetBundleObjectDict[gameID].IsCanLoadRes)
+                if (assetBundleObject.IsCanLoadRes)
                 {
                     HandleABRequestErrorInfo(gameID, abName);
                 }
@@ -206,9 +209,9 @@ public class ResourceManager : Manager
         }
 
         List<LoadABRequest> abRequestList = null;
-        if (!m_AllAssetBundleObjectDict[gameID].AllLoadABRequestDict.TryGetValue(abName, out abRequestList))
+        if (!assetBundleObject.AllLoadABRequestDict.TryGetValue(abName, out abRequestList))
         {
-            m_AllAssetBundleObjectDict[gameID].AllLoadABRequestDict.Remove(abName);
+            assetBundleObject.AllLoadABRequestDict.Remove(abName);
             yield break;
         }
 
@@ -250,10 +253,10 @@ public class ResourceManager : Manager
             result.Clear();
         }
 
-        m_AllAssetBundleObjectDict[gameID].AllLoadABRequestDict.Remove(abName);
-        if (m_AllAssetBundleObjectDict[gameID].AllABRequestErrorInfoDict.ContainsKey(abName))
+        assetBundleObject.AllLoadABRequestDict.Remove(abName);
+        if (assetBundleObject.AllABRequestErrorInfoDict.ContainsKey(abName))
         {
-            m_AllAssetBundleObjectDict[gameID].AllABRequestErrorInfoDict.Remove(abName);
+            assetBundleObject.AllABRequestErrorInfoDict.Remove(abName);
         }
 
         //特殊处理
@@ -275,6 +278,7 @@ public class ResourceManager : Manager
     /// </summary>
     IEnumerator OnLoadAssetAssetBundle(int gameID, string abName, Type type)
     {
+        AssetBundleObject assetBundleObject = m_AllAssetBundleObjectDict[gameID];
         string gameNamePath = PathDefine.GetGameNamePath(gameID);
         string url = PathDefine.AssetBundleLoadPath() + "/" + abName;
         if (AppConst.IsUseWebGL)
@@ -324,12 +328,12 @@ public class ResourceManager : Manager
                     // A dependency that is already loaded just gains a reference. One that another
                     // coroutine is already fetching is skipped, and GetLoadedAssetBundle keeps
                     // returning null until it arrives. Only unknown dependencies are fetched here,
-                    // one after another.
-                    if (m_AllAssetBundleObjectDict[gameID].AllABInfoDict.TryGetValue(depName, out bundleInfo))
+                    // one after another, and only while the game still accepts loads.
+                    if (assetBundleObject.AllABInfoDict.TryGetValue(depName, out bundleInfo))
                     {
                         bundleInfo.m_ReferencedCount++;
                     }
-                    else if (!m_AllAssetBundleObjectDict[gameID].AllLoadABRequestDict.ContainsKey(depName))
+                    else if (assetBundleObject.IsCanLoadRes && !assetBundleObject.AllLoadABRequestDict.ContainsKey(depName))
                     {
                         yield return StartCoroutine(OnLoadAssetAssetBundle(gameID, depName, type));
                     }
@@ -342,7 +346,7 @@ public class ResourceManager : Manager
             yield return webRequest.SendWebRequest();
             // If UnloadAllAssetBundle ran during the download, the bytes are dropped instead of
             // registered, so nothing is loaded for a game that was shut down.
-            if (m_AllAssetBundleObjectDict[gameID].IsCanLoadRes)
+            if (assetBundleObject.IsCanLoadRes)
             {
 
                 // A download that fails or cannot be parsed leaves no entry in AllABInfoDict. The
@@ -351,7 +355,7 @@ public class ResourceManager : Manager
                 if (bundle != null)
                 {
                     AssetBundleInfo bundleInfo = new AssetBundleInfo(bundle);
-                    m_AllAssetBundleObjectDict[gameID].AllABInfoDict[abName] = bundleInfo;
+                    assetBundleObject.AllABInfoDict[abName] = bundleInfo;
                 }
             }
         }
@@ -591,7 +595,8 @@ public class ResourceManager : Manager
     }
     void UnloadAssetBundleInternal(int gameID, string abName, bool isThorough)
     {
-        AssetBundleInfo bundleInfo = GetLoadedAssetBundle(gameID, abName);
+        AssetBundleInfo bundleInfo = null;
+        m_AllAssetBundleObjectDict[gameID].AllABInfoDict.TryGetValue(abName, out bundleInfo);
         if (bundleInfo == null)
         {
             return;

@@ -96,30 +96,14 @@ public class ThreadManager : Manager
     {
         while (true)
         {
-            // The lock is held while an event runs, so AddThreadEvent blocks until the current
-            // extraction step returns.
+            // The lock is held only to take an event, so AddThreadEvent never waits for an
+            // extraction to finish.
+            ThreadEvent ev = null;
             lock (m_LockObject)
             {
                 if (m_AllEvents.Count > 0)
                 {
-                    ThreadEvent ev = m_AllEvents.Dequeue();
-
-                    try
-                    {
-                        switch (ev.Key)
-                        {
-                            case "UPDATE_EXTRACT":
-                                this.OnExtractFile(ev);
-                                break;
-                            case "UPDATE_DOWNLOAD":
-                                this.OnDownLoadFile(ev);
-                                break;
-                        }
-                    }
-                    catch (Exception ex)
-                    {
-                        Debuger.LogError("OnThreadUpdate:" + ex.Message);
-                    }
+                    ev = m_AllEvents.Dequeue();
                 }
                 else
                 {
@@ -127,6 +111,31 @@ public class ThreadManager : Manager
                     // drained.
                     m_IsStartUpThred = false;
                     ShutDown(null);
+                }
+            }
+
+            if (ev != null)
+            {
+                try
+                {
+                    switch (ev.Key)
+                    {
+                        case "UPDATE_EXTRACT":
+                            this.OnExtractFile(ev);
+                            break;
+                        case "UPDATE_DOWNLOAD":
+                            this.OnDownLoadFile(ev);
+                            break;
+                    }
+                }
+                catch (Exception ex)
+                {
+                    Debuger.LogError("OnThreadUpdate:" + ex.Message);
+                    // An extraction that throws outside an archive's own unpacking fails like one.
+                    if (ev.Key == "UPDATE_EXTRACT" && m_CurrentExtractResInfo.ExtractState != AppUpdateState.EXTRACT_ERROR)
+                    {
+                        OnFailed_ExtractFileInfo(ex.Message);
+                    }
                 }
             }
 
@@ -196,7 +205,7 @@ public class ThreadManager : Manager
 
                 string zipFilePath = DirPath + "/" + item.Value.FilePath;
                 Debuger.Log("--- zipFilePath == " + zipFilePath);
-                // Add throws on a duplicate path. The worker loop catches that and logs it.
+                // Add throws on a duplicate path. The worker loop catches that and fails the extraction.
                 currentExtractSizeDict.Add(zipFilePath, 0);
                 allExtractFizeSizeDict.Add(zipFilePath, item.Value);
                 FileUtil.UpzipFile(zipFilePath, newDirPath, OnSuccess_ExtractFileInfo, OnFailed_ExtractFileInfo);
@@ -257,6 +266,7 @@ public class ThreadManager : Manager
     {
         Debuger.Log("---  文件解压失败:" + zipFilePath);
         m_CurrentExtractResInfo.ExtractState = AppUpdateState.EXTRACT_ERROR;
+        m_ExtractState = AppUpdateState.NORMAL;
         HandleExtractFileInfoFailed();
     }
 

@@ -215,6 +215,7 @@ public class VersionUpdateManager : Manager
                     },
                     () =>
                     {
+                        GlobalDispatcher.GetInstance().DispatchEvent("NetWork_Msg_Info_Close");
                         GetHallVersionFail(gameID);
                     }, 10);
             },
@@ -816,7 +817,7 @@ public class VersionUpdateManager : Manager
                                 {
                                     if (m_LocalUpdateResDict[sit.Key].FileMd5 != mD5.FileMd5)
                                     {
-                                        dnInfo.ResInfoDict.Add(mD5.SourceName, mD5);
+                                        dnInfo.ResInfoDict.Add(mD5.SourcePath, mD5);
                                     }
                                 }
                                 else
@@ -832,6 +833,7 @@ public class VersionUpdateManager : Manager
                         }
                     }, () =>
                     {
+                        GlobalDispatcher.GetInstance().DispatchEvent("NetWork_Msg_Info_Close");
                         HandleIncrementUpdateFailed(gameID, 3);
                     }, 10);
             }, null);
@@ -1343,7 +1345,7 @@ public class VersionUpdateManager : Manager
                         {
                             if (m_LocalUpdateResDict[sit.Key].FileMd5 != mD5.FileMd5)
                             {
-                                dnInfo.ResInfoDict.Add(mD5.SourceName, mD5);
+                                dnInfo.ResInfoDict.Add(mD5.SourcePath, mD5);
                             }
                         }
                         else

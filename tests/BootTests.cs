@@ -43,20 +43,21 @@ public class BootTests
     }
 
     // A second start on the same data folder finds version.json and ComparisonInfo.dm; a newer
-    // server version downloads only the changed bundle, then both files are rewritten.
+    // server version downloads only the changed bundles (two share a file name), then both files
+    // are rewritten.
     [Fact]
     public void SecondStart_IncrementalUpdate_GetsOnlyChangedFiles()
     {
         using (var server = new TestHost.StaticServer())
         {
-            var content = new ServerContent(server.Root);
+            var content = new ServerContent(server.Root).Bundle("a/x.unity3d", "n.txt", "1").Bundle("b/x.unity3d", "n.txt", "1");
             content.Publish();
             TestHost.StartPlayer(server.Url);
             Assert.True(FrameLoop.RunUntil(() => ServerContent.Booted() != "", 20));
             string data = Application.dataPath, folder = Folder(content);
 
             content.HallVersion = content.ResVersion = 2;
-            content.Lua("GameLoader", $"function Init() CS.UnityEngine.PlayerPrefs.SetString('{ServerContent.Marker}', 'v2') end");
+            content.Lua("GameLoader", $"function Init() CS.UnityEngine.PlayerPrefs.SetString('{ServerContent.Marker}', 'v2') end").Bundle("a/x.unity3d", "n.txt", "2").Bundle("b/x.unity3d", "n.txt", "2");
             Dictionary<string, byte[]> files = content.Publish();
             TestHost.StartPlayer(server.Url);
             Application.SetDataPath(data);
@@ -66,7 +67,9 @@ public class BootTests
             Assert.Equal("{\"ResVersion\":2,\"PhoneVersion\":1}", File.ReadAllText(folder + "/version.json"));
             Assert.Equal(files["ComparisonInfo.dm"], File.ReadAllBytes(folder + "/ComparisonInfo.dm"));
             string v2 = content.Rel + "/version_2/";
-            Assert.Equal(new[] { v2 + "ComparisonInfo.dm", v2 + content.LuaBundle }, server.Requests.Where(r => r.StartsWith(v2)));
+            Assert.Equal(v2 + "ComparisonInfo.dm", server.Requests.First(r => r.StartsWith(v2)));
+            Assert.Equal(new[] { v2 + "a/x.unity3d", v2 + "b/x.unity3d", v2 + content.LuaBundle }, server.Requests.Where(r => r.StartsWith(v2)).Skip(1).OrderBy(r => r));
+            Assert.Equal(files["b/x.unity3d"], File.ReadAllBytes(folder + "/b/x.unity3d"));
         }
     }
 

@@ -76,4 +76,17 @@ public class CoreTests
         Assert.Equal((24u, 0xFFFFFFF0u, 2u, 3u, 0x7F000001u, 9u),
             (netBack.dwMessageSize, netBack.dwMainID, netBack.dwAssistantID, netBack.dwHandleCode, netBack.dwClientIP, netBack.dwCheck));
     }
+
+    [Fact]
+    public void FileUtil_CopyDirectory_CopiesTheTree()
+    {
+        string from = TestHost.Temp("from"), to = TestHost.Temp("to");
+        System.IO.Directory.CreateDirectory(from + "/sub");
+        System.IO.File.WriteAllText(from + "/a.txt", "a");
+        System.IO.File.WriteAllText(from + "/sub/b.txt", "b");
+
+        FileUtil.CopyDirectory(from, to);
+        Assert.Equal("a", System.IO.File.ReadAllText(to + "/a.txt"));
+        Assert.Equal("b", System.IO.File.ReadAllText(to + "/sub/b.txt"));
+    }
 }

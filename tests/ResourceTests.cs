@@ -34,7 +34,8 @@ public class ResourceTests
 
     // Lua's loads of the hall's bundles: one download answers requests queued together, a bundle
     // brings its dependency, each answered request counts a reference and each unload drops one;
-    // the forced unload ignores counts, and after UnloadAllAssetBundle the hall takes no loads.
+    // the forced unload ignores counts, and after UnloadAllAssetBundle the hall takes no loads and
+    // drops the one in flight.
     // Then the Phone files: data_hot.json (with its BOM) fills ConfigInfoManager's server list.
     [Fact]
     public void ResourceManager_LoadsAndUnloadsBundles_AndReadsPhoneFiles()
@@ -84,11 +85,13 @@ public class ResourceTests
             Assert.Equal(7001, Assert.Single(LuaHelperUtil.GetConfigInfoManager().GameServerInfoList).Port);
             Assert.Equal(new byte[] { 1, 2, 3 }, binary);
 
+            rm.LoadPrefab(0, "Panel", "ui/panel.prefab", objs => panels.Add((GameObject)objs[0]));
             rm.UnloadAllAssetBundle(0);
             Assert.Null(rm.GetLoadedAssetBundle(0, rm.GetRealAssetPath(0, "lua/" + ServerContent.Hall + "_lua.lua")));
             rm.LoadPrefab(0, "Panel", "ui/panel.prefab", objs => panels.Add((GameObject)objs[0]));
             FrameLoop.RunUntil(() => false, 0.2f);
             Assert.Equal(2, panels.Count);
+            Assert.Null(FrameLoop.LastException);
         }
     }
 }
