@@ -265,23 +265,28 @@ public class FishTraceManager : Manager
                     List<Vector3> RawPoints = new List<Vector3>();
                     for (int h = 0; h < firstList.Count; h++)
                     {
-                        RawPoints.Add(firstList[h].pos);
+                        RawPoints.Add(new Vector3(firstList[h].pos.x, firstList[h].pos.y, 0));
                     }
 
                     //处理的过滤点的距离 ---> 就是当前少处点的数量
                     List<Vector3> filterPoints = PreprocessPath(RawPoints);
+                    List<Vector3> keptPoints = RemoveClossPoints(RawPoints, 0.5f);
 
                     List<TracePoint> outPutPointsTemp = new List<TracePoint>();
                     // 转换之后的输出点 -> tracePoint
+                    // Every point of the file stays, so its indices and timing hold: a point dropped as
+                    // too close takes the smoothed x, y of the kept point before it, and each point keeps
+                    // its own facing and its own yaw in z.
+                    int k = 0;
                     for (int h = 0; h < firstList.Count; h++)
                     {
-                        if (h < filterPoints.Count)
+                        if (k + 1 < keptPoints.Count && RawPoints[h] == keptPoints[k + 1])
                         {
-
-                            TracePoint outTrackPoint = firstList[h];
-                            outTrackPoint.pos = filterPoints[h];
-                            outPutPointsTemp.Add(outTrackPoint);
+                            k++;
                         }
+                        TracePoint outTrackPoint = firstList[h];
+                        outTrackPoint.pos = new Vector3(filterPoints[k].x, filterPoints[k].y, outTrackPoint.pos.z);
+                        outPutPointsTemp.Add(outTrackPoint);
                     }
                     firstList = outPutPointsTemp;
                 }

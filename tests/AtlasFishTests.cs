@@ -100,7 +100,8 @@ public class AtlasFishTests
     static void Near(Vector3 expected, Vector3 actual) => Assert.True(Vector3.Distance(expected, actual) < 0.01f, expected + " vs " + actual);
 
     // 2D records (with and without facing points, the 99999 "no facing" mark) and a 3D record with
-    // yaw, turned round, its near-duplicate point dropped; design 1560x960 maps to 1280x720 centred.
+    // yaw, turned round, whose near-duplicate point stays at its index on the point before it, each
+    // with its own yaw (not smoothed across 360); design 1560x960 maps to 1280x720 centred.
     [Fact]
     public void TraceFiles_2DAnd3D_AreReadAndConverted()
     {
@@ -108,7 +109,7 @@ public class AtlasFishTests
         WritePhone("t2d.bin",
             Trace(false, 7, 0, 0, 50, 2, 780, 480, 1560, 0),
             Trace(false, 8, 1, 0, 40, 2, 0, 960, 99999, 99999, 0, 0, 1560, 960));
-        WritePhone("t3d.bin", Trace(true, 9, 0, 1, 30, 4, 0, 480, 0.25f, 156, 480, 0.25f, 156.1f, 480, 0.25f, 312, 480, 0.25f));
+        WritePhone("t3d.bin", Trace(true, 9, 0, 1, 30, 4, 0, 480, 0.99f, 156, 480, 0.01f, 156.1f, 480, 0.02f, 312, 480, 0.03f));
         Managers();
         var traces = LuaHelperUtil.GetFishTraceManager();
 
@@ -130,10 +131,11 @@ public class AtlasFishTests
         Assert.True(traces.GetIs3D());
         Assert.Equal(1, traces.GetTraceHeaderByTraceId(9).traceType);
         var t9 = traces.GetTracePointListByTraceId(9);
-        Assert.Equal(3, t9.Count);
-        Near(new Vector3(640, 0, 90), t9[0].pos);
-        Near(new Vector3(512, 0, 90), t9[1].pos);
-        Near(new Vector3(384, 0, 90), t9[2].pos);
+        Assert.Equal(4, t9.Count);
+        Near(new Vector3(640, 0, 356.4f), t9[0].pos);
+        Near(new Vector3(512, 0, 3.6f), t9[1].pos);
+        Near(new Vector3(512, 0, 7.2f), t9[2].pos);
+        Near(new Vector3(384, 0, 10.8f), t9[3].pos);
 
         bool chained = false; // a load started from an earlier load's callback calls back too
         traces.LoadBinaryTraceFile(101, "t2d.bin", false, false, () => traces.LoadBinaryTraceFile(101, "t3d.bin", true, true, () => chained = true));
