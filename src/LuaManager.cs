@@ -40,6 +40,9 @@ public class LuaManager : Manager
 
         if (luaEnv != null)
         {
+            UpdateBeat = null;
+            LateUpdateBeat = null;
+            FixedUpdateBeat = null;
             luaEnv.Dispose();
             luaEnv = null;
         }
@@ -63,8 +66,8 @@ public class LuaManager : Manager
                     luaEnv.Tick();
                 }
             }
-            // UpdateBeat is only invoked while luaEnv exists, but LateUpdateBeat and
-            // FixedUpdateBeat below are invoked even when it does not.
+            // ShutDown clears the three beats before it disposes luaEnv, so none of them runs
+            // after it.
             if (UpdateBeat != null)
             {
                 UpdateBeat();
@@ -120,9 +123,12 @@ public class LuaManager : Manager
         int gameID = -1;
         string luaFilePath = string.Empty;
 
-        // The module name must hold a '/', because with IndexOf returning -1 the Substring call
-        // below throws.
+        // A name without '/' is no H/ or G/ module, so it is left to the other loaders.
         int index = filePath.IndexOf("/");
+        if (index < 0)
+        {
+            return null;
+        }
         string path_key = filePath.Substring(0, index);
         // Two prefixes are read: "H/name" maps to gameID 0, and "G/12/name" maps to gameID 12 with
         // the path "name".
@@ -158,7 +164,10 @@ public class LuaManager : Manager
             if (abInfo != null)
             {
                 TextAsset assbundle = abInfo.m_AssetBundle.LoadAsset<TextAsset>(luaFilePath);
-                return assbundle.bytes;
+                if (assbundle != null)
+                {
+                    return assbundle.bytes;
+                }
             }
         }
         else

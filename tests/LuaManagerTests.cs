@@ -14,6 +14,8 @@ public class LuaManagerTests
         lm.LateUpdateBeat = function() beats.l = beats.l + 1 end
         lm.FixedUpdateBeat = function() beats.f = beats.f + 1 end
         function Bump() bumps = (bumps or 0) + 1 end
+        package.path = CS.UnityEngine.Application.dataPath .. '/?.lua'
+        plain = require('PlainLib').name
         lm:YieldAndCallback(CS.UnityEngine.WaitForSeconds(0.05), function() stopped = true end)
         lm:StopCoroutineLua()
         lm:YieldAndCallback(CS.UnityEngine.WaitForSeconds(0.15), function() waited = true end)
@@ -26,13 +28,15 @@ public class LuaManagerTests
     // the hall's Lua bundle) in a scope table that reads the globals, a module runs once, CallFunction
     // calls what is there; the module sets the three beats, waits with YieldAndCallback (after
     // StopCoroutineLua dropped an earlier wait), loads game 101's bundles and requires G/101/...;
-    // and Tick frees the Lua values C# let go of.
+    // a plain module name (no '/') is left to Lua's own path; and Tick frees the Lua values C# let
+    // go of.
     [Fact]
     public void LuaManager_RunsHallAndGameModules_Beats_Waits_AndTicks()
     {
         using (ResourceTests.BootHall(c => c.Lua("LuaProbe", Probe)))
         {
             new ServerContent(TestHost.Temp("g"), 101).Lua("Fish", "return { name = 'carp' }").Install();
+            System.IO.File.WriteAllText(Application.dataPath + "/PlainLib.lua", "return { name = 'plain' }");
 
             LuaManager lm = LuaHelperUtil.GetLuaManager();
             LuaTable scope = lm.DoString("ui/LuaProbe");
@@ -42,6 +46,7 @@ public class LuaManagerTests
             lm.CallFunction(scope, "Bump");
             lm.CallFunction(scope, "NoSuchFunction");
             Assert.Equal(1, scope.Get<int>("bumps"));
+            Assert.Equal("plain", scope.Get<string>("plain"));
 
             Assert.True(FrameLoop.RunUntil(() => scope.Get<bool>("waited") && scope.Get<string>("fish") != null, 5));
             Assert.False(scope.Get<bool>("stopped"));
