@@ -137,8 +137,13 @@ public class ImageSetting : MonoBehaviour
 
     private void AddEvent()
     {
-        // The listener is never removed in this class.
+        // Added in Start, so it is removed in OnDestroy.
         GlobalDispatcher.GetInstance().AddEventListener("LocalizationLanguageKeyChange", new EventCallback1(LocalizationLanguageKeyChange));
+    }
+
+    void OnDestroy()
+    {
+        GlobalDispatcher.GetInstance().RemoveEventListener("LocalizationLanguageKeyChange", new EventCallback1(LocalizationLanguageKeyChange));
     }
 
     private void LocalizationLanguageKeyChange(EventContext context)

@@ -250,6 +250,11 @@ public class WidgetTests
             MILEFEN.LocalizationManager.SetLanguageKey("French");
             Assert.Equal(new[] { "logo_fr", "logo_fr", "Salut", "Salut" }, new[] { img.sprite.name, raw.texture.name, text.text, tmp.text });
             Assert.Equal(new Vector2(20, 10), img.rectTransform.sizeDelta);
+
+            // Destroyed components leave no listener behind.
+            foreach (var o in new[] { go, textGo, tmpGo }) UnityEngine.Object.Destroy(o);
+            FrameLoop.Step();
+            Assert.False(GlobalDispatcher.GetInstance().DispatchEvent(MILEFEN.LocalizationManager.LocalizationLanguageKeyChange, "English"));
         }
         finally
         {
