@@ -221,6 +221,7 @@ public class StartVideoManager : Manager
         {
             m_IsHasDestroy = true;
             m_VideoPlayer.Stop();
+            UnityEngine.Object.Destroy(m_VideoPlayer.targetTexture);
             m_Trans_VideoPanel.gameObject.SetActive(false);
             UnityEngine.GameObject.Destroy(m_Trans_VideoPanel.gameObject);
         }

@@ -40,7 +40,7 @@ public class TweenRotation : UITweener
         {
             tweener.Kill(false);
         }
-        // Restores the local Euler angles to "from".
-        cachedTransform.localEulerAngles = from;
+        // Restores the Euler angles to "from", in world space as DORotate turns.
+        cachedTransform.rotation = Quaternion.Euler(from);
     }
 }
