@@ -46,17 +46,24 @@ public class GMSocket : GMSocketBase
     //连接回调
     private void ConnectCb(IAsyncResult ar)
     {
-        // EndConnect throws if the connect failed; nothing here catches it, so receiving never
-        // starts and connectCallback is not called.
-        socket.EndConnect(ar);  //必须是使用了BeginConnect方法才能调用
-
-        //开始接收数据
-        socket.BeginReceive(readBuff, buffCount, readBuff.Length - buffCount, SocketFlags.None, ReceiveCb, socket);
-
-        //通知连接上
-        if (connectCallback != null)
+        try
         {
-            connectCallback();
+            // EndConnect throws if the connect failed; the failure is logged, receiving never
+            // starts and connectCallback is not called.
+            socket.EndConnect(ar);  //必须是使用了BeginConnect方法才能调用
+
+            //开始接收数据
+            socket.BeginReceive(readBuff, buffCount, readBuff.Length - buffCount, SocketFlags.None, ReceiveCb, socket);
+
+            //通知连接上
+            if (connectCallback != null)
+            {
+                connectCallback();
+            }
+        }
+        catch (Exception ex)
+        {
+            Debuger.LogError(socketName + "服务器连接失败: " + ex.Message);
         }
     }
 
