@@ -24,6 +24,7 @@ public class GMWebSocket : GMSocketBase
     {
         try
         {
+            Close(); // a socket still open from an earlier Connect would go on appending its frames to readBuff
             // The buffer is cleared before the new socket opens so stale bytes cannot precede the
             // first frame.
             ClearSocketCache(); //数据缓冲池清空

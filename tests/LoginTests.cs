@@ -108,6 +108,17 @@ public class LoginTests : IDisposable
         Assert.Equal(2, Count("CSTOLUA_ConnectServerSuccess"));
         Assert.True(server.Received.All(p => p.WebSocket));
         Assert.NotEqual("", PlayerPrefs.GetString("loginstate"));
+
+        // A reconnect straight over an open socket: the old socket's reply (in two frames) is not
+        // mixed into the new socket's stream.
+        server.Split = true;
+        byte[] body = Encoding.UTF8.GetBytes("this reply comes back in two frames");
+        m_Server.gameClient.SendData(body, body.Length, 1236, 5, 1);
+        m_Server.gameClient.Connect(LuaHelperUtil.GetConfigInfoManager().GameServerInfo);
+        Assert.True(FrameLoop.RunUntil(() => Count("CSTOLUA_ConnectServerSuccess") == 3, 10));
+        m_Server.gameClient.SendData(body, body.Length, 1237, 5, 1);
+        Assert.True(FrameLoop.RunUntil(() => Count("HallNetDispatchData") > 2 && body.SequenceEqual((byte[])Last("HallNetDispatchData")[1]), 10));
+        Assert.Equal(new object[] { 1237 }, m_Events.Skip(m_Events.FindIndex(e => e.Key == "LOGIN_SUCCESS")).Where(e => e.Key == "HallNetDispatchData").Select(e => e.Value[0]));
     }
 
     [Fact]
