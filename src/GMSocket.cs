@@ -152,7 +152,10 @@ public class GMSocket : GMSocketBase
         {
             if (socket != null)
             {
-                socket.Shutdown(SocketShutdown.Both);
+                if (socket.Connected) // Shutdown throws on a socket whose connect failed or is still pending
+                {
+                    socket.Shutdown(SocketShutdown.Both);
+                }
                 socket.Close();
             }
             socket = null;
