@@ -22,6 +22,7 @@ public class GMSocket : GMSocketBase
     {
         try
         {
+            Close(); // a socket still open from an earlier Connect would otherwise stay connected
             if (!addressInfo.IsIPv4)  //如果不是纯ipv4的ip
             {
                 socket = new Socket(AddressFamily.InterNetworkV6, SocketType.Stream, ProtocolType.Tcp);// 建立连接
