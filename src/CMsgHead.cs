@@ -78,9 +78,7 @@ public class CMsgHead
 	// Token: 0x06001C46 RID: 7238 RVA: 0x00016918 File Offset: 0x00014B18
 	public int Decode(byte[] szBuffer, int iStartLength)
 	{
-		// Unlike Encode, this rejects a start offset of 0. Data placed at the very start of a
-		// buffer always fails to decode.
-		if (szBuffer == null || iStartLength <= 0 || iStartLength > szBuffer.Length)
+		if (szBuffer == null || iStartLength < 0 || iStartLength > szBuffer.Length)
 		{
 			return -1;
 		}

@@ -66,7 +66,8 @@ public class CoreTests
         Assert.Equal(20, back.Decode(buf, 2));
         Assert.Equal((0x12345678, (ushort)40000, -5, (ushort)3, (ushort)65535, (ushort)12, (ushort)34),
             (back.MsgID, back.MsgType, back.MsgSeq, back.SrcFE, back.DstFE, back.SrcID, back.DstID));
-        Assert.Equal(-1, back.Decode(buf, 0)); // offset 0 is refused by Decode
+        Assert.Equal(head.GetLength(), head.Encode(buf, 0));
+        Assert.Equal(head.GetLength(), back.Decode(buf, 0)); // a head at the start of a buffer
         Assert.Equal(-1, head.Encode(buf, 65));
 
         var net = new NetMessageHead { dwMessageSize = 24, dwMainID = 0xFFFFFFF0u, dwAssistantID = 2, dwHandleCode = 3, dwClientIP = 0x7F000001u, dwCheck = 9 };
