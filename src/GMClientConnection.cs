@@ -56,7 +56,7 @@ public class GMClientConnection{
         {
             lock (MsgQueue)
             {
-                for (int i = 0; i < MsgQueue.Count; i++)
+                for (int i = 0, count = MsgQueue.Count; i < count; i++)
                 {
                     if (MsgQueue.Count == 0)
                     {
