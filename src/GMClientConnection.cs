@@ -88,7 +88,10 @@ public class GMClientConnection{
 
     public void Connect(ServerAddressInfo addressInfo)
     {
-        MsgQueue.Clear();
+        lock (MsgQueue)
+        {
+            MsgQueue.Clear();
+        }
         socket.Connect(addressInfo);
     }
 
@@ -97,7 +100,10 @@ public class GMClientConnection{
     /// </summary>
     public void DisConnent()
     {
-        MsgQueue.Clear();
+        lock (MsgQueue)
+        {
+            MsgQueue.Clear();
+        }
         socket.Close();
     }
 
@@ -490,6 +496,7 @@ public class GMClientConnection{
             Debuger.LogError("数据解析错误   msgID:" + m_stHead.MsgID + "   msgType:" + m_stHead.MsgType);
             Debuger.LogError("数据解析错误" + e.ToString());
             Debuger.Log(szBuffer);
+            return -15; // a head that failed to decode must not be dispatched
         }
 #endif
         return iStartLength;
