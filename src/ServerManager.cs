@@ -82,6 +82,7 @@ public class ServerManager : Manager
     public override void ShutDown(Action cb)
     {
         base.ShutDown(cb);
+        GlobalDispatcher.GetInstance().RemoveEventListener("LOGINBroadcast_SUCCESS", LoginBroadcastSuccess); // added again by StartUp
 
         // Both clients are disconnected, so a later StartUp is needed before connecting again.
         if (gameClient!=null)
