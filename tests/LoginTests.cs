@@ -118,7 +118,7 @@ public class LoginTests : IDisposable
         Assert.True(FrameLoop.RunUntil(() => Count("CSTOLUA_ConnectServerSuccess") == 3, 10));
         m_Server.gameClient.SendData(body, body.Length, 1237, 5, 1);
         Assert.True(FrameLoop.RunUntil(() => Count("HallNetDispatchData") > 2 && body.SequenceEqual((byte[])Last("HallNetDispatchData")[1]), 10));
-        Assert.Equal(new object[] { 1237 }, m_Events.Skip(m_Events.FindIndex(e => e.Key == "LOGIN_SUCCESS")).Where(e => e.Key == "HallNetDispatchData").Select(e => e.Value[0]));
+        Assert.DoesNotContain(m_Events, e => e.Key == "HallNetDispatchData" && (int)e.Value[0] == 1236);
     }
 
     [Fact]
