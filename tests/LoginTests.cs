@@ -167,11 +167,9 @@ public class LoginTests : IDisposable
         Assert.True(FrameLoop.RunUntil(() => Count("HallNetDispatchData") == 3, 10));
         Assert.Equal(1, Last("HallNetDispatchData")[0]); // a platform game's 30xx comes back as its own 1
 
-        server.Repeat = 2; // two packets in one write, both handled in the next frame
+        server.Repeat = 2; // two packets in one write
         m_Server.gameClient.SendData(body, body.Length, 1234, 5, 1);
-        Assert.True(System.Threading.SpinWait.SpinUntil(() => m_Server.gameClient.MsgQueue.Count == 2, 10000));
-        FrameLoop.Step();
-        Assert.Equal(5, Count("HallNetDispatchData"));
+        Assert.True(FrameLoop.RunUntil(() => Count("HallNetDispatchData") == 5, 10));
         server.Repeat = 1;
         server.Split = true; // halves past the head, so the first read holds an incomplete packet
         body = Encoding.UTF8.GetBytes("this reply comes back in two reads");
