@@ -22,6 +22,7 @@ public class GMSocket : GMSocketBase
     {
         try
         {
+            Close(); // a socket still open from an earlier Connect would otherwise stay connected
             if (!addressInfo.IsIPv4)  //如果不是纯ipv4的ip
             {
                 socket = new Socket(AddressFamily.InterNetworkV6, SocketType.Stream, ProtocolType.Tcp);// 建立连接
@@ -46,17 +47,24 @@ public class GMSocket : GMSocketBase
     //连接回调
     private void ConnectCb(IAsyncResult ar)
     {
-        // EndConnect throws if the connect failed; nothing here catches it, so receiving never
-        // starts and connectCallback is not called.
-        socket.EndConnect(ar);  //必须是使用了BeginConnect方法才能调用
-
-        //开始接收数据
-        socket.BeginReceive(readBuff, buffCount, readBuff.Length - buffCount, SocketFlags.None, ReceiveCb, socket);
-
-        //通知连接上
-        if (connectCallback != null)
+        try
         {
-            connectCallback();
+            // EndConnect throws if the connect failed; the failure is logged, receiving never
+            // starts and connectCallback is not called.
+            socket.EndConnect(ar);  //必须是使用了BeginConnect方法才能调用
+
+            //开始接收数据
+            socket.BeginReceive(readBuff, buffCount, readBuff.Length - buffCount, SocketFlags.None, ReceiveCb, socket);
+
+            //通知连接上
+            if (connectCallback != null)
+            {
+                connectCallback();
+            }
+        }
+        catch (Exception ex)
+        {
+            Debuger.LogError(socketName + "服务器连接失败: " + ex.Message);
         }
     }
 
@@ -145,7 +153,10 @@ public class GMSocket : GMSocketBase
         {
             if (socket != null)
             {
-                socket.Shutdown(SocketShutdown.Both);
+                if (socket.Connected) // Shutdown throws on a socket whose connect failed or is still pending
+                {
+                    socket.Shutdown(SocketShutdown.Both);
+                }
                 socket.Close();
             }
             socket = null;
