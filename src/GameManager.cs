@@ -35,7 +35,7 @@ public class GameManager : Manager
     public void EnterGame()
     {
         DontDestroyOnLoad(gameObject);
-        Application.targetFrameRate = 60;
+        Application.targetFrameRate = AppConst.GameFrameRate;
         LuaTable table = LuaManager.DoString("GameLoader", "chunk") as LuaTable;
         LuaManager.CallFunction(table, "Init");
     }
