@@ -44,7 +44,7 @@ public class AppFacade : Singleton<AppFacade>
     {
         if (!m_AllManagerDict.ContainsKey(typeName))
         {
-            return (T)(object)null;
+            return null;
         }
         object manager = null;
         m_AllManagerDict.TryGetValue(typeName, out manager);
@@ -71,7 +71,7 @@ public class AppFacade : Singleton<AppFacade>
     {
         // Resources/Skin.txt must exist; its trimmed text picks the hall name, e.g. "blue" gives
         // "hall_blue".
-        var skinName = Resources.Load<TextAsset>("Skin").text.ToString().Trim();
+        var skinName = Resources.Load<TextAsset>("Skin").text.Trim();
         AppConst.Name_Hall = string.Format("hall_{0}", skinName);
 
         Singleton<GameStartUp>.Instance.Execute();

@@ -107,7 +107,7 @@ public class WebDownloadManager : Manager
     {
         Debuger.Log("--- 开始下载 web 资源： GameID == " + info.GameID + "   HallVersion == " + info.HallVersion);
 
-        GlobalDispatcher.GetInstance().DispatchEvent("DOWNLOAD_RES", (int)m_DownloadWebResInfo.GameID, false);
+        GlobalDispatcher.GetInstance().DispatchEvent("DOWNLOAD_RES", m_DownloadWebResInfo.GameID, false);
 
         string resInfo = JsonMapper.ToJson(info);
         Debuger.Log("---   resInfo == " + resInfo);
