@@ -312,7 +312,7 @@ public class VersionUpdateManager : Manager
             //版本控制信息
             JsonData versionList = LitJson.JsonMapper.ToObject(text);
 
-            if (((IDictionary)versionList).Contains("HallVersion"))
+            if (versionList.ContainsKey("HallVersion"))
             {
 
                 string HallVersion = versionList["HallVersion"].ToString();
@@ -325,7 +325,7 @@ public class VersionUpdateManager : Manager
                 }
             }
 
-            if (((IDictionary)versionList).Contains("ResVersion"))
+            if (versionList.ContainsKey("ResVersion"))
             {
 
                 string ResVersion = versionList["ResVersion"].ToString();
@@ -333,7 +333,7 @@ public class VersionUpdateManager : Manager
                 updateInfo.ResVersion = int.Parse(ResVersion);
             }
 
-            if (((IDictionary)versionList).Contains("ResMd5"))
+            if (versionList.ContainsKey("ResMd5"))
             {
 
                 string ResMd5 = versionList["ResMd5"].ToString();
@@ -341,7 +341,7 @@ public class VersionUpdateManager : Manager
                 updateInfo.ResMd5 = ResMd5;
             }
 
-            if (((IDictionary)versionList).Contains("ResSize"))
+            if (versionList.ContainsKey("ResSize"))
             {
 
                 string ResSize = versionList["ResSize"].ToString();
@@ -350,7 +350,7 @@ public class VersionUpdateManager : Manager
             }
 
 
-            if (((IDictionary)versionList).Contains("PhoneVersion"))
+            if (versionList.ContainsKey("PhoneVersion"))
             {
 
                 string PhoneVersion = versionList["PhoneVersion"].ToString();
@@ -358,7 +358,7 @@ public class VersionUpdateManager : Manager
                 updateInfo.PhoneVersion = int.Parse(PhoneVersion);
             }
 
-            if (((IDictionary)versionList).Contains("PhoneMd5"))
+            if (versionList.ContainsKey("PhoneMd5"))
             {
 
                 string PhoneMd5 = versionList["PhoneMd5"].ToString();
@@ -366,7 +366,7 @@ public class VersionUpdateManager : Manager
                 updateInfo.PhoneMd5 = PhoneMd5;
             }
 
-            if (((IDictionary)versionList).Contains("PhoneSize"))
+            if (versionList.ContainsKey("PhoneSize"))
             {
 
                 string PhoneSize = versionList["PhoneSize"].ToString();
@@ -374,14 +374,14 @@ public class VersionUpdateManager : Manager
                 updateInfo.PhoneSize = long.Parse(PhoneSize);
             }
 
-            if (((IDictionary)versionList).Contains("IsDebug"))
+            if (versionList.ContainsKey("IsDebug"))
             {
                 string IsDebug = versionList["IsDebug"].ToString();
 
                 AppConst.IsDebug = int.Parse(IsDebug) == 1;
             }
 
-            if (((IDictionary)versionList).Contains("IsForceUpdate"))
+            if (versionList.ContainsKey("IsForceUpdate"))
             {
 
 
@@ -390,7 +390,7 @@ public class VersionUpdateManager : Manager
                 updateInfo.IsForceUpdate = int.Parse(IsForceUpdate) == 1;
             }
 
-            if (((IDictionary)versionList).Contains("InstallPackVersion"))
+            if (versionList.ContainsKey("InstallPackVersion"))
             {
 
 
@@ -399,7 +399,7 @@ public class VersionUpdateManager : Manager
                 updateInfo.InstallPackVersion = int.Parse(InstallPackVersion);
             }
 
-            if (((IDictionary)versionList).Contains("UpdateTip"))
+            if (versionList.ContainsKey("UpdateTip"))
             {
 
 
@@ -407,7 +407,7 @@ public class VersionUpdateManager : Manager
 
                 updateInfo.UpdateTip = UpdateTip;
             }
-            if (((IDictionary)versionList).Contains("InstallPackageUrl"))
+            if (versionList.ContainsKey("InstallPackageUrl"))
             {
 
                 string InstallPackageUrl = versionList["InstallPackageUrl"].ToString();
