@@ -30,7 +30,7 @@ public class VersionUpdateManager : Manager
 
     private Dictionary<int, ResVersionInfo> m_resVersionDict = new Dictionary<int, ResVersionInfo>();
 
-    private AppUpdateState m_ExtractStae = AppUpdateState.NORMAL;//zip 解压状态
+    private AppUpdateState m_ExtractState = AppUpdateState.NORMAL;//zip 解压状态
 
     private int GameID_Extract = -1;
 
@@ -706,27 +706,27 @@ public class VersionUpdateManager : Manager
     {
         Debuger.Log("--- zip 资源解压成功  gameID:  " + gameID);
         GameID_Extract = gameID;
-        m_ExtractStae = AppUpdateState.EXTRACT_COMPLETE;
+        m_ExtractState = AppUpdateState.EXTRACT_COMPLETE;
     }
 
     private void OnFailed_ExtractPackage(int gameID, int errorCode)
     {
         Debuger.LogError("--- zip 资源解压失败 gameID: " + gameID + "    errorCode: " + errorCode);
         GameID_Extract = gameID;
-        m_ExtractStae = (AppUpdateState)errorCode;
+        m_ExtractState = (AppUpdateState)errorCode;
     }
 
     private void UpdateAppUpdateState()
     {
-        if (m_ExtractStae == AppUpdateState.EXTRACT_COMPLETE)
+        if (m_ExtractState == AppUpdateState.EXTRACT_COMPLETE)
         {
             HandleSuccess_ExtractPackage(GameID_Extract);
-            m_ExtractStae = AppUpdateState.NORMAL;
+            m_ExtractState = AppUpdateState.NORMAL;
         }
-        else if (m_ExtractStae == AppUpdateState.EXTRACT_ERROR)
+        else if (m_ExtractState == AppUpdateState.EXTRACT_ERROR)
         {
-            HandleFailed_ExtractPackage(GameID_Extract, m_ExtractStae);
-            m_ExtractStae = AppUpdateState.NORMAL;
+            HandleFailed_ExtractPackage(GameID_Extract, m_ExtractState);
+            m_ExtractState = AppUpdateState.NORMAL;
         }
 
     }
