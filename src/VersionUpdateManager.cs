@@ -772,7 +772,7 @@ public class VersionUpdateManager : Manager
 
             string localResText = File.ReadAllText(PathDefine.AssetBundlePath() + "/" + assetbundle_game + "/ComparisonInfo.dm");
 
-            Dictionary<string, ABFileMD5Data> m_LocalUpdateResDict = DecodeComparisonInfo(localResText);
+            Dictionary<string, ABFileMD5Data> localResDict = DecodeComparisonInfo(localResText);
 
             string versionRelativePath = PathDefine.GetRelativePathByGameID(gameID) + "/version_" + m_ServerVersionInfo.HallVersion + "/ComparisonInfo.dm";
 
@@ -813,9 +813,9 @@ public class VersionUpdateManager : Manager
                             {
                                 mD5 = sit.Value;
 
-                                if (m_LocalUpdateResDict.ContainsKey(sit.Key))
+                                if (localResDict.ContainsKey(sit.Key))
                                 {
-                                    if (m_LocalUpdateResDict[sit.Key].FileMd5 != mD5.FileMd5)
+                                    if (localResDict[sit.Key].FileMd5 != mD5.FileMd5)
                                     {
                                         dnInfo.ResInfoDict.Add(mD5.SourcePath, mD5);
                                     }
@@ -1020,9 +1020,9 @@ public class VersionUpdateManager : Manager
         JsonData msgData = LitJson.JsonMapper.ToObject(context.m_data[0].ToString());
         bool isDirectDownload = (bool)msgData["IsDirectDownload"];
         int gameID = int.Parse(msgData["GameID"].ToString());
-        int processCount = int.Parse(msgData["code"].ToString());
+        int code = int.Parse(msgData["code"].ToString());
 
-        if (processCount == 100)
+        if (code == 100)
         {
             Debuger.Log("--- 本地 web  缓存 不支持");
             if (!isDirectDownload)
@@ -1031,13 +1031,13 @@ public class VersionUpdateManager : Manager
             }
             m_CallBack?.Invoke();
         }
-        else if (processCount == 102)
+        else if (code == 102)
         {
             Debuger.Log("--- 本地 web  缓存 需要更新");
             AddDownloadWebResInfo(gameID, isDirectDownload);
 
         }
-        else if (processCount == 101)
+        else if (code == 101)
         {
             Debuger.Log("--- 获取到本地 web  缓存");
             OnSuccess_DownloadWebResInfo(msgData, true);
@@ -1297,7 +1297,7 @@ public class VersionUpdateManager : Manager
 
         string localResText = File.ReadAllText(PathDefine.AssetBundlePath() + "/" + assetbundle_game + "/ComparisonInfo.dm");
 
-        Dictionary<string, ABFileMD5Data> m_LocalUpdateResDict = DecodeComparisonInfo(localResText);
+        Dictionary<string, ABFileMD5Data> localResDict = DecodeComparisonInfo(localResText);
         Debuger.Log("comparisonInfoURL：" + comparisonInfoURL);
         GMUtil.CheckUrlIsHttps(comparisonInfoURL);
 
@@ -1341,9 +1341,9 @@ public class VersionUpdateManager : Manager
                     {
                         mD5 = sit.Value;
 
-                        if (m_LocalUpdateResDict.ContainsKey(sit.Key))
+                        if (localResDict.ContainsKey(sit.Key))
                         {
-                            if (m_LocalUpdateResDict[sit.Key].FileMd5 != mD5.FileMd5)
+                            if (localResDict[sit.Key].FileMd5 != mD5.FileMd5)
                             {
                                 dnInfo.ResInfoDict.Add(mD5.SourcePath, mD5);
                             }
