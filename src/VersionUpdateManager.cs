@@ -459,11 +459,10 @@ public class VersionUpdateManager : Manager
         else
         {
             //检查更新安装包
-            string mDownloadUrl = string.Empty;
-            mDownloadUrl = m_ServerVersionInfo.InstallPackageUrl;
+            string downloadUrl = m_ServerVersionInfo.InstallPackageUrl;
             string title = MILEFEN.LocalizationManager.Get("Tips", "0");
             string content = m_ServerVersionInfo.UpdateTip;
-            Action okCallback = () => UpdateInstallationPackage(mDownloadUrl);
+            Action okCallback = () => UpdateInstallationPackage(downloadUrl);
             Action cancelCallback = null;
             if (!m_ServerVersionInfo.IsForceUpdate)
             {
@@ -477,9 +476,9 @@ public class VersionUpdateManager : Manager
             AppViewManager.ShowMsgBox(title, content, okCallback, cancelCallback);
         }
     }
-    private void UpdateInstallationPackage(string mDownloadUrl)
+    private void UpdateInstallationPackage(string downloadUrl)
     {
-        DownloadManager.UpdateExeByService(mDownloadUrl);
+        DownloadManager.UpdateExeByService(downloadUrl);
     }
     #endregion  检查apk安装包更新
 
