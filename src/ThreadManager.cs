@@ -17,10 +17,10 @@ public class ThreadManager : Manager
 
     private Queue<ThreadEvent> m_AllEvents = new Queue<ThreadEvent>();
     private Thread m_Thread;
-    private bool m_IsStartUpThred = false;
+    private bool m_IsStartUpThread = false;
 
     private Dictionary<string, long> currentExtractSizeDict = new Dictionary<string, long>();
-    private Dictionary<string, ExtractFileData> allExtractFizeSizeDict = new Dictionary<string, ExtractFileData>();
+    private Dictionary<string, ExtractFileData> allExtractFileSizeDict = new Dictionary<string, ExtractFileData>();
     private ExtractResInfo m_CurrentExtractResInfo;
 
     private long currentExtractSize = 0; //当前已经解压的大小
@@ -34,7 +34,7 @@ public class ThreadManager : Manager
 
     public override void StartUp(Action cb)
     {
-        // Starts a new thread on every call. AddThreadEvent prevents this while m_IsStartUpThred
+        // Starts a new thread on every call. AddThreadEvent prevents this while m_IsStartUpThread
         // is set.
         m_Thread = new Thread(OnThreadUpdate);
         m_Thread.Start();
@@ -84,9 +84,9 @@ public class ThreadManager : Manager
 
             // The worker ends itself when the queue is empty and clears the flag, so the next
             // event starts a new thread.
-            if (!m_IsStartUpThred)
+            if (!m_IsStartUpThread)
             {
-                m_IsStartUpThred = true;
+                m_IsStartUpThread = true;
                 StartUp(null);
             }
         }
@@ -109,7 +109,7 @@ public class ThreadManager : Manager
                 {
                     // ShutDown aborts this same thread, so the loop stops here once the queue is
                     // drained.
-                    m_IsStartUpThred = false;
+                    m_IsStartUpThread = false;
                     ShutDown(null);
                 }
             }
@@ -164,7 +164,7 @@ public class ThreadManager : Manager
         // 初始化 数据
         fileInfo.ExtractState = AppUpdateState.NORMAL;
         currentExtractSizeDict.Clear();
-        allExtractFizeSizeDict.Clear();
+        allExtractFileSizeDict.Clear();
         totalExtractSize = 0;
 
         string zipExtractHead = PathDefine.GetGameNamePath(fileInfo.GameID);
@@ -207,7 +207,7 @@ public class ThreadManager : Manager
                 Debuger.Log("--- zipFilePath == " + zipFilePath);
                 // Add throws on a duplicate path. The worker loop catches that and fails the extraction.
                 currentExtractSizeDict.Add(zipFilePath, 0);
-                allExtractFizeSizeDict.Add(zipFilePath, item.Value);
+                allExtractFileSizeDict.Add(zipFilePath, item.Value);
                 FileUtil.UpzipFile(zipFilePath, newDirPath, OnSuccess_ExtractFileInfo, OnFailed_ExtractFileInfo);
             }
         }
@@ -225,13 +225,13 @@ public class ThreadManager : Manager
         // Clamps the reported bytes to the archive's declared size, and state 1 forces the full
         // size. For a 500-byte entry, a report of 620 counts as 500, so the total never
         // overshoots.
-        if (extractSize_Temp >= allExtractFizeSizeDict[zipFilePath].Size)
+        if (extractSize_Temp >= allExtractFileSizeDict[zipFilePath].Size)
         {
-            extractSize_Temp = allExtractFizeSizeDict[zipFilePath].Size;
+            extractSize_Temp = allExtractFileSizeDict[zipFilePath].Size;
         }
         if (state == 1)
         {
-            extractSize_Temp = allExtractFizeSizeDict[zipFilePath].Size;
+            extractSize_Temp = allExtractFileSizeDict[zipFilePath].Size;
         }
         currentExtractSizeDict[zipFilePath] = extractSize_Temp;
     }
@@ -273,7 +273,7 @@ public class ThreadManager : Manager
     private void OnComplete_ExtractFileInfo()
     {
         currentExtractSizeDict.Clear();
-        allExtractFizeSizeDict.Clear();
+        allExtractFileSizeDict.Clear();
         m_ExtractState = AppUpdateState.EXTRACT_COMPLETE;
 
         if (m_CurrentExtractResInfo.SuccessFunc != null)
