@@ -91,17 +91,17 @@ public class GameStartUp : Singleton<GameStartUp>
     {
         if (AppConst.IsUseWebGL)
         {
-            Singleton<AppFacade>.Instance.GetManager<VersionUpdateManager>("VersionUpdateManager").StartGetServerVersionInfo(VersionUpdateManagerStartCheckServerVersion_Chancel, 10300110);
+            Singleton<AppFacade>.Instance.GetManager<VersionUpdateManager>("VersionUpdateManager").StartGetServerVersionInfo(VersionUpdateManagerStartCheckServerVersion_Channel, 10300110);
             return;
         }
-        Singleton<AppFacade>.Instance.GetManager<VersionUpdateManager>("VersionUpdateManager").StartGetServerVersionInfo(VersionUpdateManagerStartCheckLocalPackageVersion_Chancel, 10300110);
+        Singleton<AppFacade>.Instance.GetManager<VersionUpdateManager>("VersionUpdateManager").StartGetServerVersionInfo(VersionUpdateManagerStartCheckLocalPackageVersion_Channel, 10300110);
     }
 
-    void VersionUpdateManagerStartCheckLocalPackageVersion_Chancel()
+    void VersionUpdateManagerStartCheckLocalPackageVersion_Channel()
     {
-        Singleton<AppFacade>.Instance.GetManager<VersionUpdateManager>("VersionUpdateManager").StartCheckLocalPackageVersion(VersionUpdateManagerStartCheckServerVersion_Chancel, 10300110);
+        Singleton<AppFacade>.Instance.GetManager<VersionUpdateManager>("VersionUpdateManager").StartCheckLocalPackageVersion(VersionUpdateManagerStartCheckServerVersion_Channel, 10300110);
     }
-    void VersionUpdateManagerStartCheckServerVersion_Chancel()
+    void VersionUpdateManagerStartCheckServerVersion_Channel()
     {
         Singleton<AppFacade>.Instance.GetManager<VersionUpdateManager>("VersionUpdateManager").StartCheckServerVersion(StartUpGame, 10300110);
     }
