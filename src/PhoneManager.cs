@@ -166,14 +166,14 @@ public class PhoneManager : MonoBehaviour
         if (md5Card == "")
         {
             int timeStamp = GMUtil.GetCurrentTimeStamp();
-            string str = GetWebGLMackCardRandomChar(6);
+            string str = GetWebGLMacCardRandomChar(6);
             md5Card = GMUtil.GetMD5FromString(timeStamp.ToString() + str).ToLower();
             PlayerPrefs.SetString("Key_WebGL_Mac_Card", md5Card);
         }
         return md5Card;
     }
 
-    string GetWebGLMackCardRandomChar(int len)
+    string GetWebGLMacCardRandomChar(int len)
     {
         string str = "";
         for (int i = 0; i < len; i++)
