@@ -284,15 +284,15 @@ public class ResourceManager : Manager
         if (AppConst.IsUseWebGL)
         {
             string replaceName = abName.Replace(gameNamePath + "/", "");
-            string gameNamePath2 = PathDefine.GetRelativePathByGameID(gameID);
+            string relativePath = PathDefine.GetRelativePathByGameID(gameID);
             int serverVersion = VersionUpdateManager.GetGameServerVersion(gameID);
             if (AppConst.IsWebGLDebug)
             {
-                url = PathDefine.StreamingAssetsPath() + "/" + gameNamePath2 + "/version_" + serverVersion + "/" + replaceName;
+                url = PathDefine.StreamingAssetsPath() + "/" + relativePath + "/version_" + serverVersion + "/" + replaceName;
             }
             else
             {
-                url = ConfigInfoManager.DownResUrl + "/" + gameNamePath2 + "/version_" + serverVersion + "/" + replaceName;
+                url = ConfigInfoManager.DownResUrl + "/" + relativePath + "/version_" + serverVersion + "/" + replaceName;
             }
             Debuger.Log("--- url ab : " + url);
 
@@ -663,12 +663,12 @@ public class ResourceManager : Manager
             url = PathDefine.AssetBundleLoadPath() + "/" + gameNamePath + "/" + webPhoneZipName;
             if (AppConst.IsUseWebGL)
             {
-                string gameNamePath2 = PathDefine.GetRelativePathByGameID(gameID);
+                string relativePath = PathDefine.GetRelativePathByGameID(gameID);
                 int serverVersion = VersionUpdateManager.GetGameServerVersion(gameID);
-                url = ConfigInfoManager.DownResUrl + "/" + gameNamePath2 + "/version_" + serverVersion + "/" + webPhoneZipName;
+                url = ConfigInfoManager.DownResUrl + "/" + relativePath + "/version_" + serverVersion + "/" + webPhoneZipName;
                 if (AppConst.IsWebGLDebug)
                 {
-                    url = PathDefine.StreamingAssetsPath() + "/" + gameNamePath2 + "/version_" + serverVersion + "/" + webPhoneZipName;
+                    url = PathDefine.StreamingAssetsPath() + "/" + relativePath + "/version_" + serverVersion + "/" + webPhoneZipName;
                 }
                 
                 string webUrl = VersionUpdateManager.GetWebVersionInfoUrl(gameID, webPhoneZipName);
@@ -731,12 +731,12 @@ public class ResourceManager : Manager
             url = PathDefine.AssetBundleLoadPath() + "/" + gameNamePath + "/" + webPhoneZipName;
             if (AppConst.IsUseWebGL)
             {
-                string gameNamePath2 = PathDefine.GetRelativePathByGameID(gameID);
+                string relativePath = PathDefine.GetRelativePathByGameID(gameID);
                 int serverVersion = VersionUpdateManager.GetGameServerVersion(gameID);
-                url = ConfigInfoManager.DownResUrl + "/" + gameNamePath2 + "/version_" + serverVersion + "/" + webPhoneZipName;
+                url = ConfigInfoManager.DownResUrl + "/" + relativePath + "/version_" + serverVersion + "/" + webPhoneZipName;
                 if (AppConst.IsWebGLDebug)
                 {
-                    url = PathDefine.StreamingAssetsPath() + "/" + gameNamePath2 + "/version_" + serverVersion + "/" + webPhoneZipName;
+                    url = PathDefine.StreamingAssetsPath() + "/" + relativePath + "/version_" + serverVersion + "/" + webPhoneZipName;
                 }
 
                 string webUrl = VersionUpdateManager.GetWebVersionInfoUrl(gameID, webPhoneZipName);
