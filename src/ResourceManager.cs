@@ -228,10 +228,9 @@ public class ResourceManager : Manager
             {
                 foreach (var name in abRequestList[i].AssetNames)
                 {
-                    string assetName = name;
                     // Asset names are looked up without folder or ".unity3d". For example,
                     // "ui/main.unity3d" becomes "main".
-                    assetName = assetName.Substring(assetName.LastIndexOf('/') + 1).Replace(".unity3d", "");
+                    string assetName = name.Substring(name.LastIndexOf('/') + 1).Replace(".unity3d", "");
                     AssetBundleRequest request = ab.LoadAssetAsync(assetName, abRequestList[i].AssetType);
                     yield return request;
                     result.Add(request.asset);
@@ -561,7 +560,6 @@ public class ResourceManager : Manager
             bundle.m_AssetBundle.Unload(isThorough);
             m_AllAssetBundleObjectDict[gameID].AllABInfoDict.Remove(abName);
             Debuger.Log(abName + " has been unloaded successfully");
-            bundle = null;
             Debuger.Log(m_AllAssetBundleObjectDict[gameID].AllABInfoDict.Count + " assetbundle(s) in memory after unloading " + abName);
         }
     }
