@@ -92,8 +92,6 @@ public class DownloadManager : Manager
 
         string gameNamePath = PathDefine.GetGameNamePath(resInfo.GameID);
 
-        string relativePath = PathDefine.GetRelativePathByGameID(resInfo.GameID);
-
         string targetFolderPath = PathDefine.AssetBundleDownPath() + "/" + gameNamePath;
 
         if (resInfo.IsIncrementUpdate)
