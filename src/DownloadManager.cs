@@ -404,8 +404,8 @@ public class DownloadManager : Manager
         if (p == 1)
         {
             AppViewManager.ShowLoadingLoadPanel(MILEFEN.LocalizationManager.Get("Update_App_LoadSuccess", "0"), 1);
-            string[] r = downPath.Split('/');
-            string fileName = r[r.Length - 1];
+            string[] parts = downPath.Split('/');
+            string fileName = parts[parts.Length - 1];
             string exeFile = PathDefine.AssetBundleDownPath() + "/UpdateApplication/" + fileName;
             if (File.Exists(exeFile))
             {
@@ -423,9 +423,7 @@ public class DownloadManager : Manager
 
         string title = MILEFEN.LocalizationManager.Get("Tips", "0");
         string content = MILEFEN.LocalizationManager.Get("Update_App_LoadFailed", "0");
-        Action action01 = Application.Quit;
-        Action action02 = null;
-        AppViewManager.ShowMsgBox(title, content, action01, action02, false);
+        AppViewManager.ShowMsgBox(title, content, Application.Quit, null, false);
     }
 
 
@@ -461,8 +459,6 @@ public class DownloadManager : Manager
 
         string title = MILEFEN.LocalizationManager.Get("Tips", "0");
         string content = MILEFEN.LocalizationManager.Get("Update_App_LoadFailed", "0");
-        Action action01 = Application.Quit;
-        Action action02 = null;
-        AppViewManager.ShowMsgBox(title, content, action01, action02, false);
+        AppViewManager.ShowMsgBox(title, content, Application.Quit, null, false);
     }
 }
