@@ -808,13 +808,13 @@ public class VersionUpdateManager : Manager
                             Debuger.Log("--- 开始比对更新");
                             ABFileMD5Data mD5;
 
-                            foreach (var sit in serverResMap)
+                            foreach (var serverRes in serverResMap)
                             {
-                                mD5 = sit.Value;
+                                mD5 = serverRes.Value;
 
-                                if (localResDict.ContainsKey(sit.Key))
+                                if (localResDict.ContainsKey(serverRes.Key))
                                 {
-                                    if (localResDict[sit.Key].FileMd5 != mD5.FileMd5)
+                                    if (localResDict[serverRes.Key].FileMd5 != mD5.FileMd5)
                                     {
                                         dnInfo.ResInfoDict.Add(mD5.SourcePath, mD5);
                                     }
@@ -1336,13 +1336,13 @@ public class VersionUpdateManager : Manager
                     Debuger.Log("--- 开始比对更新");
                     ABFileMD5Data mD5;
 
-                    foreach (var sit in serverResMap)
+                    foreach (var serverRes in serverResMap)
                     {
-                        mD5 = sit.Value;
+                        mD5 = serverRes.Value;
 
-                        if (localResDict.ContainsKey(sit.Key))
+                        if (localResDict.ContainsKey(serverRes.Key))
                         {
-                            if (localResDict[sit.Key].FileMd5 != mD5.FileMd5)
+                            if (localResDict[serverRes.Key].FileMd5 != mD5.FileMd5)
                             {
                                 dnInfo.ResInfoDict.Add(mD5.SourcePath, mD5);
                             }
