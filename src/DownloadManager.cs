@@ -92,8 +92,6 @@ public class DownloadManager : Manager
 
         string gameNamePath = PathDefine.GetGameNamePath(resInfo.GameID);
 
-        string relativePath = PathDefine.GetRelativePathByGameID(resInfo.GameID);
-
         string targetFolderPath = PathDefine.AssetBundleDownPath() + "/" + gameNamePath;
 
         if (resInfo.IsIncrementUpdate)
@@ -406,8 +404,8 @@ public class DownloadManager : Manager
         if (p == 1)
         {
             AppViewManager.ShowLoadingLoadPanel(MILEFEN.LocalizationManager.Get("Update_App_LoadSuccess", "0"), 1);
-            string[] r = downPath.Split('/');
-            string fileName = r[r.Length - 1];
+            string[] parts = downPath.Split('/');
+            string fileName = parts[parts.Length - 1];
             string exeFile = PathDefine.AssetBundleDownPath() + "/UpdateApplication/" + fileName;
             if (File.Exists(exeFile))
             {
@@ -425,9 +423,7 @@ public class DownloadManager : Manager
 
         string title = MILEFEN.LocalizationManager.Get("Tips", "0");
         string content = MILEFEN.LocalizationManager.Get("Update_App_LoadFailed", "0");
-        Action action01 = Application.Quit;
-        Action action02 = null;
-        AppViewManager.ShowMsgBox(title, content, action01, action02, false);
+        AppViewManager.ShowMsgBox(title, content, Application.Quit, null, false);
     }
 
 
@@ -463,8 +459,6 @@ public class DownloadManager : Manager
 
         string title = MILEFEN.LocalizationManager.Get("Tips", "0");
         string content = MILEFEN.LocalizationManager.Get("Update_App_LoadFailed", "0");
-        Action action01 = Application.Quit;
-        Action action02 = null;
-        AppViewManager.ShowMsgBox(title, content, action01, action02, false);
+        AppViewManager.ShowMsgBox(title, content, Application.Quit, null, false);
     }
 }

@@ -228,10 +228,9 @@ public class ResourceManager : Manager
             {
                 foreach (var name in abRequestList[i].AssetNames)
                 {
-                    string assetName = name;
                     // Asset names are looked up without folder or ".unity3d". For example,
                     // "ui/main.unity3d" becomes "main".
-                    assetName = assetName.Substring(assetName.LastIndexOf('/') + 1).Replace(".unity3d", "");
+                    string assetName = name.Substring(name.LastIndexOf('/') + 1).Replace(".unity3d", "");
                     AssetBundleRequest request = ab.LoadAssetAsync(assetName, abRequestList[i].AssetType);
                     yield return request;
                     result.Add(request.asset);
@@ -284,15 +283,15 @@ public class ResourceManager : Manager
         if (AppConst.IsUseWebGL)
         {
             string replaceName = abName.Replace(gameNamePath + "/", "");
-            string gameNamePath2 = PathDefine.GetRelativePathByGameID(gameID);
+            string relativePath = PathDefine.GetRelativePathByGameID(gameID);
             int serverVersion = VersionUpdateManager.GetGameServerVersion(gameID);
             if (AppConst.IsWebGLDebug)
             {
-                url = PathDefine.StreamingAssetsPath() + "/" + gameNamePath2 + "/version_" + serverVersion + "/" + replaceName;
+                url = PathDefine.StreamingAssetsPath() + "/" + relativePath + "/version_" + serverVersion + "/" + replaceName;
             }
             else
             {
-                url = ConfigInfoManager.DownResUrl + "/" + gameNamePath2 + "/version_" + serverVersion + "/" + replaceName;
+                url = ConfigInfoManager.DownResUrl + "/" + relativePath + "/version_" + serverVersion + "/" + replaceName;
             }
             Debuger.Log("--- url ab : " + url);
 
@@ -561,7 +560,6 @@ public class ResourceManager : Manager
             bundle.m_AssetBundle.Unload(isThorough);
             m_AllAssetBundleObjectDict[gameID].AllABInfoDict.Remove(abName);
             Debuger.Log(abName + " has been unloaded successfully");
-            bundle = null;
             Debuger.Log(m_AllAssetBundleObjectDict[gameID].AllABInfoDict.Count + " assetbundle(s) in memory after unloading " + abName);
         }
     }
@@ -663,12 +661,12 @@ public class ResourceManager : Manager
             url = PathDefine.AssetBundleLoadPath() + "/" + gameNamePath + "/" + webPhoneZipName;
             if (AppConst.IsUseWebGL)
             {
-                string gameNamePath2 = PathDefine.GetRelativePathByGameID(gameID);
+                string relativePath = PathDefine.GetRelativePathByGameID(gameID);
                 int serverVersion = VersionUpdateManager.GetGameServerVersion(gameID);
-                url = ConfigInfoManager.DownResUrl + "/" + gameNamePath2 + "/version_" + serverVersion + "/" + webPhoneZipName;
+                url = ConfigInfoManager.DownResUrl + "/" + relativePath + "/version_" + serverVersion + "/" + webPhoneZipName;
                 if (AppConst.IsWebGLDebug)
                 {
-                    url = PathDefine.StreamingAssetsPath() + "/" + gameNamePath2 + "/version_" + serverVersion + "/" + webPhoneZipName;
+                    url = PathDefine.StreamingAssetsPath() + "/" + relativePath + "/version_" + serverVersion + "/" + webPhoneZipName;
                 }
                 
                 string webUrl = VersionUpdateManager.GetWebVersionInfoUrl(gameID, webPhoneZipName);
@@ -731,12 +729,12 @@ public class ResourceManager : Manager
             url = PathDefine.AssetBundleLoadPath() + "/" + gameNamePath + "/" + webPhoneZipName;
             if (AppConst.IsUseWebGL)
             {
-                string gameNamePath2 = PathDefine.GetRelativePathByGameID(gameID);
+                string relativePath = PathDefine.GetRelativePathByGameID(gameID);
                 int serverVersion = VersionUpdateManager.GetGameServerVersion(gameID);
-                url = ConfigInfoManager.DownResUrl + "/" + gameNamePath2 + "/version_" + serverVersion + "/" + webPhoneZipName;
+                url = ConfigInfoManager.DownResUrl + "/" + relativePath + "/version_" + serverVersion + "/" + webPhoneZipName;
                 if (AppConst.IsWebGLDebug)
                 {
-                    url = PathDefine.StreamingAssetsPath() + "/" + gameNamePath2 + "/version_" + serverVersion + "/" + webPhoneZipName;
+                    url = PathDefine.StreamingAssetsPath() + "/" + relativePath + "/version_" + serverVersion + "/" + webPhoneZipName;
                 }
 
                 string webUrl = VersionUpdateManager.GetWebVersionInfoUrl(gameID, webPhoneZipName);

@@ -30,7 +30,7 @@ public class VersionUpdateManager : Manager
 
     private Dictionary<int, ResVersionInfo> m_resVersionDict = new Dictionary<int, ResVersionInfo>();
 
-    private AppUpdateState m_ExtractStae = AppUpdateState.NORMAL;//zip 解压状态
+    private AppUpdateState m_ExtractState = AppUpdateState.NORMAL;//zip 解压状态
 
     private int GameID_Extract = -1;
 
@@ -312,7 +312,7 @@ public class VersionUpdateManager : Manager
             //版本控制信息
             JsonData versionList = LitJson.JsonMapper.ToObject(text);
 
-            if (((IDictionary)versionList).Contains("HallVersion"))
+            if (versionList.ContainsKey("HallVersion"))
             {
 
                 string HallVersion = versionList["HallVersion"].ToString();
@@ -325,7 +325,7 @@ public class VersionUpdateManager : Manager
                 }
             }
 
-            if (((IDictionary)versionList).Contains("ResVersion"))
+            if (versionList.ContainsKey("ResVersion"))
             {
 
                 string ResVersion = versionList["ResVersion"].ToString();
@@ -333,7 +333,7 @@ public class VersionUpdateManager : Manager
                 updateInfo.ResVersion = int.Parse(ResVersion);
             }
 
-            if (((IDictionary)versionList).Contains("ResMd5"))
+            if (versionList.ContainsKey("ResMd5"))
             {
 
                 string ResMd5 = versionList["ResMd5"].ToString();
@@ -341,7 +341,7 @@ public class VersionUpdateManager : Manager
                 updateInfo.ResMd5 = ResMd5;
             }
 
-            if (((IDictionary)versionList).Contains("ResSize"))
+            if (versionList.ContainsKey("ResSize"))
             {
 
                 string ResSize = versionList["ResSize"].ToString();
@@ -350,7 +350,7 @@ public class VersionUpdateManager : Manager
             }
 
 
-            if (((IDictionary)versionList).Contains("PhoneVersion"))
+            if (versionList.ContainsKey("PhoneVersion"))
             {
 
                 string PhoneVersion = versionList["PhoneVersion"].ToString();
@@ -358,7 +358,7 @@ public class VersionUpdateManager : Manager
                 updateInfo.PhoneVersion = int.Parse(PhoneVersion);
             }
 
-            if (((IDictionary)versionList).Contains("PhoneMd5"))
+            if (versionList.ContainsKey("PhoneMd5"))
             {
 
                 string PhoneMd5 = versionList["PhoneMd5"].ToString();
@@ -366,7 +366,7 @@ public class VersionUpdateManager : Manager
                 updateInfo.PhoneMd5 = PhoneMd5;
             }
 
-            if (((IDictionary)versionList).Contains("PhoneSize"))
+            if (versionList.ContainsKey("PhoneSize"))
             {
 
                 string PhoneSize = versionList["PhoneSize"].ToString();
@@ -374,14 +374,14 @@ public class VersionUpdateManager : Manager
                 updateInfo.PhoneSize = long.Parse(PhoneSize);
             }
 
-            if (((IDictionary)versionList).Contains("IsDebug"))
+            if (versionList.ContainsKey("IsDebug"))
             {
                 string IsDebug = versionList["IsDebug"].ToString();
 
                 AppConst.IsDebug = int.Parse(IsDebug) == 1;
             }
 
-            if (((IDictionary)versionList).Contains("IsForceUpdate"))
+            if (versionList.ContainsKey("IsForceUpdate"))
             {
 
 
@@ -390,7 +390,7 @@ public class VersionUpdateManager : Manager
                 updateInfo.IsForceUpdate = int.Parse(IsForceUpdate) == 1;
             }
 
-            if (((IDictionary)versionList).Contains("InstallPackVersion"))
+            if (versionList.ContainsKey("InstallPackVersion"))
             {
 
 
@@ -399,7 +399,7 @@ public class VersionUpdateManager : Manager
                 updateInfo.InstallPackVersion = int.Parse(InstallPackVersion);
             }
 
-            if (((IDictionary)versionList).Contains("UpdateTip"))
+            if (versionList.ContainsKey("UpdateTip"))
             {
 
 
@@ -407,7 +407,7 @@ public class VersionUpdateManager : Manager
 
                 updateInfo.UpdateTip = UpdateTip;
             }
-            if (((IDictionary)versionList).Contains("InstallPackageUrl"))
+            if (versionList.ContainsKey("InstallPackageUrl"))
             {
 
                 string InstallPackageUrl = versionList["InstallPackageUrl"].ToString();
@@ -459,11 +459,10 @@ public class VersionUpdateManager : Manager
         else
         {
             //检查更新安装包
-            string mDownloadUrl = string.Empty;
-            mDownloadUrl = m_ServerVersionInfo.InstallPackageUrl;
+            string downloadUrl = m_ServerVersionInfo.InstallPackageUrl;
             string title = MILEFEN.LocalizationManager.Get("Tips", "0");
             string content = m_ServerVersionInfo.UpdateTip;
-            Action okCallback = () => UpdateInstallationPackage(mDownloadUrl);
+            Action okCallback = () => UpdateInstallationPackage(downloadUrl);
             Action cancelCallback = null;
             if (!m_ServerVersionInfo.IsForceUpdate)
             {
@@ -477,9 +476,9 @@ public class VersionUpdateManager : Manager
             AppViewManager.ShowMsgBox(title, content, okCallback, cancelCallback);
         }
     }
-    private void UpdateInstallationPackage(string mDownloadUrl)
+    private void UpdateInstallationPackage(string downloadUrl)
     {
-        DownloadManager.UpdateExeByService(mDownloadUrl);
+        DownloadManager.UpdateExeByService(downloadUrl);
     }
     #endregion  检查apk安装包更新
 
@@ -706,27 +705,27 @@ public class VersionUpdateManager : Manager
     {
         Debuger.Log("--- zip 资源解压成功  gameID:  " + gameID);
         GameID_Extract = gameID;
-        m_ExtractStae = AppUpdateState.EXTRACT_COMPLETE;
+        m_ExtractState = AppUpdateState.EXTRACT_COMPLETE;
     }
 
     private void OnFailed_ExtractPackage(int gameID, int errorCode)
     {
         Debuger.LogError("--- zip 资源解压失败 gameID: " + gameID + "    errorCode: " + errorCode);
         GameID_Extract = gameID;
-        m_ExtractStae = (AppUpdateState)errorCode;
+        m_ExtractState = (AppUpdateState)errorCode;
     }
 
     private void UpdateAppUpdateState()
     {
-        if (m_ExtractStae == AppUpdateState.EXTRACT_COMPLETE)
+        if (m_ExtractState == AppUpdateState.EXTRACT_COMPLETE)
         {
             HandleSuccess_ExtractPackage(GameID_Extract);
-            m_ExtractStae = AppUpdateState.NORMAL;
+            m_ExtractState = AppUpdateState.NORMAL;
         }
-        else if (m_ExtractStae == AppUpdateState.EXTRACT_ERROR)
+        else if (m_ExtractState == AppUpdateState.EXTRACT_ERROR)
         {
-            HandleFailed_ExtractPackage(GameID_Extract, m_ExtractStae);
-            m_ExtractStae = AppUpdateState.NORMAL;
+            HandleFailed_ExtractPackage(GameID_Extract, m_ExtractState);
+            m_ExtractState = AppUpdateState.NORMAL;
         }
 
     }
@@ -772,7 +771,7 @@ public class VersionUpdateManager : Manager
 
             string localResText = File.ReadAllText(PathDefine.AssetBundlePath() + "/" + assetbundle_game + "/ComparisonInfo.dm");
 
-            Dictionary<string, ABFileMD5Data> m_LocalUpdateResDict = DecodeComparisonInfo(localResText);
+            Dictionary<string, ABFileMD5Data> localResDict = DecodeComparisonInfo(localResText);
 
             string versionRelativePath = PathDefine.GetRelativePathByGameID(gameID) + "/version_" + m_ServerVersionInfo.HallVersion + "/ComparisonInfo.dm";
 
@@ -809,13 +808,13 @@ public class VersionUpdateManager : Manager
                             Debuger.Log("--- 开始比对更新");
                             ABFileMD5Data mD5;
 
-                            foreach (var sit in serverResMap)
+                            foreach (var serverRes in serverResMap)
                             {
-                                mD5 = sit.Value;
+                                mD5 = serverRes.Value;
 
-                                if (m_LocalUpdateResDict.ContainsKey(sit.Key))
+                                if (localResDict.ContainsKey(serverRes.Key))
                                 {
-                                    if (m_LocalUpdateResDict[sit.Key].FileMd5 != mD5.FileMd5)
+                                    if (localResDict[serverRes.Key].FileMd5 != mD5.FileMd5)
                                     {
                                         dnInfo.ResInfoDict.Add(mD5.SourcePath, mD5);
                                     }
@@ -1020,9 +1019,9 @@ public class VersionUpdateManager : Manager
         JsonData msgData = LitJson.JsonMapper.ToObject(context.m_data[0].ToString());
         bool isDirectDownload = (bool)msgData["IsDirectDownload"];
         int gameID = int.Parse(msgData["GameID"].ToString());
-        int processCount = int.Parse(msgData["code"].ToString());
+        int code = int.Parse(msgData["code"].ToString());
 
-        if (processCount == 100)
+        if (code == 100)
         {
             Debuger.Log("--- 本地 web  缓存 不支持");
             if (!isDirectDownload)
@@ -1031,13 +1030,13 @@ public class VersionUpdateManager : Manager
             }
             m_CallBack?.Invoke();
         }
-        else if (processCount == 102)
+        else if (code == 102)
         {
             Debuger.Log("--- 本地 web  缓存 需要更新");
             AddDownloadWebResInfo(gameID, isDirectDownload);
 
         }
-        else if (processCount == 101)
+        else if (code == 101)
         {
             Debuger.Log("--- 获取到本地 web  缓存");
             OnSuccess_DownloadWebResInfo(msgData, true);
@@ -1297,7 +1296,7 @@ public class VersionUpdateManager : Manager
 
         string localResText = File.ReadAllText(PathDefine.AssetBundlePath() + "/" + assetbundle_game + "/ComparisonInfo.dm");
 
-        Dictionary<string, ABFileMD5Data> m_LocalUpdateResDict = DecodeComparisonInfo(localResText);
+        Dictionary<string, ABFileMD5Data> localResDict = DecodeComparisonInfo(localResText);
         Debuger.Log("comparisonInfoURL：" + comparisonInfoURL);
         GMUtil.CheckUrlIsHttps(comparisonInfoURL);
 
@@ -1337,13 +1336,13 @@ public class VersionUpdateManager : Manager
                     Debuger.Log("--- 开始比对更新");
                     ABFileMD5Data mD5;
 
-                    foreach (var sit in serverResMap)
+                    foreach (var serverRes in serverResMap)
                     {
-                        mD5 = sit.Value;
+                        mD5 = serverRes.Value;
 
-                        if (m_LocalUpdateResDict.ContainsKey(sit.Key))
+                        if (localResDict.ContainsKey(serverRes.Key))
                         {
-                            if (m_LocalUpdateResDict[sit.Key].FileMd5 != mD5.FileMd5)
+                            if (localResDict[serverRes.Key].FileMd5 != mD5.FileMd5)
                             {
                                 dnInfo.ResInfoDict.Add(mD5.SourcePath, mD5);
                             }
