@@ -345,14 +345,14 @@ public class GMClientConnection{
         s_stCSHead.SetCheckCode(ServerUtil.GetServiceCode(s_stCSHead.CheckNum_1, s_stCSHead.CheckNum_2));
 
         byte[] sendBuffer = new byte[SendBuffLen];
-        int iSendLength2 = Encode(data, sendBuffer, 0);
-        if (iSendLength2 < 0)
+        int encodedLength = Encode(data, sendBuffer, 0);
+        if (encodedLength < 0)
         {
-            MsgErrorCode(iSendLength2);
+            MsgErrorCode(encodedLength);
             return;
         }
 
-        BeginSend(sendBuffer, iSendLength2);
+        BeginSend(sendBuffer, encodedLength);
     }
 
     /// <summary>
@@ -387,13 +387,13 @@ public class GMClientConnection{
         s_stCSHead.SetCheckCode(ServerUtil.GetServiceCode(s_stCSHead.CheckNum_1, s_stCSHead.CheckNum_2));
 
         byte[] sendBuffer = new byte[SendBuffLen];
-        int iSendLength2 = GameEncode(data, mainId, assistantID, sendBuffer, 0);//通过编码
-        if (iSendLength2 < 0)
+        int encodedLength = GameEncode(data, mainId, assistantID, sendBuffer, 0);//通过编码
+        if (encodedLength < 0)
         {
-            MsgErrorCode(iSendLength2);
+            MsgErrorCode(encodedLength);
             return;
         }
-        BeginSend(sendBuffer, iSendLength2);
+        BeginSend(sendBuffer, encodedLength);
     }
 
     /// <summary>
