@@ -253,21 +253,21 @@ public class GMClientConnection{
     }
 
 
-    public void HandleLoginMessage(CRspOpenLoginMsgPara msgpaa) {
+    public void HandleLoginMessage(CRspOpenLoginMsgPara loginReply) {
         s_stCSHead.ResetMIDLength();
-        msgpaa.m_szLoginState.CopyTo(s_stCSHead.LoginState, 0);
+        loginReply.m_szLoginState.CopyTo(s_stCSHead.LoginState, 0);
         s_stCSHead.SaveLoginState(s_stCSHead.LoginState);
-        s_stCSHead.Uin = (uint)msgpaa.m_unUin;
+        s_stCSHead.Uin = (uint)loginReply.m_unUin;
     }
 
-    public void SetBroadcastHead(CRspOpenLoginMsgPara msgpaa)
+    public void SetBroadcastHead(CRspOpenLoginMsgPara loginReply)
     {
         s_stCSHead.Init();  //初始化发送的头文件
         s_stCSHead.SetSZLoginState();  //设置登录状态
         s_stCSHead.CheckNum_1 = GMUtil.GetRandomNum();  // CheckNum0,1 为随机生成的,用于进行服务器编码
         s_stCSHead.CheckNum_2 = (ushort)GMUtil.GetRandomNum();
 
-        s_stCSHead.Uin = (uint)msgpaa.m_unUin;
+        s_stCSHead.Uin = (uint)loginReply.m_unUin;
     }
 
     /// <summary>
