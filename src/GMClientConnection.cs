@@ -214,10 +214,9 @@ public class GMClientConnection{
         s_stCSHead.CheckNum_2 = (ushort)GMUtil.GetRandomNum();
 
         m_reqOpenLoginMsgPara.m_unType = (int)loginType; //这里直接传int型
-        string strLoginName = account;
-        UTF8Encoding m_ecode = new UTF8Encoding();
-        m_ecode.GetBytes(strLoginName).CopyTo(m_reqOpenLoginMsgPara.m_szLoginName, 0);
-        m_ecode.GetBytes(nickName).CopyTo(m_reqOpenLoginMsgPara.m_szNickName, 0);
+        UTF8Encoding utf8 = new UTF8Encoding();
+        utf8.GetBytes(account).CopyTo(m_reqOpenLoginMsgPara.m_szLoginName, 0);
+        utf8.GetBytes(nickName).CopyTo(m_reqOpenLoginMsgPara.m_szNickName, 0);
         int checkTime = GMUtil.GetCurrentTimeStamp(); //当前时间
         m_reqOpenLoginMsgPara.m_unCheckTime = checkTime;
         string loginPassWordMd5 = GMUtil.GetMd5SDyLoginPasswd(password, checkTime, GMUtil.mLoginSalt);
@@ -241,9 +240,9 @@ public class GMClientConnection{
         GMUtil.GetCheckCode(account, checkTime, "new_login_secret").CopyTo(m_reqOpenLoginMsgPara.m_unCheckCode, 0); // 获得校验码  （整个登录数据的验证，双方一致性）
         GMUtil.StringToByteArray(AppConst.PlatformPath()).CopyTo(m_reqOpenLoginMsgPara.m_szDeviceOSType, 0);
         GMUtil.StringToByteArray(LuaHelperUtil.GetConfigInfoManager().AndroidIndependentCode).CopyTo(m_reqOpenLoginMsgPara.m_szDeviceOSVersion, 0);
-        string m_PlayerName = PhoneManager.Instance.GetPhoneModel();
-        Debuger.Log("手机型号为：" + m_PlayerName);
-        GMUtil.StringToByteArray(m_PlayerName).CopyTo(m_reqOpenLoginMsgPara.m_szDeviceModel, 0);
+        string phoneModel = PhoneManager.Instance.GetPhoneModel();
+        Debuger.Log("手机型号为：" + phoneModel);
+        GMUtil.StringToByteArray(phoneModel).CopyTo(m_reqOpenLoginMsgPara.m_szDeviceModel, 0);
         GMUtil.StringToByteArray("").CopyTo(m_reqOpenLoginMsgPara.m_szCountry, 0);
         GMUtil.StringToByteArray("").CopyTo(m_reqOpenLoginMsgPara.m_szProvience, 0);
         GMUtil.StringToByteArray(LuaHelperUtil.GetConfigInfoManager().PackCode).CopyTo(m_reqOpenLoginMsgPara.m_szPackCode, 0);  //母包登录和 马甲包登录区分的，如果要设置此字段，要服务器在后台同时配置才生效
