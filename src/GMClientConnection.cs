@@ -708,14 +708,14 @@ public class GMClientConnection{
     /// <returns></returns>
     bool IsGameMessage(ushort srcFE,int m_sMsgID)
     {
-        bool flag = false;
+        bool isGameMsgID = false;
 
         if (m_stHead.MsgID % 100 == 10)
         {
-            flag = true;
+            isGameMsgID = true;
         }
 
-        return flag && IsPlatformGameMessage(srcFE);
+        return isGameMsgID && IsPlatformGameMessage(srcFE);
     }
     
     //判断该源ＦＥＩＤ是不是游戏ＦＥＩＤ(平台类的游戏)
