@@ -275,11 +275,11 @@ public class GMClientConnection{
     /// <param name="SendBuf"></param>
     /// <param name="iSendLength"></param>
     /// <param name="msgID"></param>
-    /// <param name="m_bDstFE"></param>
+    /// <param name="dstFE"></param>
     /// <param name="msgType"></param>
-    public void LoginBroadcastMsg(byte[] SendBuf, int iSendLength, int msgID, short m_bDstFE, short msgType)
+    public void LoginBroadcastMsg(byte[] SendBuf, int iSendLength, int msgID, short dstFE, short msgType)
     {
-        SendData(SendBuf, iSendLength, msgID, m_bDstFE, msgType);
+        SendData(SendBuf, iSendLength, msgID, dstFE, msgType);
     }
 
     /// <summary>
@@ -313,21 +313,21 @@ public class GMClientConnection{
     /// <param name="SendBuf"></param>
     /// <param name="iSendLength"></param>
     /// <param name="msgID"></param>
-    /// <param name="m_bDstFE"></param>
+    /// <param name="dstFE"></param>
     /// <param name="msgType"></param>
     /// <param name="roomID"></param>
     /// <param name="deskID"></param>
-    public void SendPlatformGameData(byte[] SendBuf, int iSendLength, int msgID,short m_bDstFE,short msgType,short roomID,short deskID)
+    public void SendPlatformGameData(byte[] SendBuf, int iSendLength, int msgID,short dstFE,short msgType,short roomID,short deskID)
     {
-        m_stHead.SetSrcFE_ID((ushort)m_bDstFE);
+        m_stHead.SetSrcFE_ID((ushort)dstFE);
         m_stHead.SetSrcDstID((ushort)roomID, (ushort)deskID);
-        SendData(SendBuf, iSendLength, msgID, m_bDstFE, msgType);
+        SendData(SendBuf, iSendLength, msgID, dstFE, msgType);
     }
 
     /// <summary>
     ///  发送数据
     /// </summary>
-    public void SendData(byte[] SendBuf, int iSendLength,int msgID, short m_bDstFE,short msgType)
+    public void SendData(byte[] SendBuf, int iSendLength,int msgID, short dstFE,short msgType)
     {
         byte[] data =  DataParse.GetBytes(SendBuf, iSendLength);
 
@@ -339,7 +339,7 @@ public class GMClientConnection{
 
         m_stHead.MsgType = (ushort)msgType;
         m_stHead.MsgID = msgID;
-        m_stHead.DstFE = (ushort)m_bDstFE;
+        m_stHead.DstFE = (ushort)dstFE;
 
         s_stCSHead.SetCheckCode(ServerUtil.GetServiceCode(s_stCSHead.CheckNum_1, s_stCSHead.CheckNum_2));
 
@@ -357,7 +357,7 @@ public class GMClientConnection{
     /// <summary>
     /// 发送游戏数据
     /// </summary>
-    public void SendGameData(byte[] SendBuf, int iSendLength,int mainId, int assistantID,short m_bDstFE,short roomID,short deskID)
+    public void SendGameData(byte[] SendBuf, int iSendLength,int mainId, int assistantID,short dstFE,short roomID,short deskID)
     {
         byte[] data = null;
 
@@ -378,10 +378,10 @@ public class GMClientConnection{
             return;
         }
 
-        m_stHead.SetDstFE_ID((ushort)m_bDstFE);
+        m_stHead.SetDstFE_ID((ushort)dstFE);
         m_stHead.SetSrcDstID((ushort)roomID, (ushort)deskID);
         m_stHead.MsgType = 0;
-        m_stHead.MsgID = m_bDstFE * 100 + 10;
+        m_stHead.MsgID = dstFE * 100 + 10;
 
         s_stCSHead.SetCheckCode(ServerUtil.GetServiceCode(s_stCSHead.CheckNum_1, s_stCSHead.CheckNum_2));
 

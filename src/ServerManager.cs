@@ -336,9 +336,9 @@ public class ServerManager : Manager
         }
     }
 
-    public void BeginLoginBroadcast(Byte[] SendBuf, int iSendLength, int msgID, Int16 m_bDstFE, Int16 msgType)
+    public void BeginLoginBroadcast(Byte[] SendBuf, int iSendLength, int msgID, Int16 dstFE, Int16 msgType)
     {
-        broadcastClient.LoginBroadcastMsg(SendBuf, iSendLength,msgID, m_bDstFE, msgType);
+        broadcastClient.LoginBroadcastMsg(SendBuf, iSendLength,msgID, dstFE, msgType);
     }
 
     public void LoginBroadcastSuccess()
