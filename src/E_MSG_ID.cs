@@ -4,5 +4,5 @@
 /// </summary>
 public enum E_MSG_ID
 {
-    MSG_ID_SC_USER_INFO = 1136,     //登录返回用户信息 (ServerManager registers the same number)
+    MSG_ID_SC_USER_INFO = 1136,     //登录返回用户信息 (ServerManager registers it)
 }

@@ -358,7 +358,7 @@ public class ServerManager : Manager
         }
         else
         {
-            RegisterMessage(1136, typeof(CRspOpenLoginMsgPara), HandleLoginMessage);
+            RegisterMessage((int)E_MSG_ID.MSG_ID_SC_USER_INFO, typeof(CRspOpenLoginMsgPara), HandleLoginMessage);
         }
         
 
