@@ -32,9 +32,9 @@ public class CCSHead
 	public void InitUniqueIdentifier(string midStr)
 	{
 		// The converted bytes must fit into the 64-byte MID array or CopyTo throws.
-		byte[] array = GMUtil.StringToByteArray(midStr);
-		array.CopyTo(this.MID, 0);
-		this.MIDLength = (byte)array.Length;
+		byte[] midBytes = GMUtil.StringToByteArray(midStr);
+		midBytes.CopyTo(this.MID, 0);
+		this.MIDLength = (byte)midBytes.Length;
 	}
 
 	// Token: 0x06001C36 RID: 7222 RVA: 0x00016507 File Offset: 0x00014707
@@ -54,22 +54,21 @@ public class CCSHead
 	{
 		// The stored string must hold at most 16 underscore-separated numbers from 0 to 255, or
 		// indexing or byte.Parse throws. A missing or empty value yields 16 zero bytes.
-		string @string = PlayerPrefs.GetString("loginstate");
-		byte[] array = new byte[16];
-		if (!string.IsNullOrEmpty(@string))
+		string stateText = PlayerPrefs.GetString("loginstate");
+		byte[] loginState = new byte[16];
+		if (!string.IsNullOrEmpty(stateText))
 		{
-			string[] array2 = @string.Split(new char[]
+			string[] parts = stateText.Split(new char[]
 			{
 				'_'
 			});
-			Debuger.Log("sz_str_state长度 == " + array2.Length.ToString());
-			for (int i = 0; i < array2.Length; i++)
+			Debuger.Log("sz_str_state长度 == " + parts.Length.ToString());
+			for (int i = 0; i < parts.Length; i++)
 			{
-				byte b = byte.Parse(array2[i]);
-				array[i] = b;
+				loginState[i] = byte.Parse(parts[i]);
 			}
 		}
-		return array;
+		return loginState;
 	}
 
 	// Token: 0x06001C39 RID: 7225 RVA: 0x00016610 File Offset: 0x00014810
@@ -170,17 +169,17 @@ public class CCSHead
 		sLeftLength += 2;
 		IPAddress.NetworkToHostOrder(BitConverter.ToInt32(szBuffer, sLeftLength));
 		sLeftLength += 4;
-		byte b = szBuffer[sLeftLength];
+		byte bodyFlag = szBuffer[sLeftLength];
 		sLeftLength++;
 		// Skips the 16-byte login state without reading it.
 		sLeftLength += 16;
-		byte b2 = szBuffer[sLeftLength];
+		byte midLength = szBuffer[sLeftLength];
 		sLeftLength++;
 		// A MID longer than 64 bytes could not fit the array, so it fails the whole decode.
-		if (b2 >= 0 && b2 <= 64)
+		if (midLength >= 0 && midLength <= 64)
 		{
-			Array.Copy(szBuffer, sLeftLength, this.MID, 0, (int)b2);
-			sLeftLength += (int)b2;
+			Array.Copy(szBuffer, sLeftLength, this.MID, 0, midLength);
+			sLeftLength += midLength;
 		}
 		else
 		{
