@@ -55,7 +55,7 @@ public class CCSHead
 		// The stored string must hold at most 16 underscore-separated numbers from 0 to 255, or
 		// indexing or byte.Parse throws. A missing or empty value yields 16 zero bytes.
 		string stateText = PlayerPrefs.GetString("loginstate");
-		byte[] loginState = new byte[16];
+		byte[] loginState = new byte[MAX_LOGINSTATE_LENGTH];
 		if (!string.IsNullOrEmpty(stateText))
 		{
 			string[] parts = stateText.Split(new char[]
@@ -96,7 +96,7 @@ public class CCSHead
 	{
 		// Clears all 33 bytes first so a shorter code leaves no stale tail. The data must not
 		// exceed 33 bytes.
-		Array.Clear(this.CheckCode, 0, 33);
+		Array.Clear(this.CheckCode, 0, MAX_CHECKCODE_SIZE);
 		Array.Copy(data, 0, this.CheckCode, 0, data.Length);
 	}
 
@@ -105,7 +105,7 @@ public class CCSHead
 	{
 		// The length varies with MIDLength: 73 fixed bytes plus the MID. For example, a 10-byte
 		// MID gives 83.
-		return 0 + 2 + 2 + 4 + 2 + 2 + 4 + 1 + 16 + 1 + (int)this.MIDLength + 4 + 2 + 33;
+		return 0 + 2 + 2 + 4 + 2 + 2 + 4 + 1 + MAX_LOGINSTATE_LENGTH + 1 + this.MIDLength + 4 + 2 + MAX_CHECKCODE_SIZE;
 	}
 
 	// Token: 0x06001C3C RID: 7228 RVA: 0x000166B8 File Offset: 0x000148B8
@@ -129,23 +129,23 @@ public class CCSHead
 		iStartLength += 4;
 		szBuffer[iStartLength] = this.BodyFlag;
 		iStartLength++;
-		Array.Copy(this.LoginState, 0, szBuffer, iStartLength, 16);
-		iStartLength += 16;
+		Array.Copy(this.LoginState, 0, szBuffer, iStartLength, MAX_LOGINSTATE_LENGTH);
+		iStartLength += MAX_LOGINSTATE_LENGTH;
 		szBuffer[iStartLength] = this.MIDLength;
 		iStartLength++;
 		// The length byte is always written, but MID bytes are only copied for lengths 1 to 64. A
 		// larger value leaves the encoded size short of GetLength.
-		if (this.MIDLength > 0 && this.MIDLength <= 64)
+		if (this.MIDLength > 0 && this.MIDLength <= MAX_MID_SIZE)
 		{
-			Array.Copy(this.MID, 0, szBuffer, iStartLength, (int)this.MIDLength);
-			iStartLength += (int)this.MIDLength;
+			Array.Copy(this.MID, 0, szBuffer, iStartLength, this.MIDLength);
+			iStartLength += this.MIDLength;
 		}
 		BitConverter.GetBytes(IPAddress.HostToNetworkOrder(this.CheckNum_1)).CopyTo(szBuffer, iStartLength);
 		iStartLength += 4;
 		BitConverter.GetBytes(IPAddress.HostToNetworkOrder((short)this.CheckNum_2)).CopyTo(szBuffer, iStartLength);
 		iStartLength += 2;
-		Array.Copy(this.CheckCode, 0, szBuffer, iStartLength, 33);
-		iStartLength += 33;
+		Array.Copy(this.CheckCode, 0, szBuffer, iStartLength, MAX_CHECKCODE_SIZE);
+		iStartLength += MAX_CHECKCODE_SIZE;
 		return iStartLength;
 	}
 
@@ -163,20 +163,20 @@ public class CCSHead
 		sLeftLength += 2;
 		IPAddress.NetworkToHostOrder(BitConverter.ToInt32(szBuffer, sLeftLength));
 		sLeftLength += 4;
-		IPAddress.NetworkToHostOrder((int)BitConverter.ToUInt16(szBuffer, sLeftLength));
+		IPAddress.NetworkToHostOrder(BitConverter.ToUInt16(szBuffer, sLeftLength));
 		sLeftLength += 2;
-		IPAddress.NetworkToHostOrder((int)BitConverter.ToUInt16(szBuffer, sLeftLength));
+		IPAddress.NetworkToHostOrder(BitConverter.ToUInt16(szBuffer, sLeftLength));
 		sLeftLength += 2;
 		IPAddress.NetworkToHostOrder(BitConverter.ToInt32(szBuffer, sLeftLength));
 		sLeftLength += 4;
 		byte bodyFlag = szBuffer[sLeftLength];
 		sLeftLength++;
 		// Skips the 16-byte login state without reading it.
-		sLeftLength += 16;
+		sLeftLength += MAX_LOGINSTATE_LENGTH;
 		byte midLength = szBuffer[sLeftLength];
 		sLeftLength++;
 		// A MID longer than 64 bytes could not fit the array, so it fails the whole decode.
-		if (midLength >= 0 && midLength <= 64)
+		if (midLength >= 0 && midLength <= MAX_MID_SIZE)
 		{
 			Array.Copy(szBuffer, sLeftLength, this.MID, 0, midLength);
 			sLeftLength += midLength;
@@ -190,18 +190,18 @@ public class CCSHead
 		this.CheckNum_2 = (ushort)IPAddress.NetworkToHostOrder(BitConverter.ToInt16(szBuffer, sLeftLength));
 		sLeftLength += 2;
 		// Skips the 33-byte check code so the returned offset points at the message body.
-		sLeftLength += 33;
+		sLeftLength += MAX_CHECKCODE_SIZE;
 		return sLeftLength;
 	}
 
 	// Token: 0x04001D8B RID: 7563
-	public byte[] LoginState = new byte[16];
+	public byte[] LoginState = new byte[MAX_LOGINSTATE_LENGTH];
 
 	// Token: 0x04001D8C RID: 7564
-	public byte[] MID = new byte[64];
+	public byte[] MID = new byte[MAX_MID_SIZE];
 
 	// Token: 0x04001D8D RID: 7565
-	public byte[] CheckCode = new byte[33];
+	public byte[] CheckCode = new byte[MAX_CHECKCODE_SIZE];
 
 	// Token: 0x04001D8E RID: 7566
 	public const int MAX_LOGINSTATE_LENGTH = 16;
