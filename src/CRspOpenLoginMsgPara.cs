@@ -240,17 +240,17 @@ public class CRspOpenLoginMsgPara : IMsgPara
 	public const int MAX_SIGNATURE_LENGTH = 128;
 
 	// Token: 0x04001D6E RID: 7534
-	public byte[] m_szSignature = new byte[128];
+	public byte[] m_szSignature = new byte[CRspOpenLoginMsgPara.MAX_SIGNATURE_LENGTH];
 
 	// Token: 0x04001D6F RID: 7535
 	public const int MAX_NICK_NAME_LENGTH = 64;
 
 	// Token: 0x04001D70 RID: 7536
-	public byte[] m_szNickName = new byte[64];
+	public byte[] m_szNickName = new byte[CRspOpenLoginMsgPara.MAX_NICK_NAME_LENGTH];
 
 	// Token: 0x04001D71 RID: 7537
-	public byte[] m_szAccountName = new byte[64];
+	public byte[] m_szAccountName = new byte[CRspOpenLoginMsgPara.MAX_NICK_NAME_LENGTH];
 
 	// Token: 0x04001D72 RID: 7538
-	public byte[] m_szLoginState = new byte[16];
+	public byte[] m_szLoginState = new byte[CRspOpenLoginMsgPara.MAX_LOGINSTATE_LENGTH];
 }
