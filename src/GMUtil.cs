@@ -154,16 +154,15 @@ public class GMUtil
     {
         //一位表示1970年1月1日 午夜零点（1970-01-01 00:00:00）和格林威治时间（GMT）时间的相差的一个日期
         DateTime dateTimeStart = TimeZone.CurrentTimeZone.ToLocalTime(new DateTime(1970, 1, 1));
-        TimeSpan toNow2 = DateTime.Now.Subtract(dateTimeStart);
+        TimeSpan sinceEpoch = DateTime.Now.Subtract(dateTimeStart);
 
-        return (int)toNow2.TotalSeconds;
+        return (int)sinceEpoch.TotalSeconds;
     }
 
     public static int GetRandomNum()
     {
-        Random ra = new Random();
-        int rd = ra.Next(1, 65535);
-        return rd;
+        Random random = new Random();
+        return random.Next(1, 65535);
     }
 
 
@@ -297,14 +296,14 @@ public class GMUtil
     public static byte[] PackBytes(byte[] _data)
     {
         int len = _data.Length;
-        int mSize = 0;
+        int keyIndex = 0;
         for (int i = 0; i < len; i++)
         {
-            var encryKey = (byte)EncryDataDefine.EncryptedStr[mSize++];
+            var encryKey = (byte)EncryDataDefine.EncryptedStr[keyIndex++];
             _data[i] ^= encryKey;
-            if (mSize >= EncryDataDefine.EncryptedStr.Length)
+            if (keyIndex >= EncryDataDefine.EncryptedStr.Length)
             {
-                mSize = 0;
+                keyIndex = 0;
             }
         }
         return _data;
