@@ -129,8 +129,7 @@ public class GMUtil
 
         Debuger.Log("mCheckCode:" + mCheckCode);
 
-        byte[] Send = Encoding.Default.GetBytes(mCheckCode);
-        return Send;
+        return Encoding.Default.GetBytes(mCheckCode);
     }
 
     public static byte[] EncryptPwd(string Source)
