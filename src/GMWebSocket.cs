@@ -137,8 +137,7 @@ public class GMWebSocket : GMSocketBase
     //websocket的回调函数处理
     private void OnError(WebSocket ws, Exception ex)
     {
-        string errorMsg = string.Empty;
-        Debuger.LogError(socketName + " OnError: error occured:" + (ex != null ? ex.Message : "Unknown Error " + errorMsg) + "  socketName:" + socketName);
+        Debuger.LogError(socketName + " OnError: error occured:" + (ex != null ? ex.Message : "Unknown Error ") + "  socketName:" + socketName);
         // On error only the handlers are removed; webSocket stays set, so IsConnect reads IsOpen
         // on that old instance until Close or Connect.
         RemoveHandle();
