@@ -272,8 +272,8 @@ public class WebDataManager : Manager
     {
         WWWForm wwwForm = LuaTableToForm(dataTable);
 
-        byte[] ss =  tex.EncodeToPNG();
-        wwwForm.AddBinaryData("file", ss);
+        byte[] pngBytes =  tex.EncodeToPNG();
+        wwwForm.AddBinaryData("file", pngBytes);
 
         StartCoroutine(ReqWebDataByPost(webUrl, wwwForm, successFunc, failFunc, timeout));
 
