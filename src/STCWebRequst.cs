@@ -11,16 +11,16 @@ public class LoginInfo
    public string NickName;
 
     /// <summary>
-    /// nLoginType keeps the numeric copy of m_type, which serializers handle more simply than an
+    /// nLoginType keeps the numeric copy of type, which serializers handle more simply than an
     /// enum.
     /// </summary>
-    public void Init(string mloginName, string mPassword, E_ACCOUNT_TYPE m_type, string mNickName)
+    public void Init(string loginName, string password, E_ACCOUNT_TYPE type, string nickName)
     {
-        LoginName = mloginName;
-        Password = mPassword;
-        LoginType = m_type;
-        nLoginType = (int)m_type;
-        NickName = mNickName;
+        LoginName = loginName;
+        Password = password;
+        LoginType = type;
+        nLoginType = (int)type;
+        NickName = nickName;
     }
 }
 #endregion Http常规消息
