@@ -2,17 +2,14 @@ using System;
 using System.Net;
 using UnityEngine;
 
-// Token: 0x02000587 RID: 1415
 public class CCSHead
 {
-	// Token: 0x06001C32 RID: 7218 RVA: 0x00016495 File Offset: 0x00014695
 	public static CCSHead CreateNew()
 	{
 		// Factory; call Init before encoding so the time, area and agent fields are filled in.
 		return new CCSHead();
 	}
 
-	// Token: 0x06001C33 RID: 7219 RVA: 0x0001649C File Offset: 0x0001469C
 	public void Init()
 	{
 		// MsgTime holds a fixed marker value, and SetCloseFlag replaces it with a different one.
@@ -22,13 +19,11 @@ public class CCSHead
 		this.AgentID = (ushort)LuaHelperUtil.GetConfigInfoManager().AgentID_General;
 	}
 
-	// Token: 0x06001C34 RID: 7220 RVA: 0x0001064B File Offset: 0x0000E84B
 	public void SetCloseFlag()
 	{
 		this.MsgTime = 1122334455;
 	}
 
-	// Token: 0x06001C35 RID: 7221 RVA: 0x000164E0 File Offset: 0x000146E0
 	public void InitUniqueIdentifier(string midStr)
 	{
 		// The converted bytes must fit into the 64-byte MID array or CopyTo throws.
@@ -37,19 +32,16 @@ public class CCSHead
 		this.MIDLength = (byte)midBytes.Length;
 	}
 
-	// Token: 0x06001C36 RID: 7222 RVA: 0x00016507 File Offset: 0x00014707
 	public void ResetMIDLength()
 	{
 		this.MIDLength = 0;
 	}
 
-	// Token: 0x06001C37 RID: 7223 RVA: 0x00016510 File Offset: 0x00014710
 	public void SetSZLoginState()
 	{
 		this.LoginState = this.GetLoginState();
 	}
 
-	// Token: 0x06001C38 RID: 7224 RVA: 0x00016520 File Offset: 0x00014720
 	public byte[] GetLoginState()
 	{
 		// The stored string must hold at most 16 underscore-separated numbers from 0 to 255, or
@@ -71,7 +63,6 @@ public class CCSHead
 		return loginState;
 	}
 
-	// Token: 0x06001C39 RID: 7225 RVA: 0x00016610 File Offset: 0x00014810
 	public void SaveLoginState(byte[] sz_LoginState)
 	{
 		// Writes the bytes as decimal text joined by underscores, so {1,22,3} becomes "1_22_3",
@@ -91,7 +82,6 @@ public class CCSHead
 		PlayerPrefs.SetString("loginstate", text);
 	}
 
-	// Token: 0x06001C3A RID: 7226 RVA: 0x00016671 File Offset: 0x00014871
 	public void SetCheckCode(byte[] data)
 	{
 		// Clears all 33 bytes first so a shorter code leaves no stale tail. The data must not
@@ -100,7 +90,6 @@ public class CCSHead
 		Array.Copy(data, 0, this.CheckCode, 0, data.Length);
 	}
 
-	// Token: 0x06001C3B RID: 7227 RVA: 0x00016690 File Offset: 0x00014890
 	public int GetLength()
 	{
 		// The length varies with MIDLength: 73 fixed bytes plus the MID. For example, a 10-byte
@@ -108,7 +97,6 @@ public class CCSHead
 		return 0 + 2 + 2 + 4 + 2 + 2 + 4 + 1 + MAX_LOGINSTATE_LENGTH + 1 + this.MIDLength + 4 + 2 + MAX_CHECKCODE_SIZE;
 	}
 
-	// Token: 0x06001C3C RID: 7228 RVA: 0x000166B8 File Offset: 0x000148B8
 	public int Encode(byte[] szBuffer, int iStartLength)
 	{
 		if (szBuffer == null || iStartLength < 0 || szBuffer.Length < iStartLength)
@@ -149,7 +137,6 @@ public class CCSHead
 		return iStartLength;
 	}
 
-	// Token: 0x06001C3D RID: 7229 RVA: 0x00016898 File Offset: 0x00014A98
 	public int Decode(byte[] szBuffer, int sLeftLength)
 	{
 		if (szBuffer == null || sLeftLength < 0 || szBuffer.Length < sLeftLength)
@@ -194,51 +181,35 @@ public class CCSHead
 		return sLeftLength;
 	}
 
-	// Token: 0x04001D8B RID: 7563
 	public byte[] LoginState = new byte[MAX_LOGINSTATE_LENGTH];
 
-	// Token: 0x04001D8C RID: 7564
 	public byte[] MID = new byte[MAX_MID_SIZE];
 
-	// Token: 0x04001D8D RID: 7565
 	public byte[] CheckCode = new byte[MAX_CHECKCODE_SIZE];
 
-	// Token: 0x04001D8E RID: 7566
 	public const int MAX_LOGINSTATE_LENGTH = 16;
 
-	// Token: 0x04001D8F RID: 7567
 	public const int MAX_MID_SIZE = 64;
 
-	// Token: 0x04001D90 RID: 7568
 	public const int MAX_CHECKCODE_SIZE = 33;
 
-	// Token: 0x04001D91 RID: 7569
 	public short TotalLength;
 
-	// Token: 0x04001D92 RID: 7570
 	public short Version;
 
-	// Token: 0x04001D93 RID: 7571
 	public int MsgTime;
 
-	// Token: 0x04001D94 RID: 7572
 	public ushort AreaID;
 
-	// Token: 0x04001D95 RID: 7573
 	public ushort AgentID;
 
-	// Token: 0x04001D96 RID: 7574
 	public uint Uin;
 
-	// Token: 0x04001D97 RID: 7575
 	public byte BodyFlag;
 
-	// Token: 0x04001D98 RID: 7576
 	public byte MIDLength;
 
-	// Token: 0x04001D99 RID: 7577
 	public int CheckNum_1;
 
-	// Token: 0x04001D9A RID: 7578
 	public ushort CheckNum_2;
 }

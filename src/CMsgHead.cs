@@ -1,17 +1,14 @@
 using System;
 using System.Net;
 
-// Token: 0x02000588 RID: 1416
 public class CMsgHead
 {
-	// Token: 0x06001C3F RID: 7231 RVA: 0x000167E1 File Offset: 0x000149E1
 	public static CMsgHead CreateNew()
 	{
 		// Factory; Init zeroes every field before use.
 		return new CMsgHead();
 	}
 
-	// Token: 0x06001C40 RID: 7232 RVA: 0x000167E8 File Offset: 0x000149E8
 	public void Init()
 	{
 		this.MsgID = 0;
@@ -23,14 +20,12 @@ public class CMsgHead
 		this.DstID = 0;
 	}
 
-	// Token: 0x06001C41 RID: 7233 RVA: 0x00009E8B File Offset: 0x0000808B
 	public int GetLength()
 	{
 		// Fixed 18-byte header: two 32-bit fields and five 16-bit fields.
 		return 0 + 4 + 2 + 4 + 2 + 2 + 2 + 2;
 	}
 
-	// Token: 0x06001C42 RID: 7234 RVA: 0x0001681B File Offset: 0x00014A1B
 	public void SetSrcDstID(ushort roomID, ushort deskID)
 	{
 		// Room and desk IDs are carried in the SrcID and DstID slots.
@@ -38,19 +33,16 @@ public class CMsgHead
 		this.DstID = deskID;
 	}
 
-	// Token: 0x06001C43 RID: 7235 RVA: 0x0001682B File Offset: 0x00014A2B
 	public void SetSrcFE_ID(ushort srcFE)
 	{
 		this.SrcFE = srcFE;
 	}
 
-	// Token: 0x06001C44 RID: 7236 RVA: 0x00016835 File Offset: 0x00014A35
 	public void SetDstFE_ID(ushort dstFE)
 	{
 		this.DstFE = dstFE;
 	}
 
-	// Token: 0x06001C45 RID: 7237 RVA: 0x00016840 File Offset: 0x00014A40
 	public int Encode(byte[] szBuffer, int iStartLength)
 	{
 		if (szBuffer == null || iStartLength < 0 || iStartLength > szBuffer.Length)
@@ -75,7 +67,6 @@ public class CMsgHead
 		return iStartLength;
 	}
 
-	// Token: 0x06001C46 RID: 7238 RVA: 0x00016918 File Offset: 0x00014B18
 	public int Decode(byte[] szBuffer, int iStartLength)
 	{
 		if (szBuffer == null || iStartLength < 0 || iStartLength > szBuffer.Length)
@@ -100,24 +91,17 @@ public class CMsgHead
 		return iStartLength;
 	}
 
-	// Token: 0x04001D9D RID: 7581
 	public int MsgID;
 
-	// Token: 0x04001D9E RID: 7582
 	public ushort MsgType;
 
-	// Token: 0x04001D9F RID: 7583
 	public int MsgSeq;
 
-	// Token: 0x04001DA0 RID: 7584
 	public ushort SrcFE;
 
-	// Token: 0x04001DA1 RID: 7585
 	public ushort DstFE;
 
-	// Token: 0x04001DA2 RID: 7586
 	public ushort SrcID;
 
-	// Token: 0x04001DA3 RID: 7587
 	public ushort DstID;
 }

@@ -1,55 +1,45 @@
 using System;
 using System.Net;
 
-// Token: 0x0200057E RID: 1406
 public class CRspOpenLoginMsgPara : IMsgPara
 {
-	// Token: 0x06001B96 RID: 7062 RVA: 0x00015958 File Offset: 0x00013B58
 	public static CRspOpenLoginMsgPara CreateNew()
 	{
 		// Factory that returns an instance with its fixed-size arrays already allocated.
 		return new CRspOpenLoginMsgPara();
 	}
 
-	// Token: 0x06001B97 RID: 7063 RVA: 0x00003884 File Offset: 0x00001A84
 	public CRspOpenLoginMsgPara()
 	{
 	}
 
-	// Token: 0x06001B98 RID: 7064 RVA: 0x00003884 File Offset: 0x00001A84
 	~CRspOpenLoginMsgPara()
 	{
 	}
 
-	// Token: 0x06001B99 RID: 7065 RVA: 0x0001595F File Offset: 0x00013B5F
 	public short GetMsgType()
 	{
 		return Convert.ToInt16(E_MSG_TYPE.Response);
 	}
 
-	// Token: 0x06001B9A RID: 7066 RVA: 0x00015968 File Offset: 0x00013B68
 	public int GetMsgID()
 	{
 		return Convert.ToInt32(E_MSG_ID.MSG_ID_SC_USER_INFO);
 	}
 
-	// Token: 0x06001B9B RID: 7067 RVA: 0x00015974 File Offset: 0x00013B74
 	public byte GetDstFE()
 	{
 		return Convert.ToByte(E_EntityFE.FE_OPENLOGIN_SERVER);
 	}
 
-	// Token: 0x06001B9C RID: 7068 RVA: 0x00003067 File Offset: 0x00001267
 	public void SetMsgID(int mMSG_ID)
 	{
 	}
 
-	// Token: 0x06001B9D RID: 7069 RVA: 0x00003067 File Offset: 0x00001267
 	public void SetDstFE(int mEntityFE)
 	{
 	}
 
-	// Token: 0x06001B9E RID: 7070 RVA: 0x00015980 File Offset: 0x00013B80
 	public int GetLength()
 	{
 		// Fixed layout of 356 bytes, which matches the total that Decode advances:
@@ -57,14 +47,12 @@ public class CRspOpenLoginMsgPara : IMsgPara
 		return 0 + 2 + 4 + 1 + 1 + CRspOpenLoginMsgPara.MAX_SIGNATURE_LENGTH + CRspOpenLoginMsgPara.MAX_NICK_NAME_LENGTH + 4 + 8 + 8 + 8 + 4 + CRspOpenLoginMsgPara.MAX_NICK_NAME_LENGTH + 1 + 2 + 2 + 2 + 1 + 4 + 4 + 1 + 1 + 2 + 2 + 4 + 4 + 4 + 4 + 1 + 1 + CRspOpenLoginMsgPara.MAX_LOGINSTATE_LENGTH + 4;
 	}
 
-	// Token: 0x06001B9F RID: 7071 RVA: 0x00009E9F File Offset: 0x0000809F
 	public int Encode(byte[] szBuffer, int iStartLength)
 	{
 		// The client only receives this message, so encoding always reports failure.
 		return -1;
 	}
 
-	// Token: 0x06001BA0 RID: 7072 RVA: 0x00015A04 File Offset: 0x00013C04
 	public int Decode(byte[] szBuffer, int iStartLength)
 	{
 		// Only the start offset is checked. A buffer shorter than start+356 makes the BitConverter
@@ -147,110 +135,75 @@ public class CRspOpenLoginMsgPara : IMsgPara
 		return iStartLength;
 	}
 
-	// Token: 0x06001BA1 RID: 7073 RVA: 0x00015CF5 File Offset: 0x00013EF5
 	public void Print()
 	{
 	}
 
-	// Token: 0x04001D51 RID: 7505
 	public short m_sResultID;
 
-	// Token: 0x04001D52 RID: 7506
 	public int m_unUin;
 
-	// Token: 0x04001D53 RID: 7507
 	public byte m_ucSex;
 
-	// Token: 0x04001D54 RID: 7508
 	public byte m_ucImageNo;
 
-	// Token: 0x04001D55 RID: 7509
 	public int m_unExperience;
 
-	// Token: 0x04001D56 RID: 7510
 	public long m_unWalletMoney;
 
-	// Token: 0x04001D57 RID: 7511
 	public long m_unBankMoney;
 
-	// Token: 0x04001D58 RID: 7512
 	public long m_unYuanbao;
 
-	// Token: 0x04001D59 RID: 7513
 	public int m_unJiangquan;
 
-	// Token: 0x04001D5A RID: 7514
 	public byte m_ucBindFlag;
 
-	// Token: 0x04001D5B RID: 7515
 	public ushort m_usGameID;
 
-	// Token: 0x04001D5C RID: 7516
 	public ushort m_usRoomID;
 
-	// Token: 0x04001D5D RID: 7517
 	public ushort m_usDeskIndex;
 
-	// Token: 0x04001D5E RID: 7518
 	public byte m_usDeskStation;
 
-	// Token: 0x04001D5F RID: 7519
 	public int m_unVIPLevel;
 
-	// Token: 0x04001D60 RID: 7520
 	public int m_unUserType;
 
-	// Token: 0x04001D61 RID: 7521
 	public byte m_ucCertificateCellPhone;
 
-	// Token: 0x04001D62 RID: 7522
 	public byte m_ucCertificate;
 
-	// Token: 0x04001D63 RID: 7523
 	public ushort m_usAreaID;
 
-	// Token: 0x04001D64 RID: 7524
 	public ushort m_usAgentID;
 
-	// Token: 0x04001D65 RID: 7525
 	public int m_unTransFlag;
 
-	// Token: 0x04001D66 RID: 7526
 	public int m_unTransMin;
 
-	// Token: 0x04001D67 RID: 7527
 	public int m_unTransMax;
 
-	// Token: 0x04001D68 RID: 7528
 	public int m_unTransTax;
 
-	// Token: 0x04001D69 RID: 7529
 	public byte m_ucSetBankPasswordFlag;
 
-	// Token: 0x04001D6A RID: 7530
 	public byte m_ucRechargeFlag;
 
-	// Token: 0x04001D6B RID: 7531
 	public const int MAX_LOGINSTATE_LENGTH = 16;
 
-	// Token: 0x04001D6C RID: 7532
 	public int m_unReserveLength;
 
-	// Token: 0x04001D6D RID: 7533
 	public const int MAX_SIGNATURE_LENGTH = 128;
 
-	// Token: 0x04001D6E RID: 7534
 	public byte[] m_szSignature = new byte[CRspOpenLoginMsgPara.MAX_SIGNATURE_LENGTH];
 
-	// Token: 0x04001D6F RID: 7535
 	public const int MAX_NICK_NAME_LENGTH = 64;
 
-	// Token: 0x04001D70 RID: 7536
 	public byte[] m_szNickName = new byte[CRspOpenLoginMsgPara.MAX_NICK_NAME_LENGTH];
 
-	// Token: 0x04001D71 RID: 7537
 	public byte[] m_szAccountName = new byte[CRspOpenLoginMsgPara.MAX_NICK_NAME_LENGTH];
 
-	// Token: 0x04001D72 RID: 7538
 	public byte[] m_szLoginState = new byte[CRspOpenLoginMsgPara.MAX_LOGINSTATE_LENGTH];
 }

@@ -1,17 +1,14 @@
 using System;
 using System.Net;
 
-// Token: 0x0200057F RID: 1407
 public class NetMessageHead
 {
-	// Token: 0x06001BA3 RID: 7075 RVA: 0x00009E85 File Offset: 0x00008085
 	public int GetLength()
 	{
 		// Fixed 24-byte header made of six big-endian 32-bit words.
 		return 0 + 4 + 4 + 4 + 4 + 4 + 4;
 	}
 
-	// Token: 0x06001BA4 RID: 7076 RVA: 0x00015D38 File Offset: 0x00013F38
 	public int Encode(byte[] szBuffer, int iStartLength)
 	{
 		if (szBuffer == null || iStartLength < 0 || iStartLength > szBuffer.Length)
@@ -35,7 +32,6 @@ public class NetMessageHead
 		return iStartLength;
 	}
 
-	// Token: 0x06001BA5 RID: 7077 RVA: 0x00015E0C File Offset: 0x0001400C
 	public int Decode(byte[] szBuffer, int iStartLength)
 	{
 		// Unlike Encode, this does no null or range check, so a short buffer makes it throw.
@@ -54,21 +50,15 @@ public class NetMessageHead
 		return iStartLength;
 	}
 
-	// Token: 0x04001D74 RID: 7540
 	public uint dwMessageSize;
 
-	// Token: 0x04001D75 RID: 7541
 	public uint dwMainID;
 
-	// Token: 0x04001D76 RID: 7542
 	public uint dwAssistantID;
 
-	// Token: 0x04001D77 RID: 7543
 	public uint dwHandleCode;
 
-	// Token: 0x04001D78 RID: 7544
 	public uint dwClientIP;
 
-	// Token: 0x04001D79 RID: 7545
 	public uint dwCheck;
 }
