@@ -214,10 +214,9 @@ public class GMClientConnection{
         s_stCSHead.CheckNum_2 = (ushort)GMUtil.GetRandomNum();
 
         m_reqOpenLoginMsgPara.m_unType = (int)loginType; //这里直接传int型
-        string strLoginName = account;
-        UTF8Encoding m_ecode = new UTF8Encoding();
-        m_ecode.GetBytes(strLoginName).CopyTo(m_reqOpenLoginMsgPara.m_szLoginName, 0);
-        m_ecode.GetBytes(nickName).CopyTo(m_reqOpenLoginMsgPara.m_szNickName, 0);
+        UTF8Encoding utf8 = new UTF8Encoding();
+        utf8.GetBytes(account).CopyTo(m_reqOpenLoginMsgPara.m_szLoginName, 0);
+        utf8.GetBytes(nickName).CopyTo(m_reqOpenLoginMsgPara.m_szNickName, 0);
         int checkTime = GMUtil.GetCurrentTimeStamp(); //当前时间
         m_reqOpenLoginMsgPara.m_unCheckTime = checkTime;
         string loginPassWordMd5 = GMUtil.GetMd5SDyLoginPasswd(password, checkTime, GMUtil.mLoginSalt);
@@ -241,9 +240,9 @@ public class GMClientConnection{
         GMUtil.GetCheckCode(account, checkTime, "new_login_secret").CopyTo(m_reqOpenLoginMsgPara.m_unCheckCode, 0); // 获得校验码  （整个登录数据的验证，双方一致性）
         GMUtil.StringToByteArray(AppConst.PlatformPath()).CopyTo(m_reqOpenLoginMsgPara.m_szDeviceOSType, 0);
         GMUtil.StringToByteArray(LuaHelperUtil.GetConfigInfoManager().AndroidIndependentCode).CopyTo(m_reqOpenLoginMsgPara.m_szDeviceOSVersion, 0);
-        string m_PlayerName = PhoneManager.Instance.GetPhoneModel();
-        Debuger.Log("手机型号为：" + m_PlayerName);
-        GMUtil.StringToByteArray(m_PlayerName).CopyTo(m_reqOpenLoginMsgPara.m_szDeviceModel, 0);
+        string phoneModel = PhoneManager.Instance.GetPhoneModel();
+        Debuger.Log("手机型号为：" + phoneModel);
+        GMUtil.StringToByteArray(phoneModel).CopyTo(m_reqOpenLoginMsgPara.m_szDeviceModel, 0);
         GMUtil.StringToByteArray("").CopyTo(m_reqOpenLoginMsgPara.m_szCountry, 0);
         GMUtil.StringToByteArray("").CopyTo(m_reqOpenLoginMsgPara.m_szProvience, 0);
         GMUtil.StringToByteArray(LuaHelperUtil.GetConfigInfoManager().PackCode).CopyTo(m_reqOpenLoginMsgPara.m_szPackCode, 0);  //母包登录和 马甲包登录区分的，如果要设置此字段，要服务器在后台同时配置才生效
@@ -253,21 +252,21 @@ public class GMClientConnection{
     }
 
 
-    public void HandleLoginMessage(CRspOpenLoginMsgPara msgpaa) {
+    public void HandleLoginMessage(CRspOpenLoginMsgPara loginReply) {
         s_stCSHead.ResetMIDLength();
-        msgpaa.m_szLoginState.CopyTo(s_stCSHead.LoginState, 0);
+        loginReply.m_szLoginState.CopyTo(s_stCSHead.LoginState, 0);
         s_stCSHead.SaveLoginState(s_stCSHead.LoginState);
-        s_stCSHead.Uin = (uint)msgpaa.m_unUin;
+        s_stCSHead.Uin = (uint)loginReply.m_unUin;
     }
 
-    public void SetBroadcastHead(CRspOpenLoginMsgPara msgpaa)
+    public void SetBroadcastHead(CRspOpenLoginMsgPara loginReply)
     {
         s_stCSHead.Init();  //初始化发送的头文件
         s_stCSHead.SetSZLoginState();  //设置登录状态
         s_stCSHead.CheckNum_1 = GMUtil.GetRandomNum();  // CheckNum0,1 为随机生成的,用于进行服务器编码
         s_stCSHead.CheckNum_2 = (ushort)GMUtil.GetRandomNum();
 
-        s_stCSHead.Uin = (uint)msgpaa.m_unUin;
+        s_stCSHead.Uin = (uint)loginReply.m_unUin;
     }
 
     /// <summary>
@@ -276,11 +275,11 @@ public class GMClientConnection{
     /// <param name="SendBuf"></param>
     /// <param name="iSendLength"></param>
     /// <param name="msgID"></param>
-    /// <param name="m_bDstFE"></param>
+    /// <param name="dstFE"></param>
     /// <param name="msgType"></param>
-    public void LoginBroadcastMsg(byte[] SendBuf, int iSendLength, int msgID, short m_bDstFE, short msgType)
+    public void LoginBroadcastMsg(byte[] SendBuf, int iSendLength, int msgID, short dstFE, short msgType)
     {
-        SendData(SendBuf, iSendLength, msgID, m_bDstFE, msgType);
+        SendData(SendBuf, iSendLength, msgID, dstFE, msgType);
     }
 
     /// <summary>
@@ -314,21 +313,21 @@ public class GMClientConnection{
     /// <param name="SendBuf"></param>
     /// <param name="iSendLength"></param>
     /// <param name="msgID"></param>
-    /// <param name="m_bDstFE"></param>
+    /// <param name="dstFE"></param>
     /// <param name="msgType"></param>
     /// <param name="roomID"></param>
     /// <param name="deskID"></param>
-    public void SendPlatformGameData(byte[] SendBuf, int iSendLength, int msgID,short m_bDstFE,short msgType,short roomID,short deskID)
+    public void SendPlatformGameData(byte[] SendBuf, int iSendLength, int msgID,short dstFE,short msgType,short roomID,short deskID)
     {
-        m_stHead.SetSrcFE_ID((ushort)m_bDstFE);
+        m_stHead.SetSrcFE_ID((ushort)dstFE);
         m_stHead.SetSrcDstID((ushort)roomID, (ushort)deskID);
-        SendData(SendBuf, iSendLength, msgID, m_bDstFE, msgType);
+        SendData(SendBuf, iSendLength, msgID, dstFE, msgType);
     }
 
     /// <summary>
     ///  发送数据
     /// </summary>
-    public void SendData(byte[] SendBuf, int iSendLength,int msgID, short m_bDstFE,short msgType)
+    public void SendData(byte[] SendBuf, int iSendLength,int msgID, short dstFE,short msgType)
     {
         byte[] data =  DataParse.GetBytes(SendBuf, iSendLength);
 
@@ -340,25 +339,25 @@ public class GMClientConnection{
 
         m_stHead.MsgType = (ushort)msgType;
         m_stHead.MsgID = msgID;
-        m_stHead.DstFE = (ushort)m_bDstFE;
+        m_stHead.DstFE = (ushort)dstFE;
 
         s_stCSHead.SetCheckCode(ServerUtil.GetServiceCode(s_stCSHead.CheckNum_1, s_stCSHead.CheckNum_2));
 
         byte[] sendBuffer = new byte[SendBuffLen];
-        int iSendLength2 = Encode(data, sendBuffer, 0);
-        if (iSendLength2 < 0)
+        int encodedLength = Encode(data, sendBuffer, 0);
+        if (encodedLength < 0)
         {
-            MsgErrorCode(iSendLength2);
+            MsgErrorCode(encodedLength);
             return;
         }
 
-        BeginSend(sendBuffer, iSendLength2);
+        BeginSend(sendBuffer, encodedLength);
     }
 
     /// <summary>
     /// 发送游戏数据
     /// </summary>
-    public void SendGameData(byte[] SendBuf, int iSendLength,int mainId, int assistantID,short m_bDstFE,short roomID,short deskID)
+    public void SendGameData(byte[] SendBuf, int iSendLength,int mainId, int assistantID,short dstFE,short roomID,short deskID)
     {
         byte[] data = null;
 
@@ -379,21 +378,21 @@ public class GMClientConnection{
             return;
         }
 
-        m_stHead.SetDstFE_ID((ushort)m_bDstFE);
+        m_stHead.SetDstFE_ID((ushort)dstFE);
         m_stHead.SetSrcDstID((ushort)roomID, (ushort)deskID);
         m_stHead.MsgType = 0;
-        m_stHead.MsgID = m_bDstFE * 100 + 10;
+        m_stHead.MsgID = dstFE * 100 + 10;
 
         s_stCSHead.SetCheckCode(ServerUtil.GetServiceCode(s_stCSHead.CheckNum_1, s_stCSHead.CheckNum_2));
 
         byte[] sendBuffer = new byte[SendBuffLen];
-        int iSendLength2 = GameEncode(data, mainId, assistantID, sendBuffer, 0);//通过编码
-        if (iSendLength2 < 0)
+        int encodedLength = GameEncode(data, mainId, assistantID, sendBuffer, 0);//通过编码
+        if (encodedLength < 0)
         {
-            MsgErrorCode(iSendLength2);
+            MsgErrorCode(encodedLength);
             return;
         }
-        BeginSend(sendBuffer, iSendLength2);
+        BeginSend(sendBuffer, encodedLength);
     }
 
     /// <summary>
@@ -709,14 +708,14 @@ public class GMClientConnection{
     /// <returns></returns>
     bool IsGameMessage(ushort srcFE,int m_sMsgID)
     {
-        bool flag = false;
+        bool isGameMsgID = false;
 
         if (m_stHead.MsgID % 100 == 10)
         {
-            flag = true;
+            isGameMsgID = true;
         }
 
-        return flag && IsPlatformGameMessage(srcFE);
+        return isGameMsgID && IsPlatformGameMessage(srcFE);
     }
     
     //判断该源ＦＥＩＤ是不是游戏ＦＥＩＤ(平台类的游戏)

@@ -336,9 +336,9 @@ public class ServerManager : Manager
         }
     }
 
-    public void BeginLoginBroadcast(Byte[] SendBuf, int iSendLength, int msgID, Int16 m_bDstFE, Int16 msgType)
+    public void BeginLoginBroadcast(Byte[] SendBuf, int iSendLength, int msgID, Int16 dstFE, Int16 msgType)
     {
-        broadcastClient.LoginBroadcastMsg(SendBuf, iSendLength,msgID, m_bDstFE, msgType);
+        broadcastClient.LoginBroadcastMsg(SendBuf, iSendLength,msgID, dstFE, msgType);
     }
 
     public void LoginBroadcastSuccess()
@@ -358,7 +358,7 @@ public class ServerManager : Manager
         }
         else
         {
-            RegisterMessage(1136, typeof(CRspOpenLoginMsgPara), HandleLoginMessage);
+            RegisterMessage((int)E_MSG_ID.MSG_ID_SC_USER_INFO, typeof(CRspOpenLoginMsgPara), HandleLoginMessage);
         }
         
 
