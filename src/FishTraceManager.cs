@@ -98,10 +98,10 @@ public class FishTraceManager : Manager
             {
                 TraceHeader traceHeader = GetTraceHeader();
 
-                traceHeader.pointCount = (int)BitConverter.ToUInt16(szBuffer, iStartLength);
+                traceHeader.pointCount = BitConverter.ToUInt16(szBuffer, iStartLength);
                 iStartLength += DataParse.DataType.UInt16;
 
-                traceHeader.timeInterval = (float)BitConverter.ToUInt16(szBuffer, iStartLength) * 0.001f;
+                traceHeader.timeInterval = BitConverter.ToUInt16(szBuffer, iStartLength) * 0.001f;
                 iStartLength += DataParse.DataType.UInt16;
 
                 traceHeader.type = szBuffer[iStartLength];
@@ -114,7 +114,7 @@ public class FishTraceManager : Manager
                 iStartLength += DataParse.DataType.Int32;
 
                 //------traceId
-                traceHeader.traceId = (int)BitConverter.ToInt32(szBuffer, iStartLength);
+                traceHeader.traceId = BitConverter.ToInt32(szBuffer, iStartLength);
                 iStartLength += DataParse.DataType.Int32;
 
                 //-------lastTime
@@ -183,7 +183,7 @@ public class FishTraceManager : Manager
                 iStartLength += DataParse.DataType.Int32;
 
                 //------traceId
-                traceHeader.traceId = (int)BitConverter.ToInt32(szBuffer, iStartLength);
+                traceHeader.traceId = BitConverter.ToInt32(szBuffer, iStartLength);
                 iStartLength += DataParse.DataType.Int32;
 
                 // 新增轨迹类型 保留5字节
