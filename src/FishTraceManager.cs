@@ -270,7 +270,7 @@ public class FishTraceManager : Manager
 
                     //处理的过滤点的距离 ---> 就是当前少处点的数量
                     List<Vector3> filterPoints = PreprocessPath(RawPoints);
-                    List<Vector3> keptPoints = RemoveClossPoints(RawPoints, 0.5f);
+                    List<Vector3> keptPoints = RemoveClosePoints(RawPoints, 0.5f);
 
                     List<TracePoint> outPutPointsTemp = new List<TracePoint>();
                     // 转换之后的输出点 -> tracePoint
@@ -401,7 +401,7 @@ public class FishTraceManager : Manager
     public List<Vector3> PreprocessPath(List<Vector3> rawPoints)
     {
         //剔除重叠点（距离 < 0.5f）
-        List<Vector3> filtered = RemoveClossPoints(rawPoints, 0.5f);
+        List<Vector3> filtered = RemoveClosePoints(rawPoints, 0.5f);
 
         //软化转折，平滑处理
         List<Vector3> smoothed = LaplaceSmooth(filtered, 0.3f, 3);
@@ -415,7 +415,7 @@ public class FishTraceManager : Manager
     /// 剔除距离过近的点
     /// </summary>
     ///
-    private List<Vector3> RemoveClossPoints(List<Vector3> points, float minDistance)
+    private List<Vector3> RemoveClosePoints(List<Vector3> points, float minDistance)
     {
         if (points.Count < 2)
         {
