@@ -180,9 +180,9 @@ public class FishBehaviour : MonoBehaviour
                 m_Orientation = (m_FishTracePoints[m_FishTracePoints.Count - 1].pos - CachedTrans.localPosition).normalized;
             }
 
-            m_Direction = ((Vector3)newVector).normalized;
+            m_Direction = newVector.normalized;
 
-            m_MoveSpeed = (float)((Vector3)newVector).magnitude / m_TimeInterval;
+            m_MoveSpeed = newVector.magnitude / m_TimeInterval;
         }
         else if (((int)(m_FishTracePoints[m_FishPointIndex].oriented.x * 0.0001) == 99999)
             && ((int)(m_FishTracePoints[m_FishPointIndex].oriented.y * 0.0001) == 99999))
@@ -195,9 +195,9 @@ public class FishBehaviour : MonoBehaviour
             {
                 m_Orientation = (m_FishTracePoints[m_FishTracePoints.Count - 1].pos - CachedTrans.localPosition).normalized;
             }
-            m_Direction = ((Vector3)newVector).normalized;
+            m_Direction = newVector.normalized;
 
-            m_MoveSpeed = (float)((Vector3)newVector).magnitude / m_TimeInterval;
+            m_MoveSpeed = newVector.magnitude / m_TimeInterval;
         }
         else
         {
