@@ -34,7 +34,7 @@ public class FishBehaviour : MonoBehaviour
     // 移动速度
     float m_MoveSpeed = 0;
 
-    Vector3 newVector;
+    Vector3 m_MoveVector;
 
     private void Awake()
     {
@@ -160,11 +160,11 @@ public class FishBehaviour : MonoBehaviour
         // Near the end the target is clamped to the last point.
         if (m_FishPointIndex + MoveIndexInterval < m_FishTracePoints.Count)
         {
-            newVector = m_FishTracePoints[m_FishPointIndex + MoveIndexInterval].pos - CachedTrans.localPosition;
+            m_MoveVector = m_FishTracePoints[m_FishPointIndex + MoveIndexInterval].pos - CachedTrans.localPosition;
         }
         else
         {
-            newVector = m_FishTracePoints[m_FishTracePoints.Count - 1].pos - CachedTrans.localPosition;
+            m_MoveVector = m_FishTracePoints[m_FishTracePoints.Count - 1].pos - CachedTrans.localPosition;
         }
 
         // Orientation looks RotationIndexInterval points ahead, which turns the fish more smoothly
@@ -180,9 +180,9 @@ public class FishBehaviour : MonoBehaviour
                 m_Orientation = (m_FishTracePoints[m_FishTracePoints.Count - 1].pos - CachedTrans.localPosition).normalized;
             }
 
-            m_Direction = newVector.normalized;
+            m_Direction = m_MoveVector.normalized;
 
-            m_MoveSpeed = newVector.magnitude / m_TimeInterval;
+            m_MoveSpeed = m_MoveVector.magnitude / m_TimeInterval;
         }
         else if (((int)(m_FishTracePoints[m_FishPointIndex].oriented.x * 0.0001) == 99999)
             && ((int)(m_FishTracePoints[m_FishPointIndex].oriented.y * 0.0001) == 99999))
@@ -195,9 +195,9 @@ public class FishBehaviour : MonoBehaviour
             {
                 m_Orientation = (m_FishTracePoints[m_FishTracePoints.Count - 1].pos - CachedTrans.localPosition).normalized;
             }
-            m_Direction = newVector.normalized;
+            m_Direction = m_MoveVector.normalized;
 
-            m_MoveSpeed = newVector.magnitude / m_TimeInterval;
+            m_MoveSpeed = m_MoveVector.magnitude / m_TimeInterval;
         }
         else
         {
@@ -234,12 +234,11 @@ public class FishBehaviour : MonoBehaviour
             {
                 // 2D turning eases the current +X axis toward the target, by deltaTime * Smooth
                 // per frame, then keeps only the Z angle.
-                Vector3 newVector = Vector3.Lerp(CachedTrans.TransformDirection(Vector3.right),
+                Vector3 facing = Vector3.Lerp(CachedTrans.TransformDirection(Vector3.right),
                     m_Orientation,
                     deltaTime * Smooth);
 
-                Vector3 w = new Vector3(0f, 0f,  GetFishRotateAngle(newVector));
-                CachedTrans.localEulerAngles = w;
+                CachedTrans.localEulerAngles = new Vector3(0f, 0f,  GetFishRotateAngle(facing));
             }
 
             CachedTrans.localPosition += m_Direction * Time.deltaTime * m_MoveSpeed;
@@ -257,12 +256,11 @@ public class FishBehaviour : MonoBehaviour
         }
         else
         {
-            Vector3 newVector = Vector3.Lerp(CachedTrans.TransformDirection(Vector3.right),
+            Vector3 facing = Vector3.Lerp(CachedTrans.TransformDirection(Vector3.right),
                 m_Orientation,
                 deltaTime * Smooth);
 
-            Vector3 w = new Vector3(0f, 0f,GetFishRotateAngle(newVector));
-            CachedTrans.localEulerAngles = w;
+            CachedTrans.localEulerAngles = new Vector3(0f, 0f,GetFishRotateAngle(facing));
            
         }
 
