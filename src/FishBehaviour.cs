@@ -53,9 +53,9 @@ public class FishBehaviour : MonoBehaviour
     }
 
     // 设置鱼移动状态   true:开始移动    false:停止移动
-    public void SetIsMoving(bool bol)
+    public void SetIsMoving(bool isMoving)
     {
-        m_IsMoving = bol;
+        m_IsMoving = isMoving;
     }
     private int RotationIndexInterval = 4;
     private int MoveIndexInterval = 1;
