@@ -206,25 +206,25 @@ public class AppViewManager : Manager
         m_Load_Slider.value = 1f - value;
     }
 
-    private float L1;
-    private float L2;
+    private float fullCount;
+    private float partFill;
     float start_Y = 42;
 
     /// <summary>
-    /// Moves the loading images to show progress: the first L1 images drop to y 0, the next one
-    /// drops partway by the fraction L2, and the rest stay at start_Y. Example with 10 images and
-    /// value 0.35: L1 = 3 and L2 = 0.5, so images 1 to 3 sit at 0, image 4 sits at 21, and images 5
-    /// to 10 sit at 42.
+    /// Moves the loading images to show progress: the first fullCount images drop to y 0, the
+    /// next one drops partway by the fraction partFill, and the rest stay at start_Y. Example with
+    /// 10 images and value 0.35: fullCount = 3 and partFill = 0.5, so images 1 to 3 sit at 0,
+    /// image 4 sits at 21, and images 5 to 10 sit at 42.
     /// </summary>
     private void SetNewLoadingImagePos(float value)
     {
-        L1 = (float)Mathf.Floor(value * loadNum);
-        L2 = value * loadNum - L1;
+        fullCount = Mathf.Floor(value * loadNum);
+        partFill = value * loadNum - fullCount;
         // Resets every image past the partial one first, so a lower value than last time also
         // lifts those images back up.
         for (int i = 1; i <= m_LoadImgs.Length; i++)
         {
-            if (i > L1 + 1)
+            if (i > fullCount + 1)
             {
                 m_LoadPoss[i - 1].y = start_Y;
                 m_LoadImgs[i - 1].localPosition = m_LoadPoss[i - 1];
@@ -232,16 +232,16 @@ public class AppViewManager : Manager
         }
         for (int i = 1; i <= m_LoadImgs.Length; i++)
         {
-            if (i <= L1)
+            if (i <= fullCount)
             {
                 m_LoadPoss[i - 1].y = 0;
                 m_LoadImgs[i - 1].localPosition = m_LoadPoss[i - 1];
             }
             else
             {
-                // At value 1, L1 equals the image count, so this branch is never reached and every
-                // image sits at 0.
-                m_LoadPoss[i - 1].y = start_Y * (1 - L2);
+                // At value 1, fullCount equals the image count, so this branch is never reached
+                // and every image sits at 0.
+                m_LoadPoss[i - 1].y = start_Y * (1 - partFill);
                 m_LoadImgs[i - 1].localPosition = m_LoadPoss[i - 1];
                 break;
             }
