@@ -255,11 +255,11 @@ public class AppViewManager : Manager
     }
 
     //显示信息提示框
-    public void ShowMsgBox(string title, string context, System.Action actionYes, System.Action actionNo,bool IsUseClose = false)
+    public void ShowMsgBox(string title, string content, System.Action actionYes, System.Action actionNo,bool IsUseClose = false)
     {
         m_MsgBoxBack_Enter = null;
         m_MsgBoxBack_Cancle = null;
-        m_MsgBox_Content.text = context;
+        m_MsgBox_Content.text = content;
         m_MsgBoxBack_Enter = actionYes;
         m_MsgBoxBack_Cancle = actionNo;
         if (m_MsgBoxBack_Cancle == null)
@@ -417,11 +417,11 @@ public class AppViewManager : Manager
         int gameID = (int)context.m_data[0];
         string assetsName = context.m_data[1].ToString();
         string title = LocalizationManager.Get("Tips", "0");
-        string context1 = LocalizationManager.Get("Load_Res_Failed", "0")+ ":" + "\n" + assetsName;
+        string content = LocalizationManager.Get("Load_Res_Failed", "0")+ ":" + "\n" + assetsName;
         // The lambda captures gameID, so a retry targets the game that failed.
         Action action1 = () => ResourceManager.ReLoadAssets(gameID);
         Action action2 = ()=> Application.Quit();
-        ShowMsgBox(title, context1, action1, action2,false);
+        ShowMsgBox(title, content, action1, action2,false);
     }
 
     private void OnLoadServerVersionFailed(EventContext context)
@@ -434,17 +434,17 @@ public class AppViewManager : Manager
         if(failedType == 1)
         {
             string title = LocalizationManager.Get("Tips", "0");
-            string context1 = LocalizationManager.Get("Load_ServerVersion_Failed", "0");
+            string content = LocalizationManager.Get("Load_ServerVersion_Failed", "0");
             Action action1 = () => VersionUpdateManager.ReGetServerVersionInfo(gameID);
             Action action2 = () => VersionUpdateManager.CancelGetServerVersionInfo1();
-            ShowMsgBox(title, context1, action1, action2,false);
+            ShowMsgBox(title, content, action1, action2,false);
         }else if(failedType == 2)
         {
             string title = LocalizationManager.Get("Tips", "0");
-            string context1 = LocalizationManager.Get("Load_ServerVersion_Failed2", "0");
+            string content = LocalizationManager.Get("Load_ServerVersion_Failed2", "0");
             Action action1 = () => VersionUpdateManager.ReGetServerVersionInfo(gameID);
             Action action2 = () => VersionUpdateManager.CancelGetServerVersionInfo2();
-            ShowMsgBox(title, context1, action1, action2,false);
+            ShowMsgBox(title, content, action1, action2,false);
         }
     }
 
@@ -455,10 +455,10 @@ public class AppViewManager : Manager
         bool isServerRes = (bool)context.m_data[1];
         int downIndex = (int)context.m_data[2];
         string title = LocalizationManager.Get("Tips", "0");
-        string context1 = LocalizationManager.Get("Down_Res_ServerPackage_Failed", "0");
+        string content = LocalizationManager.Get("Down_Res_ServerPackage_Failed", "0");
         Action action1 = () => VersionUpdateManager.ReStartCheckServerPackageVersion(gameID, isServerRes);
         Action action2 = () => Application.Quit();
-        ShowMsgBox(title, context1, action1, action2,false);
+        ShowMsgBox(title, content, action1, action2,false);
     }
 
     private void OnExtractLocalPackageFailed(EventContext context)
@@ -466,10 +466,10 @@ public class AppViewManager : Manager
         if (context == null || context.m_data == null) return;
         int gameID = (int)context.m_data[0];
         string title = LocalizationManager.Get("Tips", "0");
-        string context1 = LocalizationManager.Get("Extract_LocalPackage_Failed", "0");
+        string content = LocalizationManager.Get("Extract_LocalPackage_Failed", "0");
         Action action1 = () => VersionUpdateManager.ReStartExtractResPackage(gameID);
         Action action2 = () => Application.Quit();
-        ShowMsgBox(title, context1, action1, action2,false);
+        ShowMsgBox(title, content, action1, action2,false);
     }
 
     private void OnDownResIncrementResFailed(EventContext context)
@@ -478,10 +478,10 @@ public class AppViewManager : Manager
         int gameID = (int)context.m_data[0];
         int index = (int)context.m_data[1];
         string title = LocalizationManager.Get("Tips", "0");
-        string context1 = LocalizationManager.Get("Down_Res_IncrementRes_Failed", "0");
+        string content = LocalizationManager.Get("Down_Res_IncrementRes_Failed", "0");
         Action action1 = () => VersionUpdateManager.ReStartCheckServerVersion(gameID);
         Action action2 = () => Application.Quit();
-        ShowMsgBox(title, context1, action1, action2,false);
+        ShowMsgBox(title, content, action1, action2,false);
     }
 
     private void OnDownResWebCacheResFailed(EventContext context)
@@ -489,10 +489,10 @@ public class AppViewManager : Manager
         if (context == null || context.m_data == null) return;
         int gameID = (int)context.m_data[0];
         string title = LocalizationManager.Get("Tips", "0");
-        string context1 = LocalizationManager.Get("Down_Res_WebCacheRes_Failed", "0");
+        string content = LocalizationManager.Get("Down_Res_WebCacheRes_Failed", "0");
         Action action1 = () => VersionUpdateManager.ReStartCheckWebGLServerVersion(gameID);
         Action action2 = () => Application.Quit();
-        ShowMsgBox(title, context1, action1, action2, false);
+        ShowMsgBox(title, content, action1, action2, false);
     }
 
     private void OnDecodeUpdateVersionFailed(EventContext context)
@@ -500,12 +500,12 @@ public class AppViewManager : Manager
         if (context == null || context.m_data == null) return;
         int gameID = (int)context.m_data[0];
         string title = LocalizationManager.Get("Tips", "0");
-        string context1 = LocalizationManager.Get("DecodeUpdateVersion_Failed", "0");
+        string content = LocalizationManager.Get("DecodeUpdateVersion_Failed", "0");
         Action action1 = ()=> Application.Quit();
         // A null cancel callback leaves only the OK button, which quits, so there is no retry
         // here.
         Action action2 = null;
-        ShowMsgBox(title, context1, action1, action2,false);
+        ShowMsgBox(title, content, action1, action2,false);
     }
 
     public void OnOpenNetWorkMsgPanel(EventContext context)
