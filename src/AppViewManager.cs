@@ -419,9 +419,9 @@ public class AppViewManager : Manager
         string title = LocalizationManager.Get("Tips", "0");
         string content = LocalizationManager.Get("Load_Res_Failed", "0")+ ":" + "\n" + assetsName;
         // The lambda captures gameID, so a retry targets the game that failed.
-        Action action1 = () => ResourceManager.ReLoadAssets(gameID);
-        Action action2 = ()=> Application.Quit();
-        ShowMsgBox(title, content, action1, action2,false);
+        Action actionYes = () => ResourceManager.ReLoadAssets(gameID);
+        Action actionNo = ()=> Application.Quit();
+        ShowMsgBox(title, content, actionYes, actionNo,false);
     }
 
     private void OnLoadServerVersionFailed(EventContext context)
@@ -435,16 +435,16 @@ public class AppViewManager : Manager
         {
             string title = LocalizationManager.Get("Tips", "0");
             string content = LocalizationManager.Get("Load_ServerVersion_Failed", "0");
-            Action action1 = () => VersionUpdateManager.ReGetServerVersionInfo(gameID);
-            Action action2 = () => VersionUpdateManager.CancelGetServerVersionInfo1();
-            ShowMsgBox(title, content, action1, action2,false);
+            Action actionYes = () => VersionUpdateManager.ReGetServerVersionInfo(gameID);
+            Action actionNo = () => VersionUpdateManager.CancelGetServerVersionInfo1();
+            ShowMsgBox(title, content, actionYes, actionNo,false);
         }else if(failedType == 2)
         {
             string title = LocalizationManager.Get("Tips", "0");
             string content = LocalizationManager.Get("Load_ServerVersion_Failed2", "0");
-            Action action1 = () => VersionUpdateManager.ReGetServerVersionInfo(gameID);
-            Action action2 = () => VersionUpdateManager.CancelGetServerVersionInfo2();
-            ShowMsgBox(title, content, action1, action2,false);
+            Action actionYes = () => VersionUpdateManager.ReGetServerVersionInfo(gameID);
+            Action actionNo = () => VersionUpdateManager.CancelGetServerVersionInfo2();
+            ShowMsgBox(title, content, actionYes, actionNo,false);
         }
     }
 
@@ -456,9 +456,9 @@ public class AppViewManager : Manager
         int downIndex = (int)context.m_data[2];
         string title = LocalizationManager.Get("Tips", "0");
         string content = LocalizationManager.Get("Down_Res_ServerPackage_Failed", "0");
-        Action action1 = () => VersionUpdateManager.ReStartCheckServerPackageVersion(gameID, isServerRes);
-        Action action2 = () => Application.Quit();
-        ShowMsgBox(title, content, action1, action2,false);
+        Action actionYes = () => VersionUpdateManager.ReStartCheckServerPackageVersion(gameID, isServerRes);
+        Action actionNo = () => Application.Quit();
+        ShowMsgBox(title, content, actionYes, actionNo,false);
     }
 
     private void OnExtractLocalPackageFailed(EventContext context)
@@ -467,9 +467,9 @@ public class AppViewManager : Manager
         int gameID = (int)context.m_data[0];
         string title = LocalizationManager.Get("Tips", "0");
         string content = LocalizationManager.Get("Extract_LocalPackage_Failed", "0");
-        Action action1 = () => VersionUpdateManager.ReStartExtractResPackage(gameID);
-        Action action2 = () => Application.Quit();
-        ShowMsgBox(title, content, action1, action2,false);
+        Action actionYes = () => VersionUpdateManager.ReStartExtractResPackage(gameID);
+        Action actionNo = () => Application.Quit();
+        ShowMsgBox(title, content, actionYes, actionNo,false);
     }
 
     private void OnDownResIncrementResFailed(EventContext context)
@@ -479,9 +479,9 @@ public class AppViewManager : Manager
         int index = (int)context.m_data[1];
         string title = LocalizationManager.Get("Tips", "0");
         string content = LocalizationManager.Get("Down_Res_IncrementRes_Failed", "0");
-        Action action1 = () => VersionUpdateManager.ReStartCheckServerVersion(gameID);
-        Action action2 = () => Application.Quit();
-        ShowMsgBox(title, content, action1, action2,false);
+        Action actionYes = () => VersionUpdateManager.ReStartCheckServerVersion(gameID);
+        Action actionNo = () => Application.Quit();
+        ShowMsgBox(title, content, actionYes, actionNo,false);
     }
 
     private void OnDownResWebCacheResFailed(EventContext context)
@@ -490,9 +490,9 @@ public class AppViewManager : Manager
         int gameID = (int)context.m_data[0];
         string title = LocalizationManager.Get("Tips", "0");
         string content = LocalizationManager.Get("Down_Res_WebCacheRes_Failed", "0");
-        Action action1 = () => VersionUpdateManager.ReStartCheckWebGLServerVersion(gameID);
-        Action action2 = () => Application.Quit();
-        ShowMsgBox(title, content, action1, action2, false);
+        Action actionYes = () => VersionUpdateManager.ReStartCheckWebGLServerVersion(gameID);
+        Action actionNo = () => Application.Quit();
+        ShowMsgBox(title, content, actionYes, actionNo, false);
     }
 
     private void OnDecodeUpdateVersionFailed(EventContext context)
@@ -501,11 +501,11 @@ public class AppViewManager : Manager
         int gameID = (int)context.m_data[0];
         string title = LocalizationManager.Get("Tips", "0");
         string content = LocalizationManager.Get("DecodeUpdateVersion_Failed", "0");
-        Action action1 = ()=> Application.Quit();
+        Action actionYes = ()=> Application.Quit();
         // A null cancel callback leaves only the OK button, which quits, so there is no retry
         // here.
-        Action action2 = null;
-        ShowMsgBox(title, content, action1, action2,false);
+        Action actionNo = null;
+        ShowMsgBox(title, content, actionYes, actionNo,false);
     }
 
     public void OnOpenNetWorkMsgPanel(EventContext context)
