@@ -79,19 +79,19 @@ public class AppViewManager : Manager
         // maps to Loading_10. Raising loadNum past 99 would need a new name format.
         for (int i = 1; i <= loadNum; i++)
         {
-            Transform transform = null;
+            Transform loadImg = null;
             if (i < 10)
             {
-                transform = m_Go_LoadingLoadPanel.transform.Find("Content/Mask/Loading_0" + i.ToString());
+                loadImg = m_Go_LoadingLoadPanel.transform.Find("Content/Mask/Loading_0" + i.ToString());
             }
             else
             {
-                transform = m_Go_LoadingLoadPanel.transform.Find("Content/Mask/Loading_" + i.ToString());
+                loadImg = m_Go_LoadingLoadPanel.transform.Find("Content/Mask/Loading_" + i.ToString());
             }
-            m_LoadImgs[i - 1] = transform;
+            m_LoadImgs[i - 1] = loadImg;
             // Caches each image's local position so that only y is changed later and x and z stay
             // as laid out.
-            m_LoadPoss[i - 1] = transform.localPosition;
+            m_LoadPoss[i - 1] = loadImg.localPosition;
         }
         // Starts with no image filled, so all images sit at start_Y.
         SetNewLoadingImagePos(0);
