@@ -55,34 +55,34 @@ public class UISpriteAnimation : MonoBehaviour
 
         if (m_Image != null && spriteAtlas != null)
         {
-            bool _isTrue = true;
+            bool searching = true;
 
-            int _index = 0;
+            int frameNumber = 0;
 
-            while (_isTrue)
+            while (searching)
             {
-                if (_index < 10)
+                if (frameNumber < 10)
                 {
-                    m_Sprite = spriteAtlas.GetSprite(NamePrefix + "0"+ _index);
+                    m_Sprite = spriteAtlas.GetSprite(NamePrefix + "0"+ frameNumber);
                 }
                 else
                 {
-                    m_Sprite = spriteAtlas.GetSprite(NamePrefix + _index);
+                    m_Sprite = spriteAtlas.GetSprite(NamePrefix + frameNumber);
                 }
                 
                 if (m_Sprite == null)
                 {
                     // Only frame 00 may be missing; the first other missing number ends the list.
-                    if (_index != 0)
+                    if (frameNumber != 0)
                     {
-                        _isTrue = false;
+                        searching = false;
                     }
                 }
                 else
                 {
                     m_SpriteList.Add(m_Sprite);
                 }
-                _index++;                
+                frameNumber++;                
             }
             m_TotalCount = m_SpriteList.Count;
         }
