@@ -32,11 +32,11 @@ public class InfiniteScroll : MonoBehaviour
     public ScrollDirection scrollDirection;
 
     /// <summary>
-    /// vec1 is top-center, used for vertical lists. vec2 is left-middle, used for horizontal lists.
-    /// Item positions are offsets from this anchor.
+    /// verticalAnchor is top-center, used for vertical lists. horizontalAnchor is left-middle, used
+    /// for horizontal lists. Item positions are offsets from this anchor.
     /// </summary>
-    Vector2 vec1 = new Vector2(0.5f, 1);
-    Vector2 vec2 = new Vector2(0, 0.5f);
+    Vector2 verticalAnchor = new Vector2(0.5f, 1);
+    Vector2 horizontalAnchor = new Vector2(0, 0.5f);
 
     public enum ScrollDirection
     {
@@ -87,15 +87,15 @@ public class InfiniteScroll : MonoBehaviour
         var rt = obj.GetComponent<RectTransform>();
         if (scrollDirection == ScrollDirection.Vertical)
         {
-            rt.pivot = vec1;
-            rt.anchorMax = vec1;
-            rt.anchorMin = vec1;
+            rt.pivot = verticalAnchor;
+            rt.anchorMax = verticalAnchor;
+            rt.anchorMin = verticalAnchor;
         }
         else
         {
-            rt.pivot = vec2;
-            rt.anchorMax = vec2;
-            rt.anchorMin = vec2;
+            rt.pivot = horizontalAnchor;
+            rt.anchorMax = horizontalAnchor;
+            rt.anchorMin = horizontalAnchor;
         }
     }
 
