@@ -32,7 +32,7 @@ public class TweenAlpha : UITweener
         }
         if (onFinished != null)
         {
-            Tweener temp = tweener.OnComplete(delegate
+            tweener.OnComplete(delegate
             {
                 onFinished();
             });

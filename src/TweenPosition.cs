@@ -37,7 +37,7 @@ public class TweenPosition : UITweener
         }
         if (onFinished != null)
         {
-            Tweener temp = tweener.OnComplete(delegate
+            tweener.OnComplete(delegate
             {
                 onFinished();
             });

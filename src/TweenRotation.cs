@@ -28,7 +28,7 @@ public class TweenRotation : UITweener
         }
         if (onFinished != null)
         {
-            Tweener temp = tweener.OnComplete(delegate
+            tweener.OnComplete(delegate
             {
                 onFinished();
             });

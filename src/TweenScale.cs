@@ -24,7 +24,7 @@ public class TweenScale : UITweener
         }
         if (onFinished != null)
         {
-            Tweener temp = tweener.OnComplete(delegate
+            tweener.OnComplete(delegate
             {
                 onFinished();
             });
