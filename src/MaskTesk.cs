@@ -39,8 +39,8 @@ public class MaskTesk : MonoBehaviour,IDragHandler
 
         // Converts canvas units to pixels using the screen height. For example, a 200-unit panel
         // with canvas height 720 on a 1080-pixel screen spans 300 pixels.
-        float width = panel.rect.width * ScreenHeight / (float)AppConst.CanvasHeight;
-        float height = panel.rect.height * ScreenHeight / (float)AppConst.CanvasHeight;
+        float width = panel.rect.width * ScreenHeight / AppConst.CanvasHeight;
+        float height = panel.rect.height * ScreenHeight / AppConst.CanvasHeight;
 
         // The edges are center plus or minus half the size, which assumes panel has a centered
         // pivot.
@@ -65,6 +65,6 @@ public class MaskTesk : MonoBehaviour,IDragHandler
 
     public void OnDrag(PointerEventData eventData)
     {
-        transform.localPosition += new Vector3(eventData.delta.x , eventData.delta.y , 0) * 1;
+        transform.localPosition += new Vector3(eventData.delta.x , eventData.delta.y , 0);
     }
 }
