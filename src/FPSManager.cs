@@ -34,7 +34,7 @@ public class FPSManager : MonoBehaviour
         ++m_FrameUpdate;
         if ((Time.realtimeSinceStartup - m_LastUpdateShowTime) >= m_UpdateShowDeltaTime)
         {
-            m_FPS = (float)m_FrameUpdate / (Time.realtimeSinceStartup - m_LastUpdateShowTime);
+            m_FPS = m_FrameUpdate / (Time.realtimeSinceStartup - m_LastUpdateShowTime);
             m_FrameUpdate = 0;
             m_LastUpdateShowTime = Time.realtimeSinceStartup;
         }
