@@ -117,11 +117,11 @@ public class StartVideoManager : Manager
                 else
                 {
                     m_VideoClipPath = PathDefine.AssetBundlePath() + "/" + AppConst.Name_Hall + "/" + AppConst.WebPhoneZipName_Hall + "/video.mp4";
-                    int lastVerionCode = PlayerPrefs.GetInt("Key_MainVideo_InstallPackVersion", 0);
+                    int lastVersionCode = PlayerPrefs.GetInt("Key_MainVideo_InstallPackVersion", 0);
                     int versionCode = PhoneManager.Instance.GetApplicationVersion();
                     // After an app update the bundled clip is used and the cached file is deleted,
                     // so an older downloaded video is never shown over the new build's video.
-                    if (versionCode > lastVerionCode)
+                    if (versionCode > lastVersionCode)
                     {
                         // 如果app 更新 那么就播安装包自己的视频
                         Debuger.Log("--- app已更新 加载视频方式 VideoClip");
