@@ -163,10 +163,10 @@ public class LuaManager : Manager
             // LoadLuaAssetBundle has to finish before the require.
             if (abInfo != null)
             {
-                TextAsset assbundle = abInfo.m_AssetBundle.LoadAsset<TextAsset>(luaFilePath);
-                if (assbundle != null)
+                TextAsset luaAsset = abInfo.m_AssetBundle.LoadAsset<TextAsset>(luaFilePath);
+                if (luaAsset != null)
                 {
-                    return assbundle.bytes;
+                    return luaAsset.bytes;
                 }
             }
         }
@@ -221,17 +221,17 @@ public class LuaManager : Manager
     {
         // Each script gets its own table whose __index falls back to the globals, so its top-level
         // globals stay in this table while built-ins can still be read.
-        LuaTable scriptScopelt = luaEnv.NewTable();
+        LuaTable scriptScope = luaEnv.NewTable();
         LuaTable meta = luaEnv.NewTable();
         meta.Set<string, LuaTable>("__index", luaEnv.Global);
-        scriptScopelt.SetMetaTable(meta);
+        scriptScope.SetMetaTable(meta);
         // meta can be disposed here, because after SetMetaTable the Lua side holds the reference.
         meta.Dispose();
 
         //xLua默认使用lua文件加载，修改后支持bytes文件加载.
         string luaCode = string.Format("require'H/{0}'", fileName);
-        luaEnv.DoString(luaCode, chunkName, scriptScopelt);
-        return scriptScopelt;
+        luaEnv.DoString(luaCode, chunkName, scriptScope);
+        return scriptScope;
     }
 
     /// <summary>
