@@ -18,31 +18,31 @@ public class TriggerBehaviour2D : MonoBehaviour
     /// <summary>
     /// 触发器碰撞
     /// </summary>
-    void OnTriggerEnter2D(Collider2D collision)
+    void OnTriggerEnter2D(Collider2D other)
     {
         if (onTrigger2DCallBack != null)
         {
-            onTrigger2DCallBack(collision);
+            onTrigger2DCallBack(other);
         }
     }
 
 
 
-    void OnTriggerStay2D(Collider2D collision)
+    void OnTriggerStay2D(Collider2D other)
     {
         if (onTriggerStay2DCallBack != null)
         {
-            onTriggerStay2DCallBack(collision);
+            onTriggerStay2DCallBack(other);
         }
     }
 
 
 
-    void OnTriggerExit2D(Collider2D collision)
+    void OnTriggerExit2D(Collider2D other)
     {
         if (onTriggerExit2DCallBack != null)
         {
-            onTriggerExit2DCallBack(collision);
+            onTriggerExit2DCallBack(other);
         }
     }
 }
