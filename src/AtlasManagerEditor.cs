@@ -18,7 +18,7 @@ public class AtlasManagerEditor : MonoBehaviour
     {
         Instance = this;
 
-        string skin = Resources.Load<TextAsset>("Skin").text.ToString().Trim();
+        string skin = Resources.Load<TextAsset>("Skin").text.Trim();
         Name_Hall = "hall_" + skin;
     }
 
