@@ -79,19 +79,19 @@ public class AppViewManager : Manager
         // maps to Loading_10. Raising loadNum past 99 would need a new name format.
         for (int i = 1; i <= loadNum; i++)
         {
-            Transform transform = null;
+            Transform loadImg = null;
             if (i < 10)
             {
-                transform = m_Go_LoadingLoadPanel.transform.Find("Content/Mask/Loading_0" + i.ToString());
+                loadImg = m_Go_LoadingLoadPanel.transform.Find("Content/Mask/Loading_0" + i.ToString());
             }
             else
             {
-                transform = m_Go_LoadingLoadPanel.transform.Find("Content/Mask/Loading_" + i.ToString());
+                loadImg = m_Go_LoadingLoadPanel.transform.Find("Content/Mask/Loading_" + i.ToString());
             }
-            m_LoadImgs[i - 1] = transform;
+            m_LoadImgs[i - 1] = loadImg;
             // Caches each image's local position so that only y is changed later and x and z stay
             // as laid out.
-            m_LoadPoss[i - 1] = transform.localPosition;
+            m_LoadPoss[i - 1] = loadImg.localPosition;
         }
         // Starts with no image filled, so all images sit at start_Y.
         SetNewLoadingImagePos(0);
@@ -206,25 +206,25 @@ public class AppViewManager : Manager
         m_Load_Slider.value = 1f - value;
     }
 
-    private float L1;
-    private float L2;
+    private float fullCount;
+    private float partFill;
     float start_Y = 42;
 
     /// <summary>
-    /// Moves the loading images to show progress: the first L1 images drop to y 0, the next one
-    /// drops partway by the fraction L2, and the rest stay at start_Y. Example with 10 images and
-    /// value 0.35: L1 = 3 and L2 = 0.5, so images 1 to 3 sit at 0, image 4 sits at 21, and images 5
-    /// to 10 sit at 42.
+    /// Moves the loading images to show progress: the first fullCount images drop to y 0, the
+    /// next one drops partway by the fraction partFill, and the rest stay at start_Y. Example with
+    /// 10 images and value 0.35: fullCount = 3 and partFill = 0.5, so images 1 to 3 sit at 0,
+    /// image 4 sits at 21, and images 5 to 10 sit at 42.
     /// </summary>
     private void SetNewLoadingImagePos(float value)
     {
-        L1 = (float)Mathf.Floor(value * loadNum);
-        L2 = value * loadNum - L1;
+        fullCount = Mathf.Floor(value * loadNum);
+        partFill = value * loadNum - fullCount;
         // Resets every image past the partial one first, so a lower value than last time also
         // lifts those images back up.
         for (int i = 1; i <= m_LoadImgs.Length; i++)
         {
-            if (i > L1 + 1)
+            if (i > fullCount + 1)
             {
                 m_LoadPoss[i - 1].y = start_Y;
                 m_LoadImgs[i - 1].localPosition = m_LoadPoss[i - 1];
@@ -232,16 +232,16 @@ public class AppViewManager : Manager
         }
         for (int i = 1; i <= m_LoadImgs.Length; i++)
         {
-            if (i <= L1)
+            if (i <= fullCount)
             {
                 m_LoadPoss[i - 1].y = 0;
                 m_LoadImgs[i - 1].localPosition = m_LoadPoss[i - 1];
             }
             else
             {
-                // At value 1, L1 equals the image count, so this branch is never reached and every
-                // image sits at 0.
-                m_LoadPoss[i - 1].y = start_Y * (1 - L2);
+                // At value 1, fullCount equals the image count, so this branch is never reached
+                // and every image sits at 0.
+                m_LoadPoss[i - 1].y = start_Y * (1 - partFill);
                 m_LoadImgs[i - 1].localPosition = m_LoadPoss[i - 1];
                 break;
             }
@@ -255,11 +255,11 @@ public class AppViewManager : Manager
     }
 
     //显示信息提示框
-    public void ShowMsgBox(string title, string context, System.Action actionYes, System.Action actionNo,bool IsUseClose = false)
+    public void ShowMsgBox(string title, string content, System.Action actionYes, System.Action actionNo,bool IsUseClose = false)
     {
         m_MsgBoxBack_Enter = null;
         m_MsgBoxBack_Cancle = null;
-        m_MsgBox_Content.text = context;
+        m_MsgBox_Content.text = content;
         m_MsgBoxBack_Enter = actionYes;
         m_MsgBoxBack_Cancle = actionNo;
         if (m_MsgBoxBack_Cancle == null)
@@ -417,11 +417,11 @@ public class AppViewManager : Manager
         int gameID = (int)context.m_data[0];
         string assetsName = context.m_data[1].ToString();
         string title = LocalizationManager.Get("Tips", "0");
-        string context1 = LocalizationManager.Get("Load_Res_Failed", "0")+ ":" + "\n" + assetsName;
+        string content = LocalizationManager.Get("Load_Res_Failed", "0")+ ":" + "\n" + assetsName;
         // The lambda captures gameID, so a retry targets the game that failed.
-        Action action1 = () => ResourceManager.ReLoadAssets(gameID);
-        Action action2 = ()=> Application.Quit();
-        ShowMsgBox(title, context1, action1, action2,false);
+        Action actionYes = () => ResourceManager.ReLoadAssets(gameID);
+        Action actionNo = ()=> Application.Quit();
+        ShowMsgBox(title, content, actionYes, actionNo,false);
     }
 
     private void OnLoadServerVersionFailed(EventContext context)
@@ -434,17 +434,17 @@ public class AppViewManager : Manager
         if(failedType == 1)
         {
             string title = LocalizationManager.Get("Tips", "0");
-            string context1 = LocalizationManager.Get("Load_ServerVersion_Failed", "0");
-            Action action1 = () => VersionUpdateManager.ReGetServerVersionInfo(gameID);
-            Action action2 = () => VersionUpdateManager.CancelGetServerVersionInfo1();
-            ShowMsgBox(title, context1, action1, action2,false);
+            string content = LocalizationManager.Get("Load_ServerVersion_Failed", "0");
+            Action actionYes = () => VersionUpdateManager.ReGetServerVersionInfo(gameID);
+            Action actionNo = () => VersionUpdateManager.CancelGetServerVersionInfo1();
+            ShowMsgBox(title, content, actionYes, actionNo,false);
         }else if(failedType == 2)
         {
             string title = LocalizationManager.Get("Tips", "0");
-            string context1 = LocalizationManager.Get("Load_ServerVersion_Failed2", "0");
-            Action action1 = () => VersionUpdateManager.ReGetServerVersionInfo(gameID);
-            Action action2 = () => VersionUpdateManager.CancelGetServerVersionInfo2();
-            ShowMsgBox(title, context1, action1, action2,false);
+            string content = LocalizationManager.Get("Load_ServerVersion_Failed2", "0");
+            Action actionYes = () => VersionUpdateManager.ReGetServerVersionInfo(gameID);
+            Action actionNo = () => VersionUpdateManager.CancelGetServerVersionInfo2();
+            ShowMsgBox(title, content, actionYes, actionNo,false);
         }
     }
 
@@ -455,10 +455,10 @@ public class AppViewManager : Manager
         bool isServerRes = (bool)context.m_data[1];
         int downIndex = (int)context.m_data[2];
         string title = LocalizationManager.Get("Tips", "0");
-        string context1 = LocalizationManager.Get("Down_Res_ServerPackage_Failed", "0");
-        Action action1 = () => VersionUpdateManager.ReStartCheckServerPackageVersion(gameID, isServerRes);
-        Action action2 = () => Application.Quit();
-        ShowMsgBox(title, context1, action1, action2,false);
+        string content = LocalizationManager.Get("Down_Res_ServerPackage_Failed", "0");
+        Action actionYes = () => VersionUpdateManager.ReStartCheckServerPackageVersion(gameID, isServerRes);
+        Action actionNo = () => Application.Quit();
+        ShowMsgBox(title, content, actionYes, actionNo,false);
     }
 
     private void OnExtractLocalPackageFailed(EventContext context)
@@ -466,10 +466,10 @@ public class AppViewManager : Manager
         if (context == null || context.m_data == null) return;
         int gameID = (int)context.m_data[0];
         string title = LocalizationManager.Get("Tips", "0");
-        string context1 = LocalizationManager.Get("Extract_LocalPackage_Failed", "0");
-        Action action1 = () => VersionUpdateManager.ReStartExtractResPackage(gameID);
-        Action action2 = () => Application.Quit();
-        ShowMsgBox(title, context1, action1, action2,false);
+        string content = LocalizationManager.Get("Extract_LocalPackage_Failed", "0");
+        Action actionYes = () => VersionUpdateManager.ReStartExtractResPackage(gameID);
+        Action actionNo = () => Application.Quit();
+        ShowMsgBox(title, content, actionYes, actionNo,false);
     }
 
     private void OnDownResIncrementResFailed(EventContext context)
@@ -478,10 +478,10 @@ public class AppViewManager : Manager
         int gameID = (int)context.m_data[0];
         int index = (int)context.m_data[1];
         string title = LocalizationManager.Get("Tips", "0");
-        string context1 = LocalizationManager.Get("Down_Res_IncrementRes_Failed", "0");
-        Action action1 = () => VersionUpdateManager.ReStartCheckServerVersion(gameID);
-        Action action2 = () => Application.Quit();
-        ShowMsgBox(title, context1, action1, action2,false);
+        string content = LocalizationManager.Get("Down_Res_IncrementRes_Failed", "0");
+        Action actionYes = () => VersionUpdateManager.ReStartCheckServerVersion(gameID);
+        Action actionNo = () => Application.Quit();
+        ShowMsgBox(title, content, actionYes, actionNo,false);
     }
 
     private void OnDownResWebCacheResFailed(EventContext context)
@@ -489,10 +489,10 @@ public class AppViewManager : Manager
         if (context == null || context.m_data == null) return;
         int gameID = (int)context.m_data[0];
         string title = LocalizationManager.Get("Tips", "0");
-        string context1 = LocalizationManager.Get("Down_Res_WebCacheRes_Failed", "0");
-        Action action1 = () => VersionUpdateManager.ReStartCheckWebGLServerVersion(gameID);
-        Action action2 = () => Application.Quit();
-        ShowMsgBox(title, context1, action1, action2, false);
+        string content = LocalizationManager.Get("Down_Res_WebCacheRes_Failed", "0");
+        Action actionYes = () => VersionUpdateManager.ReStartCheckWebGLServerVersion(gameID);
+        Action actionNo = () => Application.Quit();
+        ShowMsgBox(title, content, actionYes, actionNo, false);
     }
 
     private void OnDecodeUpdateVersionFailed(EventContext context)
@@ -500,12 +500,12 @@ public class AppViewManager : Manager
         if (context == null || context.m_data == null) return;
         int gameID = (int)context.m_data[0];
         string title = LocalizationManager.Get("Tips", "0");
-        string context1 = LocalizationManager.Get("DecodeUpdateVersion_Failed", "0");
-        Action action1 = ()=> Application.Quit();
+        string content = LocalizationManager.Get("DecodeUpdateVersion_Failed", "0");
+        Action actionYes = ()=> Application.Quit();
         // A null cancel callback leaves only the OK button, which quits, so there is no retry
         // here.
-        Action action2 = null;
-        ShowMsgBox(title, context1, action1, action2,false);
+        Action actionNo = null;
+        ShowMsgBox(title, content, actionYes, actionNo,false);
     }
 
     public void OnOpenNetWorkMsgPanel(EventContext context)
